@@ -1,0 +1,7 @@
+namespace WorldBuilderCS
+{
+    public interface IPerFrameUpdateTarget
+    {
+        void DoPerFrameUpdate(float elapsedMilliSecs);
+    }
+}
