@@ -33,7 +33,7 @@ namespace Sims3.SimIFace
 {
     public static class MathUtils
     {
-        public const float kEpsilon = 0.0001f;
+        private const float kEpsilon = 0.0001f;
 
         public static float Clamp(float v, float min, float max)
         {

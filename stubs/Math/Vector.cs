@@ -64,7 +64,6 @@ namespace Sims3.Math
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator +(Vector2 a, float b) { return new Vector2(a.x + b, a.y + b); }
         public static Vector2 operator -(Vector2 a, float b) { return new Vector2(a.x - b, a.y - b); }
-        public static Vector2 operator *(Vector2 a, float b) { return new Vector2(a.x * b, a.y * b); }
         public static Vector2 operator *(float a, Vector2 b) { return new Vector2(a * b.x, a * b.y); }
 
         public override string ToString()
