@@ -24,12 +24,8 @@ using WorldBuilderCS.Forms.Internal;
 using WorldBuilderCS.Localization;
 using WorldBuilderCS.WorldHost;
 using WorldBuilderCS.Config;
-using WorldBuilderCS.Operations;
 using SharedDotNet;
 using DotNetMagic;
-using WorldBuilderCS.SceneGraph;
-using WorldBuilderCS.SceneGraph.Traversers;
-using WorldBuilderCS.SceneGraph.Utility;
 
 namespace WorldBuilderCS 
 {

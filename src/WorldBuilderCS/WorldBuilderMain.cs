@@ -25,7 +25,6 @@ using Sims3.LDAL;
 using WorldBuilderCS.Config;
 using WorldBuilderCS.Localization;
 using WorldBuilderCS.WorldHost;
-using WorldBuilderCS.Reports;
 
 namespace WorldBuilderCS
 {

@@ -25,7 +25,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using WorldBuilderCS.Controls;
 using WorldBuilderCS.Localization;
-using WorldBuilderCS.ObjectBrowser;
 using WorldBuilderCS.Properties;
 
 namespace WorldBuilderCS

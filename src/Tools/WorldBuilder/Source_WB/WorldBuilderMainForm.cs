@@ -11,7 +11,6 @@ using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Docking;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Forms;
-using NativeImports = WorldBuilderCS.WIN32.NativeImports;
 
 using Sims3;
 using Sims3.CSHost;
@@ -27,8 +26,6 @@ using Sims3.Pipeline;
 using ToolUtil.RevisionControl;
 using WorldBuilderCS.Controls;
 using WorldBuilderCS.Properties;
-using WorldBuilderCS.WIN32;
-using WorldBuilderCS.UndoRedo;
 using WorldBuilderCS.Localization;
 using WorldBuilderCS.Config;
 using WorldBuilderCS.Forms;

@@ -19,8 +19,6 @@ using Sims3.Pipeline;
 using WorldBuilderCS.WorldHost;
 
 using WorldBuilderCS.Localization;
-using WorldBuilderCS.MetadataViews;
-using WorldBuilderCS.HotkeySystem;
 
 namespace WorldBuilderCS
 {

@@ -1,5 +1,4 @@
 using WorldBuilderCS.WorldHost;
-using WorldBuilderCS.SceneGraph;
 
 namespace WorldBuilderCS
 {

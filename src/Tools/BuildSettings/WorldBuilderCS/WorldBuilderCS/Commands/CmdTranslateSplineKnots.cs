@@ -3,7 +3,6 @@ using Sims3;
 using Sims3.Math;
 using Sims3.CSHost;
 using WorldBuilderCS.WorldHost;
-using WorldBuilderCS.UI;
 
 
 namespace WorldBuilderCS

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Sims3.Math;
 using Sims3.SimIFace;
 
-using WorldBuilderCS.Terrain;
 
 namespace WorldBuilderCS
 {
