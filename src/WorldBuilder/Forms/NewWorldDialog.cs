@@ -18,10 +18,10 @@ namespace WorldBuilderCS
 		private const uint kHighMaxHeight = 300;
 
 		private static string[] LushLayers = new string[] { "grass_medium_base", "rock_shale_base", "sand_light_base", "sand_dark_base" };
-		private static TerrainTypes[] kLushTerrainTypes = new TerrainTypes[] { TerrainTypes.GrassyLawn, TerrainTypes.StonyPath, TerrainTypes.Beach, TerrainTypes.Sand };
+		private static TerrainTypes[] kLushTerrainTypes = new TerrainTypes[] { TerrainTypes.Grass01, TerrainTypes.Rock01, TerrainTypes.Sand01, TerrainTypes.Sand02 };
 
 		private static string[] DesertLayers = new string[] { "00_sandDirt", "rock_shale_base", "sand_dark_base", "dirt_light_base" };
-		private static TerrainTypes[] kDesertTerrainTypes = new TerrainTypes[] { TerrainTypes.Beach, TerrainTypes.StonyPath, TerrainTypes.Beach, TerrainTypes.Dirt };
+		private static TerrainTypes[] kDesertTerrainTypes = new TerrainTypes[] { TerrainTypes.Sand01, TerrainTypes.Rock01, TerrainTypes.Sand01, TerrainTypes.Dirt01 };
 
 		#region Containers
 

@@ -58,7 +58,7 @@ namespace WorldBuilderCS
 
 			RayCastHit hit = new RayCastHit();
 
-			if (World.Pick(e.X, e.Y, CollisionLayer.Terrain, out hit))
+			if (World.Pick(e.X, e.Y, CollisionLayer.Terrain, ref hit))
 			{
 				Vector3 pos = hit.mPoint;
 
@@ -129,7 +129,7 @@ namespace WorldBuilderCS
 
 			RayCastHit hit = new RayCastHit();
 
-			if (World.Pick(e.X, e.Y, CollisionLayer.Terrain, out hit))
+			if (World.Pick(e.X, e.Y, CollisionLayer.Terrain, ref hit))
 			{
 				Vector3 newPosition = new Vector3();
 				newPosition = hit.mPoint - mStartingPos;

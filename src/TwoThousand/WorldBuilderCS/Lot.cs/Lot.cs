@@ -36,8 +36,8 @@ namespace Sims3.CSHost
 
                 private bool mbKeepTerrain = false;
 
-                private ResidentialLotSubType mResidentialLotSubType = ResidentialLotSubType.kNone;
-                private CommercialLotSubType mCommercialLotSubType = CommercialLotSubType.kNone;
+                private ResidentialLotSubType mResidentialLotSubType = ResidentialLotSubType.kResidentialUndefined;
+                private CommercialLotSubType mCommercialLotSubType = CommercialLotSubType.kCommercialUndefined;
                 #endregion
 
                 #region Public Properties
@@ -107,7 +107,7 @@ namespace Sims3.CSHost
                         {
                                 LotWrap lotWrap = mObjMgrWrap as LotWrap;
 
-                                LotType lotType = LotType.kResidential;
+                                LotType lotType = LotType.Residential;
                                 if (lotWrap != null)
                                 {
                                         lotWrap.GetLotType(ref lotType);
@@ -120,8 +120,8 @@ namespace Sims3.CSHost
                                 if (lotWrap != null && TryEdit())
                                 {
                                         lotWrap.SetLotType(value);
-                                        mResidentialLotSubType = ResidentialLotSubType.kNone;
-                                        mCommercialLotSubType = CommercialLotSubType.kNone;
+                                        mResidentialLotSubType = ResidentialLotSubType.kResidentialUndefined;
+                                        mCommercialLotSubType = CommercialLotSubType.kCommercialUndefined;
                                 }
                         }
                 }
@@ -134,7 +134,7 @@ namespace Sims3.CSHost
                         }
                         set
                         {
-                                if (LotType == LotType.kResidential && mResidentialLotSubType != value)
+                                if (LotType == LotType.Residential && mResidentialLotSubType != value)
                                 {
                                         LotWrap lotWrap = mObjMgrWrap as LotWrap;
                                         if (lotWrap != null && TryEdit())
@@ -154,7 +154,7 @@ namespace Sims3.CSHost
                         }
                         set
                         {
-                                if (LotType == LotType.kCommercial && mCommercialLotSubType != value)
+                                if (LotType == LotType.Commercial && mCommercialLotSubType != value)
                                 {
                                         LotWrap lotWrap = mObjMgrWrap as LotWrap;
                                         if (lotWrap != null && TryEdit())
@@ -172,9 +172,9 @@ namespace Sims3.CSHost
                         {
                                 switch (LotType)
                                 {
-                                        case LotType.kResidential:
+                                        case LotType.Residential:
                                                 return (UInt32)ResidentialLotSubType;
-                                        case LotType.kCommercial:
+                                        case LotType.Commercial:
                                                 return (UInt32)CommercialLotSubType;
                                         default:
                                                 return 0;

@@ -60,7 +60,7 @@ namespace WorldBuilderCS
 			{
 				RayCastHit hit = new RayCastHit();
 
-				if (World.Pick(e.X, e.Y, CollisionLayer.Terrain, out hit))
+				if (World.Pick(e.X, e.Y, CollisionLayer.Terrain, ref hit))
 				{
 					mbActive = true;
 

@@ -77,7 +77,7 @@ namespace Sims3.CSHost
 				for (int z = 0; z <= lotSizeZ; ++z)
 				{
 					float height = 0.0f;
-					if (lotObj.TryTerrainHeight(x, z, out height))
+					if (lotObj.TryTerrainHeight(x, z, ref height))
 					{
 						mLotCellDataList.Add(new LotCellData(x, z, height));
 					}

@@ -53,9 +53,6 @@ namespace WorldBuilderCS
                 int lower = values.GetLowerBound(0), upper = values.GetUpperBound(0), index = 0;
                 for (int i = lower; i <= upper; ++i)
                 {
-                    if( i == (int)LotType.kLotType_MPT ) // MPT lots are handled separately
-                        continue;
-
                     RadioButton radio = new RadioButton();
                     radio.AutoEllipsis = true;
                     radio.AutoSize = true;
@@ -139,10 +136,10 @@ namespace WorldBuilderCS
             string[] listValues = null;
             switch (mLotType)
             {
-                case Sims3.SimIFace.LotType.kLotType_Residential:
+                case Sims3.SimIFace.LotType.Residential:
                     listValues = WorldBuilderUtils.GetLocalizedEnumValues(typeof(Sims3.SimIFace.ResidentialLotSubType), kLotSubTypePrefix);
                     break;
-                case Sims3.SimIFace.LotType.kLotType_Commercial:
+                case Sims3.SimIFace.LotType.Commercial:
                     listValues = WorldBuilderUtils.GetLocalizedEnumValues(typeof(Sims3.SimIFace.CommercialLotSubType), kLotSubTypePrefix);
                     break;
             }
@@ -160,15 +157,15 @@ namespace WorldBuilderCS
                 mSubTypeComboBox.SelectedIndex = -1;
             }
 
-            mSubTypeComboBox.Enabled = (mLotType != Sims3.SimIFace.LotType.kLotType_MPT);
+            mSubTypeComboBox.Enabled = (mSubTypeComboBox.Items.Count > 0);
         }
 
         private void SubTypeSelectedIndexChanged(object sender, EventArgs e)
         {
             switch( mLotType )
             {
-                case Sims3.SimIFace.LotType.kLotType_Residential:
-                case Sims3.SimIFace.LotType.kLotType_Commercial:
+                case Sims3.SimIFace.LotType.Residential:
+                case Sims3.SimIFace.LotType.Commercial:
                     LotSubType = (uint)mSubTypeComboBox.SelectedIndex;
                     break;
             }
