@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using SharedCode;
 
 namespace WorldBuilderCS {
    internal sealed class LogRedirector : ColladaUtils.ILogger {

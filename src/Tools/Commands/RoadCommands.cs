@@ -1,26 +1,7 @@
 using System;
-using Sims3.Gameplay.Core;
-using Sims3.Gameplay.Destinations;
-using Sims3.Gameplay.Utilities;
-using Sims3.Gameplay.RealEstate;
 using Sims3.SimIFace;
-using Sims3.SimIFace.CAS;
-using Sims3.Gameplay.Abstracts;
-using Sims3.Gameplay.Interfaces;
-using Sims3.Gameplay.ObjectComponents;
-using Sims3.Gameplay.Objects.RealEstate;
-using Sims3.Gameplay.Objects.Appliances;
-using Sims3.Gameplay.Objects.Electronics;
-using Sims3.Gameplay.Objects.Gardening;
-using Sims3.Gameplay.Objects.Vehicles;
-using Sims3.Gameplay.Objects.Plumbing;
-using Sims3.Gameplay.Objects.Miscellaneous;
-using Sims3.Gameplay.Objects.HobbiesSkills;
 using WorldBuilderCS.WorldHost;
-using Sims3.SimIFace.Etabs;
-using Sims3.UI;
 using Sims3.Metadata;
-using Sims3.UI.Abstracts;
 using Sims3.Math;
 
 namespace WorldBuilderCS

@@ -5,7 +5,6 @@ using System.Text;
 using System.Globalization;
 using System.Windows.Forms;
 using Sims3;
-using Sims3.CSHost.Resources;
 using System.Collections.Generic;
 
 using Sims3.SimIFace;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Sims3.CSHost;
 using Sims3.SimIFace;
-using Sims3.CSHost.DisplayImp;
 
 namespace WorldBuilderCS
 {

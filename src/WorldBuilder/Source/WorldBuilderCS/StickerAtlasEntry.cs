@@ -1,5 +1,4 @@
 using Sims3.CSHost;
-using Sims3.CSHost.AssetPackages;
 using Sims3.SimIFace;
 using WorldBuilderCS.Localization;
 

@@ -6,18 +6,13 @@ using System.Xml.XPath;
 using System.Collections.Generic;
 using Sims3.SimIFace;
 using Sims3.CSHost;
-using Sims3.CSHost.Content3DDataBinding;
-using Sims3.CSHost.TextureBinding;
-using Sims3.UI;
 using Sims3;
 using Sims3.Math;
 using Sims3.DbDataLayer;
 using Sims3.Metadata;
 
-using Sims3.Graphics;
 using WorldBuilderCS.Localization;
 using WorldBuilderCS.WorldHost;
-using ResourceUtilityUI = ToolUtil.ResourceUtility;
 
 namespace WorldBuilderCS
 {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Sims3.CSHost;
-using Sims3.CSHost.AssetPackages;
 
 using WorldBuilderCS.Localization;
 

@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.IO;
 using Sims3.CSHost;
-using Sims3.CSHost.WorldWrap;
 using Crownwood.DotNetMagic;
 using System.Runtime.InteropServices;
 using Crownwood.DotNetMagic.Common;

@@ -2,9 +2,7 @@ using System;
 
 using Sims3;
 using Sims3.Math;
-using Sims3.Misc;
 using Sims3.SimIFace;
-using Sims3.SP;
 
 using Sims3.CSHost;
 
