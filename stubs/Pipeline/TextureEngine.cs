@@ -152,11 +152,11 @@ namespace Sims3.Pipeline
             for (int y = 0; y < dstHeight; y++)
             {
                 int y0 = srcY + y * srcHeight / dstHeight;
-                int y1 = Math.Min(Math.Max(y0 + 1, srcY + (y + 1) * srcHeight / dstHeight), s.mHeight);
+                int y1 = System.Math.Min(System.Math.Max(y0 + 1, srcY + (y + 1) * srcHeight / dstHeight), s.mHeight);
                 for (int x = 0; x < dstWidth; x++)
                 {
                     int x0 = srcX + x * srcWidth / dstWidth;
-                    int x1 = Math.Min(Math.Max(x0 + 1, srcX + (x + 1) * srcWidth / dstWidth), s.mWidth);
+                    int x1 = System.Math.Min(System.Math.Max(x0 + 1, srcX + (x + 1) * srcWidth / dstWidth), s.mWidth);
                     int[] sum = new int[4];
                     for (int sy = y0; sy < y1; sy++)
                     {
@@ -168,7 +168,7 @@ namespace Sims3.Pipeline
                             }
                         }
                     }
-                    int count = Math.Max(1, (y1 - y0) * (x1 - x0));
+                    int count = System.Math.Max(1, (y1 - y0) * (x1 - x0));
                     for (int c = 0; c < 4; c++)
                     {
                         d.mPixels[((dstY + y) * d.mWidth + dstX + x) * 4 + c] = (byte)(sum[c] / count);
