@@ -34,7 +34,7 @@ namespace ToolUtil
         public void Item(string path)
         {
             List<string> items = Load();
-            items.RemoveAll(item => string.Equals(item, path, StringComparison.OrdinalIgnoreCase));
+            items.RemoveAll(item => string.Equals(item, path, Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
             items.Insert(0, path);
             if (items.Count > kMaxItems)
             {
