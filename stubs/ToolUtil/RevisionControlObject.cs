@@ -1,6 +1,7 @@
 // Replacement for the tool library's revision-control base (ToolUtil.RevisionControl.RevisionControlObject) of
 // World, WorldTerrain, ObjectManager, Pond and Sea: file status, check-out calls, sync and reload hooks.
 using System;
+using System.ComponentModel;
 using System.IO;
 using Sims3.RevisionControl;
 
@@ -11,6 +12,7 @@ namespace ToolUtil.RevisionControl
     /// <summary>
     /// An object saved to source files that may be under revision control. While revision control is off
     /// (no connected client, as in the user edition) a file may be edited when it is not read-only.
+    /// Only Status shows in the property browser.
     /// </summary>
     public abstract class RevisionControlObject
     {
@@ -26,6 +28,7 @@ namespace ToolUtil.RevisionControl
         public static event EventHandler ReloadedEvent;
         public static event OutofSyncHandler OutofSyncEvent;
 
+        [Browsable(false)]
         public RCS RCSControl
         {
             get { return mRCS; }
@@ -40,17 +43,20 @@ namespace ToolUtil.RevisionControl
         }
 
         /// <summary>True when the program's revision control client is connected.</summary>
+        [Browsable(false)]
         public bool EnableRCS
         {
             get { return sRCS != null && sRCS.Connected; }
         }
 
+        [Browsable(false)]
         public bool IsRCSInited
         {
             get { return mbInited; }
         }
 
         /// <summary>True when the files are open in a changelist.</summary>
+        [Browsable(false)]
         public bool IsEditable
         {
             get { return IsPartofOpenChangeList(); }
@@ -61,11 +67,13 @@ namespace ToolUtil.RevisionControl
             get { return mStatus; }
         }
 
+        [Browsable(false)]
         public string[] SourceFiles
         {
             get { return mSourceFiles; }
         }
 
+        [Browsable(false)]
         public string ChangeListDesc
         {
             get { return mChangeListDesc; }
