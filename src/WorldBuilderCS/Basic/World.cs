@@ -13,7 +13,6 @@ using Sims3.Math;
 using Sims3.CSHost;
 using WorldBuilderCS;
 using CSWorldPackager;
-using CSWorldPackager.Resources;
 using ToolUtil.RevisionControl;
 using WorldBuilderCS.Localization;
 #endregion
