@@ -677,6 +677,12 @@ namespace WorldBuilderCS.Localization {
             }
         }
         
+        internal static string kError_LoadWorld {
+            get {
+                return ResourceManager.GetString("kError_LoadWorld", resourceCulture);
+            }
+        }
+        
         internal static string kError_LotLocalizedNameReadOnly {
             get {
                 return ResourceManager.GetString("kError_LotLocalizedNameReadOnly", resourceCulture);
