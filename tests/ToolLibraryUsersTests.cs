@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Reflection;
 using Sims3;
+using Sims3.CSHost.IO;
+using Sims3.LDAL;
 using WorldBuilderCS;
 using Xunit;
 
@@ -54,6 +57,36 @@ namespace WorldBuilderCS.Tests
             Assert.Equal("Hauteur", localized.DisplayName);
             Assert.Equal("Emplacement", localized.Category);
             Assert.Equal("Placement", new CAWPropertyDescriptor("Height", "Height", "", attributes, typeof(Placed), typeof(float)).Category);
+        }
+
+        [Fact]
+        public void WorldTextExportWritesTheWorldsStringsToTheStringTableDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "wbcs-strings-" + Guid.NewGuid());
+            StringDataSource.Instance.SetString("Riverview/Name", "ENG_US", "Riverview");
+            StringDataSource.Instance.SetString("Riverview/Desc", "ENG_US", "A town\nby the river");
+            StringDataSource.Instance.SetString("Hilltop/Name", "ENG_US", "Hilltop");
+            Dictionary<string, string> names = new Dictionary<string, string>();
+            Dictionary<string, string> descriptions = new Dictionary<string, string>();
+            try
+            {
+                using (DatabaseHandle db = new DirectoryDBHandle(dir, FileAccess.ReadWrite))
+                {
+                    WorldExport.ExportStrings(Path.Combine(dir, "Riverview.world"), "Riverview/Name", "Riverview/Desc",
+                        ref names, ref descriptions, false, db.DatabaseId, string.Empty);
+                }
+
+                Assert.Equal("Riverview", names["ENG_US"]);
+                Assert.Equal("A town\nby the river", descriptions["ENG_US"]);
+                string table = File.ReadAllText(Path.Combine(dir, Utils.HashString64("Riverview") + "_ENG_US.txt"));
+                Assert.Contains("\tRiverview/Name\tRiverview\n", table);
+                Assert.Contains("\tRiverview/Desc\tA town\\nby the river\n", table);
+                Assert.DoesNotContain("Hilltop", table);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
     }
 }
