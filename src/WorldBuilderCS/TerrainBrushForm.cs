@@ -6,6 +6,8 @@ using System.IO;
 using Sims3.CSHost;
 using Sims3.SimIFace;
 using Crownwood.DotNetMagic.Controls;
+using TabControl = System.Windows.Forms.TabControl;
+using TabPage = System.Windows.Forms.TabPage;
 
 namespace WorldBuilderCS
 {

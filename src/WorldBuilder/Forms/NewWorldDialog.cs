@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DotNetMagic.Common;
-using DotNetMagic.Controls;
 using Sims3.SimIFace;
 using System.Collections.Generic;
 using WorldBuilderCS.Localization;

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Docking;
 using Crownwood.DotNetMagic.Controls;
-using Crownwood.DotNetMagic.Forms;
 using NativeImports = WorldBuilderCS.WIN32.NativeImports;
 
 using Sims3;

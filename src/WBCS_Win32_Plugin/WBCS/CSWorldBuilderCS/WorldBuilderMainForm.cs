@@ -7,7 +7,6 @@ using System;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Docking;
 using Crownwood.DotNetMagic.Controls;
-using Crownwood.DotNetMagic.PropertyView;
 
 using System.Runtime.InteropServices;
 using System.Drawing;

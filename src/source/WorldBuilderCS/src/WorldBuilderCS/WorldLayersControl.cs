@@ -12,6 +12,7 @@ using Crownwood.DotNetMagic;
 using System.Runtime.InteropServices;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
+using LabelEditEventArgs = Crownwood.DotNetMagic.Controls.LabelEditEventArgs;
 
 using Sims3.RevisionControl;
 using ToolUtil.RevisionControl;
