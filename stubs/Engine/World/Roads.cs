@@ -351,6 +351,14 @@ namespace Sims3.CSHost
             return System.Math.Min(mAtlasEntries.Length - 1, (int)(along * mAtlasEntries.Length));
         }
 
+        // Gives the section of the road nearest the (x, z) position the atlas entry.
+        public void SetAtlasEntry(Vector2 position, uint atlasEntry)
+        {
+            float along;
+            Distance(position, out along);
+            mAtlasEntries[Part(along)] = atlasEntry;
+        }
+
         // Paints the mask along the road: full on it, fading out over half the brush size beyond its sides.
         public void CreateMask(ref TerrainPaintBrushParams brush)
         {

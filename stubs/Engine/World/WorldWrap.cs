@@ -741,6 +741,12 @@ namespace Sims3.CSHost
         {
         }
 
+        // The render panel the world is drawn on (the one given to App.InitApp).
+        public static IntPtr GetCanvasHWND()
+        {
+            return App.CanvasHWND;
+        }
+
         public static void EnableInGameAds(bool enable)
         {
         }

@@ -7,6 +7,7 @@ using WorldBuilderCS;
 using Sims3.RevisionControl;
 using Vector2 = Sims3.Math.Vector2;
 using Vector3 = Sims3.Math.Vector3;
+using Localization = WorldBuilderCS.Localization;
 
 namespace Sims3.CSHost
 {
