@@ -692,11 +692,8 @@ namespace Sims3.CSHost
                 heights[k] = float.NaN;
                 TryTerrainHeight(k % (int)(mSizeX + 1), k / (int)(mSizeX + 1), ref heights[k]);
             }
-            foreach (GameObject gameObject in mObjects)
-            {
-                TransformComponent transform = gameObject.TransformComponent;
-                transform.AbsoluteTransform = Carry(transform.AbsoluteTransform, mPosition, mRotation, position, rotation);
-            }
+            Vector3 from = mPosition;
+            float fromRotation = mRotation;
             mPosition = position;
             mRotation = rotation;
             for (int k = 0; keepTerrain && k < heights.Length; k++)
@@ -710,6 +707,11 @@ namespace Sims3.CSHost
             if (!float.IsNaN(ground))
             {
                 mPosition.y = position.y = ground;
+            }
+            foreach (GameObject gameObject in mObjects)
+            {
+                TransformComponent transform = gameObject.TransformComponent;
+                transform.AbsoluteTransform = Carry(transform.AbsoluteTransform, from, fromRotation, mPosition, rotation);
             }
             FinalizeTerrainHeightChange();
             SetModified();
