@@ -111,7 +111,7 @@ namespace WorldBuilderCS
 		private Controls.CAWBaseButtonControl mEditinGameButton;
 		private System.Windows.Forms.SplitContainer splitContainer1;
 		private ToolUtil.SearchableTreeControl mSearchableMetadataView;
-		private System.Windows.Forms.WorldLayersControl mWorldLayersControl;
+		private WorldLayersControl mWorldLayersControl;
 		private WorldBuilderCS.RenderPanelEx mRenderPanel;
 	}
 }
