@@ -5,7 +5,6 @@ using WorldBuilderCS.Localization;
 using WorldBuilderCS.WorldHost;
 using Sims3.CSHost;
 using Sims3.Math;
-using Sims3.Math.Configuration;
 using Sims3.SimIFace;
 
 namespace WorldBuilderCS
