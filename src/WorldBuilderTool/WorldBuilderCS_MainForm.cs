@@ -675,7 +675,7 @@ namespace WorldBuilderCS
             Node node = e.Data.GetData(typeof(Node)) as Node;
             if (node != null)
             {
-               if (this.IsUserWorldBuilder)
+               if (IsUserWorldBuilder)
                {
                   ResourceKey key = (ResourceKey)node.Tag;
 

@@ -1,5 +1,5 @@
-// Stand-in for the engine host's application layer (Sims3.CSHost.App, ConfigRegistry, SKUManager,
-// ContentManager): the installed game is the folder WORLDBUILDER_GAME_DIR names (default: Game beside
+// Stand-in for the engine host's application layer (Sims3.CSHost.App, SharedInitialization, ConfigRegistry,
+// SKUManager, ContentManager): the installed game is the folder WORLDBUILDER_GAME_DIR names (default: Game beside
 // the exe), holding Game_Win32.exe, WorldBuilderVersion.txt and GameData/.
 using System;
 using System.Collections.Generic;
@@ -174,6 +174,18 @@ namespace Sims3.CSHost
         {
             CameraInput.Attach(IntPtr.Zero);
             sCanvasHWND = IntPtr.Zero;
+        }
+    }
+
+    // The engine's start-up registrations (image codecs, resource factories): nothing to register here.
+    public static class SharedInitialization
+    {
+        public static void AddGimexSupport()
+        {
+        }
+
+        public static void RegisterResourceFactories()
+        {
         }
     }
 

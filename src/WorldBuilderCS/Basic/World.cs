@@ -585,6 +585,11 @@ namespace Sims3.CSHost
 		/// Gets just the file name (without extension nor path) of the save file path.
 		/// </summary>
 		/// <returns>An empty string if failed.</returns>
+		public WorldRegistry RegistryDataLayer
+		{
+			get { return WorldWrap.RegistryDataLayer; }
+		}
+
 		public string GetWorldFileName()
 		{
 			string saveFilePath = GetSaveFilePath();

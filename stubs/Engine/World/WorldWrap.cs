@@ -747,6 +747,14 @@ namespace Sims3.CSHost
             return App.CanvasHWND;
         }
 
+        // The game's registry of the worlds it keeps in its user data folder.
+        public static WorldRegistry RegistryDataLayer
+        {
+            get { return sRegistry; }
+        }
+
+        private static WorldRegistry sRegistry = new WorldRegistry();
+
         public static void EnableInGameAds(bool enable)
         {
         }
@@ -973,6 +981,19 @@ namespace Sims3.CSHost
                 back.Normalize();
                 camera.LookAt(target + back * System.Math.Max(radius * 3.0f, 10.0f), target);
             }
+        }
+    }
+}
+
+namespace Sims3.CSHost
+{
+    // Stand-in for the game's registry of the worlds in its user data "worlds" folder: a world is kept
+    // there under its name with the world file extension.
+    public class WorldRegistry
+    {
+        public string GetWorldFilenameByName(string worldName)
+        {
+            return worldName + ".world";
         }
     }
 }

@@ -459,7 +459,7 @@ namespace WorldBuilderCS
                 string userdatapath = ResourceMgr.GetUserDataPath();
                 string worldfileName = mWorld.GetWorldFileName();
 
-                EditableObjMgrObj[] editableMgrs = null;
+                WorldEditableObjMgrs editableMgrs = null;
 
                 string editableObjMgrsDir = String.Empty;
                 string editableObjMgrsFile = String.Empty;
@@ -545,6 +545,7 @@ namespace WorldBuilderCS
                 mWorld.GetCameraParams(ref cameraPos, ref targetPos); // Ignore return value as just set to default values if false is returned
 
                 // Good form: free up as much resources as possible before launching game
+                WorldRegistry worldRegistry = mWorld.RegistryDataLayer;
                 ShutdownCurrentlyLoadedWorld(false);
 
                 try
@@ -610,12 +611,13 @@ namespace WorldBuilderCS
                     {
                         // Try to reload the world (we are using "closeasmorbatch" flag to manage this situation)
                         // Since when editInGame is active, the game uses default path for the world file
-                        string reworld = ResourceMgr.GetUserDataPath() + "worlds\\" + mWorld.RegistryDataLayer.GetWorldFilenameByName(worldfileName);
+                        string reworld = ResourceMgr.GetUserDataPath() + "worlds\\" + worldRegistry.GetWorldFilenameByName(worldfileName);
                         if (File.Exists(reworld))
                         {
                             ShutdownCurrentlyLoadedWorld(true);
                             
-                            if (!LoadWorldFromFile(reworld))
+                            try { LoadWorldFile(reworld); }
+                            catch (Exception)
                             {
                                 MessageBox.Show(Strings.kError_LoadWorld + "\n" + reworld);
                             }

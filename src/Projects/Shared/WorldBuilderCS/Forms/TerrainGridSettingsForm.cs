@@ -2,6 +2,7 @@
 
 using System;
 using System.Windows.Forms;
+using Sims3.CSHost;
 
 #endregion
 
