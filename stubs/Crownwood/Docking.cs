@@ -69,7 +69,6 @@ namespace Crownwood.DotNetMagic.Docking
                 form.TopLevel = false;
                 form.FormBorderStyle = FormBorderStyle.None;
             }
-            control.Dock = DockStyle.Fill;
         }
 
         public string Title { get; private set; }
@@ -148,7 +147,6 @@ namespace Crownwood.DotNetMagic.Docking
             mTabs.TabPages.Clear();
             foreach (Content content in mContents)
             {
-                content.mControl.Visible = content.mVisible && !content.mAutoHidden;
                 if (mShown.Count == 1 && content.mVisible)
                 {
                     Controls.Add(content.mControl);
@@ -160,6 +158,8 @@ namespace Crownwood.DotNetMagic.Docking
                     page.Controls.Add(content.mControl);
                     mTabs.TabPages.Add(page);
                 }
+                content.mControl.Dock = DockStyle.Fill;
+                content.mControl.Visible = content.mVisible && !content.mAutoHidden;
             }
             mTabs.Visible = mShown.Count > 1 && !Active.mAutoHidden;
             ShowCaption();
@@ -202,15 +202,24 @@ namespace Crownwood.DotNetMagic.Docking
             get { return mState == State.DockLeft ? DockStyle.Left : mState == State.DockRight ? DockStyle.Right : DockStyle.Bottom; }
         }
 
-        // Places the windows (the last one shown fills the rest); false when none shows.
+        // Places the windows, sharing the zone evenly (the last one shown fills the rest); false when none shows.
         internal bool Arrange()
         {
             WindowContent last = null;
+            int shownCount = mWindows.FindAll(w => w.mContents.Exists(c => c.mVisible)).Count;
             foreach (WindowContent window in mWindows)
             {
                 bool shown = window.Arrange();
                 window.Visible = window.mSplitter.Visible = shown;
                 window.Dock = window.mSplitter.Dock = mState == State.DockBottom ? DockStyle.Left : DockStyle.Top;
+                if (mState == State.DockBottom)
+                {
+                    window.Width = Width / System.Math.Max(shownCount, 1);
+                }
+                else
+                {
+                    window.Height = Height / System.Math.Max(shownCount, 1);
+                }
                 Controls.SetChildIndex(window, 0);
                 Controls.SetChildIndex(window.mSplitter, 0);
                 last = shown ? window : last;
@@ -225,7 +234,7 @@ namespace Crownwood.DotNetMagic.Docking
     }
 
     // Zones are docked in the order they were made, each inside the ones before it, all inside the host's other
-    // controls except InnerControl, which comes inside them; with InsideFill the innermost zone shown fills the rest.
+    // controls and InnerControl; with InsideFill the innermost zone shown fills the rest.
     public class DockingManager
     {
         public delegate void ContextMenuHandler(PopupMenu pm, CancelEventArgs cea);
@@ -319,6 +328,7 @@ namespace Crownwood.DotNetMagic.Docking
         {
             mHost.SuspendLayout();
             Zone fill = null;
+            int zoneControls = 0;
             foreach (Zone zone in mZones)
             {
                 bool shown = zone.Arrange();
@@ -326,8 +336,10 @@ namespace Crownwood.DotNetMagic.Docking
                 zone.Dock = zone.mSplitter.Dock = zone.Side;
                 mHost.Controls.SetChildIndex(zone, 0);
                 mHost.Controls.SetChildIndex(zone.mSplitter, 0);
+                zoneControls += 2;
                 fill = InsideFill && shown ? zone : fill;
             }
+            // No window docks outside InnerControl: it is laid out before the zones.
             Control inner = InnerControl;
             while (inner != null && inner.Parent != mHost)
             {
@@ -335,7 +347,7 @@ namespace Crownwood.DotNetMagic.Docking
             }
             if (inner != null)
             {
-                mHost.Controls.SetChildIndex(inner, 0);
+                mHost.Controls.SetChildIndex(inner, zoneControls);
             }
             if (fill != null)
             {
