@@ -1,0 +1,40 @@
+using Sims3;
+using Sims3.CSHost;
+
+namespace WorldBuilderCS
+{
+    /// <summary>
+    /// Undo step of a height map edit (a sculpting stroke, a road grading, a height map import).
+    /// Made before the edit, which backs up the heights; submitted after it, which backs up the
+    /// edited heights. The terrain keeps both to undo and redo the edit.
+    /// </summary>
+    internal sealed class SculptingBrushCmd : Command
+    {
+        private WorldTerrain mTerrain;
+
+        /// <param name="dirtyRect"> The height map area the edit is known to touch; the whole
+        /// height map is backed up, so it is not needed. </param>
+        internal SculptingBrushCmd(WorldTerrain terrain, HeightMapUpdateRect dirtyRect, bool groupWithPreviousCommand)
+            : base(groupWithPreviousCommand)
+        {
+            mTerrain = terrain;
+            mTerrain.BackupCurrentHeightData();
+        }
+
+        public override bool Execute()
+        {
+            mTerrain.BackupUpdatedHeightData();
+            return true;
+        }
+
+        public override void Undo()
+        {
+            mTerrain.UndoHeightData();
+        }
+
+        public override void Redo()
+        {
+            mTerrain.RedoHeightData();
+        }
+    }
+}
