@@ -1,3 +1,4 @@
+using Sims3.CSHost;
 using Sims3.Math;
 
 namespace WorldBuilderCS
@@ -8,10 +9,6 @@ namespace WorldBuilderCS
     /// </summary>
     public abstract class TerrainBrushBase
     {
-        // Paint modes handed to World.ApplyLayerPaintBrush.
-        protected const uint kPaintModeBlend = 0;          // the layer covers the layers above it
-        protected const uint kPaintModeIndividual = 1;     // only the layer's own weight is set to the paint colour
-
         protected PaintTerrainTool mTool;
 
         protected TerrainBrushBase(PaintTerrainTool tool)
@@ -19,9 +16,10 @@ namespace WorldBuilderCS
             mTool = tool;
         }
 
+        // Paint modes handed to World.ApplyLayerPaintBrush: none paints the layer over the layers above it.
         protected uint CurPaintModes
         {
-            get { return mTool.IndividualPaintMode ? kPaintModeIndividual : kPaintModeBlend; }
+            get { return mTool.IndividualPaintMode ? TerrainPaintBrushParams.kPaintModeIndividual : 0; }
         }
 
         /// <summary>

@@ -35,8 +35,9 @@ namespace WorldBuilderCS
             mBrushParams.mBrushId = (uint)modifierId;
             mBrushParams.mCenter = posXZ;
             mBrushParams.mRadius = brush.size;
+            mBrushParams.mShape = (uint)brush.shape;
+            mBrushParams.mFallOff = brush.fallOff;
             mBrushParams.mStrength = brush.opacity / 100.0f;
-            mBrushParams.mFalloff = brush.fallOff / 100.0f;
             mBrushParams.mTargetHeight = mTool.CurWorld.GetTerrainHeight(posXZ.x, posXZ.y);
 
             // Backs up the height map before the first dab.
