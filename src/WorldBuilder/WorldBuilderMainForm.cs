@@ -8,8 +8,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DotNetMagic.Common;
-using DotNetMagic.Controls;
 using Sims3.Metadata;
 using Sims3.RevisionControl;
 using Sims3.SimIFace;
@@ -18,14 +16,12 @@ using Sims3.SimIFace.CustomContent;
 using Sims3.CSHost;
 using Sims3.CSHost.IO;
 
-using DotNetMagic.Docking;
 using WorldBuilderCS.Forms;
 using WorldBuilderCS.Forms.Internal;
 using WorldBuilderCS.Localization;
 using WorldBuilderCS.WorldHost;
 using WorldBuilderCS.Config;
 using SharedDotNet;
-using DotNetMagic;
 
 namespace WorldBuilderCS 
 {

@@ -10,17 +10,13 @@ using System.Collections.Generic;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Docking;
 using Crownwood.DotNetMagic.Controls;
-using Crownwood.DotNetMagic.Forms;
 
 using Sims3;
 using Sims3.CSHost;
 using Sims3.SimIFace;
 using Sims3.Metadata;
-using CharacterDataImport;
-using CharacterDataImport.PinchDataSets;
 using Sims3.DbDataLayer;
 using Sims3.LDAL;
-using Sims3.LDAL.Queries;
 using Sims3.RevisionControl;
 using Sims3.Pipeline;
 using ToolUtil.RevisionControl;

@@ -7,11 +7,11 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.IO;
 using Sims3.CSHost;
-using Sims3.CSHost.WorldWrap;
 using Crownwood.DotNetMagic;
 using System.Runtime.InteropServices;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
+using LabelEditEventArgs = Crownwood.DotNetMagic.Controls.LabelEditEventArgs;
 
 using Sims3.RevisionControl;
 using ToolUtil.RevisionControl;
