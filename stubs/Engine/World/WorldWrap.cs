@@ -23,7 +23,9 @@ namespace Sims3.CSHost
         internal List<LayerWrap> mLayers = new List<LayerWrap>();
         internal List<LotWrap> mLots = new List<LotWrap>();
         private ObjectManagerWrap mActive;
-        private ulong mNextId = 1;
+        // Layer and lot ids lie above every game object id, so the two never name the same thing.
+        private const ulong kFirstManagerId = 1UL << 48;
+        private ulong mNextId = kFirstManagerId;
         private bool mModified;
         private string mNameKey = string.Empty;
         private string mDetailsKey = string.Empty;
@@ -70,7 +72,7 @@ namespace Sims3.CSHost
             mLots.Clear();
             mPonds.Clear();
             mActive = mGlobal;
-            mNextId = 1;
+            mNextId = kFirstManagerId;
             mSea.mLevel = 0.0f;
             mNameKey = mDetailsKey = mThumbnailPath = mSavePath = string.Empty;
             mWorldName = default(WorldName);
