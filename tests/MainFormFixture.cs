@@ -13,7 +13,7 @@ namespace WorldBuilderCS.Tests
 {
     // The main form as Main starts it (config, constructor, Init, Show), shared by the tests of the
     // "MainForm" collection, which run one after another.
-    public class MainFormFixture : IDisposable
+    public partial class MainFormFixture : IDisposable
     {
         public WorldBuilderMainForm Form;
         public string Dir;

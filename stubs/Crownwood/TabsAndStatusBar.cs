@@ -30,6 +30,13 @@ namespace Crownwood.DotNetMagic.Controls
         public Color SelectTextBackColor { get; set; }
         public Color SelectTextColor { get; set; }
 
+        // The caption is drawn as written: an ampersand is not a mnemonic on these tabs.
+        public override string Text
+        {
+            get { return base.Text; }
+            set { base.Text = value == null ? null : value.Replace("&", "&&"); }
+        }
+
         public bool Selected
         {
             get { return Parent is TabControl && ((TabControl)Parent).SelectedTab == this; }
