@@ -35,7 +35,8 @@ namespace WorldBuilderCS
         }
 
         /// <summary>
-        /// Brush weight (0..1) at distance d from the centre, d in brush radii.
+        /// Brush weight (0..1) at distance d from the centre, d in brush radii: as the terrain
+        /// applies it, falling off in a straight line.
         /// </summary>
         private float GetWeight(float d)
         {
@@ -48,8 +49,7 @@ namespace WorldBuilderCS
             {
                 return 0.0f;
             }
-            float t = (d - inner) / (1.0f - inner);
-            return 1.0f - t * t * (3.0f - 2.0f * t);
+            return (1.0f - d) / (1.0f - inner);
         }
 
         protected override void OnPaint(PaintEventArgs e)

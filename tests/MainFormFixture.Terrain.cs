@@ -1,0 +1,86 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using Sims3.CSHost;
+using Sims3.Math;
+using Xunit;
+
+namespace WorldBuilderCS.Tests
+{
+    public partial class MainFormFixture
+    {
+        // The next message box is answered with result.
+        public static void AnswerMessageBox(DialogResult result)
+        {
+            Answer<Form>(dialog => dialog.GetType().Name == "MessageBoxForm", dialog => dialog.DialogResult = result);
+        }
+
+        // File > Close World, not saving the changes.
+        public void CloseTerrainWorld()
+        {
+            if (World != null && World.IsModified())
+            {
+                AnswerMessageBox(DialogResult.No);
+            }
+            Click("mCloseWorldMenuItem");
+        }
+
+        // A grey image of size by size pixels with the grey level grey(x, z) at pixel (x, z).
+        public string GreyImage(string name, int size, Func<int, int, int> grey)
+        {
+            string path = Path.Combine(Dir, name + ".png");
+            using (Bitmap bitmap = new Bitmap(size, size, PixelFormat.Format24bppRgb))
+            {
+                for (int z = 0; z < size; z++)
+                {
+                    for (int x = 0; x < size; x++)
+                    {
+                        int v = grey(x, z);
+                        bitmap.SetPixel(x, z, Color.FromArgb(v, v, v));
+                    }
+                }
+                bitmap.Save(path, ImageFormat.Png);
+            }
+            return path;
+        }
+
+        // The point of the terrain at world (x, z).
+        public Vector3 TerrainAt(float x, float z)
+        {
+            return new Vector3(x, World.GetTerrainHeight(x, z), z);
+        }
+
+        // Left-button mouse event arguments at the render panel's point of a world position.
+        public MouseEventArgs TerrainMouse(Vector3 world)
+        {
+            Vector2 screen = new Vector2();
+            Assert.True(WorldWrap.GetScreenCoordinates(ref world, ref screen));
+            return new MouseEventArgs(MouseButtons.Left, 1, (int)screen.x, (int)screen.y, 0);
+        }
+
+        // A press on the first point, a drag over the others and the release on the last.
+        public void StrokeOnRenderPanel(params Vector3[] points)
+        {
+            Control panel = Get<Control>(Form, "mRenderPanel");
+            Call(Form, "mRenderPanel_MouseDown", panel, TerrainMouse(points[0]));
+            foreach (Vector3 point in points)
+            {
+                Call(Form, "mRenderPanel_MouseMove", panel, TerrainMouse(point));
+            }
+            Call(Form, "mRenderPanel_MouseUp", panel, TerrainMouse(points[points.Length - 1]));
+        }
+
+        // A toggle button is pressed with the mouse (its state flips on the press), then clicked.
+        public void PressToggle(string button)
+        {
+            ToolStripItem item = Get<ToolStripItem>(Form, button);
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0);
+            Call(item, "OnMouseDown", e);
+            item.PerformClick();
+            Call(item, "OnMouseUp", e);
+            Application.DoEvents();
+        }
+    }
+}
