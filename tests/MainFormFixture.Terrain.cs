@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Sims3.CSHost;
 using Sims3.Math;
@@ -44,6 +45,33 @@ namespace WorldBuilderCS.Tests
                 bitmap.Save(path, ImageFormat.Png);
             }
             return path;
+        }
+
+        // Ctrl held down or let go, as Control.ModifierKeys reads it (the key state of Mono's X11 keyboard).
+        public static void HoldCtrl(bool down)
+        {
+            Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            object keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Get<byte[]>(keyboard, "key_state_table")[(int)Keys.ControlKey] = down ? (byte)0x80 : (byte)0;
+        }
+
+        // A key pressed with Ctrl held, on the main form (which previews keys) and then the render panel.
+        public void CtrlKey(Keys key)
+        {
+            HoldCtrl(true);
+            try
+            {
+                KeyEventArgs e = new KeyEventArgs(Keys.Control | key);
+                Call(Form, "mMainForm_KeyDown", Form, e);
+                if (!e.Handled)
+                {
+                    Call(Form, "mRenderPanel_KeyDown", Get<Control>(Form, "mRenderPanel"), e);
+                }
+            }
+            finally
+            {
+                HoldCtrl(false);
+            }
         }
 
         // The point of the terrain at world (x, z).

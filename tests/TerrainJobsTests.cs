@@ -180,9 +180,9 @@ namespace WorldBuilderCS.Tests
             float level = sea.GetSeaLevel();
             Assert.IsNotType<ChangeSeaLevelTool>(mApp.Form.GetCurrentTool());
 
-            mApp.Click("mUndoButton");
+            mApp.CtrlKey(Keys.Z);
             Assert.Equal(before, sea.GetSeaLevel());
-            mApp.Click("mRedoButton");
+            mApp.CtrlKey(Keys.Y);
             Assert.Equal(level, sea.GetSeaLevel());
         }
 
@@ -251,6 +251,19 @@ namespace WorldBuilderCS.Tests
             MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseUp", panel, e);
             Assert.True(mApp.World.GetPondById(0).GetWaterLevel() > level);
             Assert.IsNotType<PondTool>(mApp.Form.GetCurrentTool());
+
+            // Ctrl-click takes the pond away.
+            mApp.Click("mPondToolButton");
+            MainFormFixture.HoldCtrl(true);
+            try
+            {
+                mApp.ClickRenderPanel(floor);
+            }
+            finally
+            {
+                MainFormFixture.HoldCtrl(false);
+            }
+            Assert.Equal(0u, mApp.World.GetPondsCount());
         }
 
         // Rules the jobs rest on.
@@ -447,6 +460,33 @@ namespace WorldBuilderCS.Tests
             preset.Selected = true;
             Get<ToolStripMenuItem>(BrushForm, "mDeleteToolStripMenuItem").PerformClick();
             Assert.DoesNotContain(preset, presets.Items.Cast<ListViewItem>());
+        }
+
+        [Fact]
+        public void CtrlPageKeysSizeTheBrushAndCtrlDClearsTheMask()
+        {
+            mApp.NewWorld(mApp.HeightImage("keys", 128));
+            StartTerrainTools(2);
+            SetBrush(15, 100, 0);
+            mApp.CtrlKey(Keys.PageUp);
+            Assert.Equal(16u, BrushForm.CurBrush.size);
+            mApp.CtrlKey(Keys.PageDown);
+            mApp.CtrlKey(Keys.PageDown);
+            Assert.Equal("14", Get<TextBox>(BrushForm, "mBrushSizeTextBox").Text);
+
+            string mask = Path.Combine(mApp.Dir, "mask.png");
+            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            Assert.True(mApp.World.ExportMaskLayerMap(mask));
+            using (Bitmap image = new Bitmap(mask))
+            {
+                Assert.Equal(255, image.GetPixel(30, 90).R);
+            }
+            mApp.CtrlKey(Keys.D);
+            Assert.True(mApp.World.ExportMaskLayerMap(mask));
+            using (Bitmap image = new Bitmap(mask))
+            {
+                Assert.Equal(0, image.GetPixel(30, 90).R);
+            }
         }
     }
 }
