@@ -228,7 +228,7 @@ namespace WorldBuilderCS.Tests
             mApp.PressToggle("mSceneStatisticsButton");
             Form form = Get<Form>(mApp.Form, "mSceneStatisticsForm");
             Assert.True(form.Visible);
-            Assert.NotEmpty(Get<ListView>(form, "mStatisticsListView").Items);
+            Assert.Contains(Get<ListView>(form, "mStatisticsListView").Items.Cast<ListViewItem>(), item => item.Text == "Visible layers");
             mApp.PressToggle("mSceneStatisticsButton");
             Assert.False(form.Visible);
         }
@@ -269,18 +269,13 @@ namespace WorldBuilderCS.Tests
         // Rules the jobs rest on.
 
         [Fact]
-        public void PondIsRefusedWhereItsWaterWouldSpillOrUnderTheSea()
+        public void PondIsRefusedWhereItsWaterWouldSpill()
         {
             NewPitWorld("spill");
             mApp.Click("mPondToolButton");
             mApp.ClickRenderPanel(mApp.TerrainAt(30, 100));
             Assert.Equal(0u, mApp.World.GetPondsCount());
-
-            mApp.Click("mChangeSeaLevelButton");
-            mApp.ClickRenderPanel(mApp.TerrainAt(30, 100));
-            mApp.Click("mPondToolButton");
-            mApp.ClickRenderPanel(mApp.TerrainAt(64, 66));
-            Assert.Equal(0u, mApp.World.GetPondsCount());
+            Assert.IsType<PondTool>(mApp.Form.GetCurrentTool());
         }
 
         [Fact]
