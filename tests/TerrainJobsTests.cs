@@ -449,11 +449,17 @@ namespace WorldBuilderCS.Tests
             {
                 item.Selected = item == preset;
             }
-            MainFormFixture.Call(BrushForm, "mBrushesListView_DoubleClick", presets, EventArgs.Empty);
-            Assert.Equal(23u, BrushForm.CurBrush.size);
-            Assert.Equal("60", Get<TextBox>(BrushForm, "mBrushFalloffTextBox").Text);
-            preset.Selected = true;
-            Get<ToolStripMenuItem>(BrushForm, "mDeleteToolStripMenuItem").PerformClick();
+            try
+            {
+                MainFormFixture.Call(BrushForm, "mBrushesListView_DoubleClick", presets, EventArgs.Empty);
+                Assert.Equal(23u, BrushForm.CurBrush.size);
+                Assert.Equal("60", Get<TextBox>(BrushForm, "mBrushFalloffTextBox").Text);
+            }
+            finally
+            {
+                // The presets are the user's: the one added goes again.
+                Get<ToolStripMenuItem>(BrushForm, "mDeleteToolStripMenuItem").PerformClick();
+            }
             Assert.DoesNotContain(preset, presets.Items.Cast<ListViewItem>());
         }
 
