@@ -202,9 +202,12 @@ namespace WorldBuilderCS.Tests
 
             MainFormFixture.Answer<OpenFileDialog>(mApp.GreyImage("flat", 128, (x, z) => 100));
             mApp.Click("mImportHeightMapButton");
-            Assert.NotEqual(peak, mApp.World.GetTerrainHeight(64, 64));
+            float flat = mApp.World.GetTerrainHeight(5, 5);
+            Assert.Equal(flat, mApp.World.GetTerrainHeight(64, 64));
             mApp.Click("mUndoButton");
             Assert.Equal(peak, mApp.World.GetTerrainHeight(64, 64));
+            mApp.Click("mRedoButton");
+            Assert.Equal(flat, mApp.World.GetTerrainHeight(64, 64));
         }
 
         [Fact]
