@@ -95,13 +95,15 @@ namespace WorldBuilderCS.Tests
         // moving out to the far side; the lot dialog is handed to fill.
         public void PlaceLot(Vector3 corner, Vector3 sideEnd, Vector3 farSide, Action<NewLotInfoDialog> fill)
         {
-            Answer<NewLotInfoDialog>(fill);
+            // The dialog opens inside the last click, if at all: then the answer is withdrawn.
+            bool placing = true;
+            Answer<NewLotInfoDialog>(dialog => placing, fill);
             Click("mNewLotButton");
             ClickRenderPanel(corner);
             ClickRenderPanel(sideEnd);
             MoveOverRenderPanel(farSide);
             ClickRenderPanel(farSide);
-            Application.DoEvents();
+            placing = false;
         }
     }
 }

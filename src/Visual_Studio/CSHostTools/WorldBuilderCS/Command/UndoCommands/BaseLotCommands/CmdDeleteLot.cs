@@ -98,7 +98,7 @@ namespace Sims3.CSHost
 						if (flattenLotCmd.LotId == mLotId)
 						{
 							// Recreate the flatten.
-							flattenLotCmd.Execute();
+							flattenLotCmd.Redo();
 						}
 					}
 				}
