@@ -436,5 +436,27 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(moved, again.Position.z, 3);
             Assert.Null(mApp.World.GetLotAtLocation(70, 107));
         }
+
+        [Fact]
+        public void SnapLotOnlyWithinTheThreshold()
+        {
+            Lot lot = PlaceLot();
+            mApp.PlaceLot(mApp.Ground(60, 110), mApp.Ground(75, 110), mApp.Ground(75, 120), dialog => dialog.Close());
+            Lot other = mApp.World.GetLotAtLocation(65, 115);
+            MainFormFixture.Call(mApp.Form, "SetCurrentTool", WorldBuilderTool.eToolID.kToolSnapLot);
+            // Dropped 3 off the other lot's corner in x and z, beyond the threshold (1): it stays where dropped.
+            Vector3 start = mApp.Ground(30, 107);
+            Vector3 aim = start + other.Position - FarCorner(lot) + new Vector3(-3, 0, -3);
+            mApp.DragOnRenderPanel(start, mApp.Ground(aim.x, aim.z));
+            Vector3 gap = other.Position - FarCorner(lot);
+            Assert.InRange(new Vector2(gap.x, gap.z).Length(), 3, 6);
+
+            // With a threshold of 5 a click on the lot snaps it.
+            Form settings = MainFormFixture.Get<Form>(mApp.Form, "mSnapToLotSettingsForm");
+            MainFormFixture.Get<NumericUpDown>(settings, "mThresholdUpDown").Value = 5;
+            mApp.ClickRenderPanel(mApp.Ground(aim.x, aim.z));
+            Assert.Equal(other.Position.x, FarCorner(lot).x, 3);
+            Assert.Equal(other.Position.z, FarCorner(lot).z, 3);
+        }
     }
 }
