@@ -93,6 +93,14 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
+        public void AddLotFromTheLayersMenu()
+        {
+            mApp.LayersMenu(mLayer.Key, MainFormFixture.Text("kMenu_AddLot"));
+            mApp.DrawLot(mApp.Ground(20, 100), mApp.Ground(40, 100), mApp.Ground(40, 115), dialog => dialog.Close());
+            Assert.Equal(20u, Assert.Single(LayerLots()).SizeX);
+        }
+
+        [Fact]
         public void CloneLot()
         {
             Lot lot = PlaceLot();

@@ -91,14 +91,20 @@ namespace WorldBuilderCS.Tests
             Call(Form, "mRenderPanel_KeyDown", Get<Control>(Form, "mRenderPanel"), new KeyEventArgs(key));
         }
 
-        // Lots tab > new lot: a click at the corner, one at the end of the first side and one after
-        // moving out to the far side; the lot dialog is handed to fill.
+        // Lots tab > new lot, then DrawLot.
         public void PlaceLot(Vector3 corner, Vector3 sideEnd, Vector3 farSide, Action<NewLotInfoDialog> fill)
+        {
+            Click("mNewLotButton");
+            DrawLot(corner, sideEnd, farSide, fill);
+        }
+
+        // With the new lot tool: a click at the corner, one at the end of the first side and one after
+        // moving out to the far side; the lot dialog is handed to fill.
+        public void DrawLot(Vector3 corner, Vector3 sideEnd, Vector3 farSide, Action<NewLotInfoDialog> fill)
         {
             // The dialog opens inside the last click, if at all: then the answer is withdrawn.
             bool placing = true;
             Answer<NewLotInfoDialog>(dialog => placing, fill);
-            Click("mNewLotButton");
             ClickRenderPanel(corner);
             ClickRenderPanel(sideEnd);
             MoveOverRenderPanel(farSide);

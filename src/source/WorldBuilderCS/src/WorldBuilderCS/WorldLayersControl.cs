@@ -399,7 +399,7 @@ namespace WorldBuilderCS {
             }
 
             if ((selectedNode != null) && ((selectedNode == null) || (selectedNode.Tag == null) || (selectedNode.Tag is Layer))) {
-                return false;
+                return true;
             }
 
             ObjectManager activeObjMgr = world.GetActiveObjectManager();
