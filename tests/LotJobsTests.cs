@@ -27,11 +27,6 @@ namespace WorldBuilderCS.Tests
             mApp.CloseWorldUnsaved();
         }
 
-        private List<Lot> Lots()
-        {
-            return (List<Lot>)MainFormFixture.Call(mApp.Form, "GetAllLots");
-        }
-
         // The lots listed under the active layer in World Layers.
         private List<Lot> LayerLots()
         {
@@ -162,14 +157,7 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(inside, Height(lot, 10, 7));
 
             float conformed = Height(lot, 0, 0);
-            string shown = null;
-            MainFormFixture.Answer<Form>(dialog => dialog.GetType().Name == "MessageBoxForm", dialog =>
-            {
-                shown = dialog.Text;
-                dialog.Close();
-            });
-            Undo();
-            Assert.Equal(MainFormFixture.Text("kLotConformEdges_UndoDialogCaption"), shown);
+            Assert.Equal(MainFormFixture.Text("kLotConformEdges_UndoDialogCaption"), MainFormFixture.AnswerMessageBox(DialogResult.OK, Undo));
             Assert.Equal(conformed, Height(lot, 0, 0));
         }
 
@@ -185,8 +173,7 @@ namespace WorldBuilderCS.Tests
             PropertyGrid grid = MainFormFixture.Get<PropertyGrid>(mApp.Form, "mPropertyBrowser");
             Assert.Same(LayerLots()[0], grid.SelectedObject);
 
-            MainFormFixture.Answer<Form>(dialog => dialog.GetType().Name == "MessageBoxForm", dialog => dialog.DialogResult = DialogResult.Yes);
-            mApp.KeyDownOnRenderPanel(Keys.Delete);
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, () => mApp.KeyDownOnRenderPanel(Keys.Delete));
             Assert.Empty(LayerLots());
             Assert.Null(mApp.World.GetLotAtLocation(30, 107));
             Assert.Null(grid.SelectedObject);
@@ -375,8 +362,7 @@ namespace WorldBuilderCS.Tests
         {
             mApp.Click("mSelectButton");
             mApp.ClickRenderPanel(at);
-            MainFormFixture.Answer<Form>(dialog => dialog.GetType().Name == "MessageBoxForm", dialog => dialog.DialogResult = DialogResult.Yes);
-            mApp.KeyDownOnRenderPanel(Keys.Delete);
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, () => mApp.KeyDownOnRenderPanel(Keys.Delete));
         }
 
         private void SelectAndMove(Vector3 from, Vector3 to)

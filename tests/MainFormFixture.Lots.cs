@@ -48,14 +48,25 @@ namespace WorldBuilderCS.Tests
             return layer;
         }
 
+        // Runs the action, answering a message box it shows with result; the box's caption is returned.
+        public static string AnswerMessageBox(DialogResult result, Action action)
+        {
+            bool running = true;
+            string caption = null;
+            Answer<Form>(dialog => running && dialog.GetType().Name == "MessageBoxForm", dialog =>
+            {
+                caption = dialog.Text;
+                dialog.DialogResult = result;
+            });
+            action();
+            running = false;
+            return caption;
+        }
+
         // File > Close, not saving the changes.
         public void CloseWorldUnsaved()
         {
-            if (World != null && World.IsModified())
-            {
-                Answer<Form>(dialog => dialog.GetType().Name == "MessageBoxForm", dialog => dialog.DialogResult = DialogResult.No);
-            }
-            Click("mCloseWorldMenuItem");
+            AnswerMessageBox(DialogResult.No, () => Click("mCloseWorldMenuItem"));
         }
 
         // The point of the terrain at (x, z).
