@@ -247,6 +247,14 @@ namespace Crownwood.DotNetMagic.Controls
             return (Node)last;
         }
 
+        // Collapses every node (the TreeView keeps its selected node's parents open, so that selection is dropped
+        // first; the selected nodes stay selected).
+        public new void CollapseAll()
+        {
+            SetNativeSelection(null);
+            base.CollapseAll();
+        }
+
         public void DeselectAll()
         {
             foreach (Node node in mSelected.ToArray())

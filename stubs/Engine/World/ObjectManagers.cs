@@ -1,5 +1,5 @@
 // Stand-in for the engine's object managers (Sims3.CSHost.ObjectManagerWrap, LayerWrap, LotWrap): named
-// sets of the world's game objects with their tuning data and tree clusters; a layer also holds lots, and a
+// sets of the world's game objects with their tuning data and tree clusters; a layer also holds lots and layers, and a
 // lot is a rectangle of the terrain with its type, sub-type, localized keys and the objects on it.
 // A wrapper stays valid for the manager's life: Dispose releases nothing.
 using System;
@@ -80,7 +80,7 @@ namespace Sims3.CSHost
         {
         }
 
-        public bool IsModified()
+        public virtual bool IsModified()
         {
             return mModified;
         }
@@ -334,6 +334,11 @@ namespace Sims3.CSHost
     public class LayerWrap : ObjectManagerWrap
     {
         internal List<LotWrap> mLots = new List<LotWrap>();
+        // Layers this one holds (its references after its lots), and the layer holding this one.
+        internal List<LayerWrap> mSubLayers = new List<LayerWrap>();
+        internal LayerWrap mParent;
+        // The resource name of the layer holding this one, as a loaded world file gives it.
+        internal string mParentName = string.Empty;
 
         internal LayerWrap(WorldWrap world, ulong id)
             : base(world, id)
@@ -352,30 +357,74 @@ namespace Sims3.CSHost
 
         public override uint ReferencesCount
         {
-            get { return (uint)mLots.Count; }
+            get { return (uint)(mLots.Count + mSubLayers.Count); }
         }
 
-        // A layer holds lots; adding one puts it in the world on this layer.
+        public override ObjectManagerWrap GetParent()
+        {
+            return mParent;
+        }
+
+        // A layer's changes include those of the layers it holds.
+        public override bool IsModified()
+        {
+            return base.IsModified() || mSubLayers.Exists(delegate(LayerWrap l) { return l.IsModified(); });
+        }
+
+        // A layer holds lots and layers; adding a lot puts it in the world on this layer, adding a layer
+        // (not one that holds this one) moves it here.
         public override bool AddReference(ObjectManagerWrap objMgr)
         {
             LotWrap lot = objMgr as LotWrap;
-            if (lot == null || this == mWorld.mGlobal)
+            LayerWrap layer = objMgr as LayerWrap;
+            if (this == mWorld.mGlobal || (lot == null && (layer == null || layer == mWorld.mGlobal || layer.Holds(this))))
             {
                 return false;
             }
-            mWorld.PutLot(lot, this);
+            if (lot != null)
+            {
+                mWorld.PutLot(lot, this);
+            }
+            else
+            {
+                mWorld.DetachLayer(layer);
+                layer.mParent = this;
+                mSubLayers.Add(layer);
+            }
             SetModified();
             return true;
         }
 
+        // This layer is the layer or holds it.
+        internal bool Holds(LayerWrap layer)
+        {
+            return layer == this || mSubLayers.Exists(delegate(LayerWrap l) { return l.Holds(layer); });
+        }
+
         public override ObjectManagerWrap GetReference(ulong id)
         {
-            return mLots.Find(delegate(LotWrap lot) { return lot.Id == id; });
+            return (ObjectManagerWrap)mLots.Find(delegate(LotWrap lot) { return lot.Id == id; }) ?? mSubLayers.Find(delegate(LayerWrap l) { return l.Id == id; });
         }
 
         public override ObjectManagerWrap GetReferenceAtIndex(uint index)
         {
-            return index < mLots.Count ? mLots[(int)index] : null;
+            if (index < mLots.Count)
+            {
+                return mLots[(int)index];
+            }
+            return index < ReferencesCount ? mSubLayers[(int)index - mLots.Count] : null;
+        }
+
+        internal override void Write(BinaryWriter w)
+        {
+            base.Write(w);
+            w.Write(mWorld.SavedName(mParent));
+        }
+
+        internal override void Read(BinaryReader r)
+        {
+            base.Read(r);
+            mParentName = r.ReadString();
         }
     }
 

@@ -6,13 +6,15 @@
 //   type 0x57425452 "terrain": the heights, LOD parameters, painting layers with their opacity, the mask,
 //     the routable map, road texture sets, road objects with their joins, and bridges;
 //   type 0x57424C59 "layer:<name>" for each layer and type 0x57424C54 "lot:<name>" for each lot (the
-//     instance is the 64-bit name hash): its id, name and objects; a lot also its layer's resource name,
-//     placement, size, type, sub-types, values, localized keys and master lot.
+//     instance is the 64-bit name hash): its id, name and objects, then the resource name of the layer
+//     holding it ("" for none); a lot also its placement, size, type, sub-types, values, localized keys
+//     and master lot.
 // An unnamed layer or lot is saved under "<Layer|Lot>_<id>"; names are made unique. The package tool's
 // merge copies these layer and lot resources between worlds.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Sims3.Math;
 using Sims3.SimIFace;
@@ -279,6 +281,14 @@ namespace Sims3.CSHost
                 PutLot(lot.Key, layer);
             }
             mActive = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == activeName; }) ?? (ObjectManagerWrap)mGlobal;
+            foreach (LayerWrap layer in mLayers.ToArray())
+            {
+                LayerWrap parent = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == layer.mParentName; });
+                if (parent != null)
+                {
+                    parent.AddReference(layer);
+                }
+            }
             mSavePath = path;
             ClearModified();
             Report(warnings.Count > 0 ? 2 : 0, string.Join(Environment.NewLine, warnings.ToArray()));
@@ -421,7 +431,8 @@ namespace Sims3.CSHost
             return ReadHeaderString(worldFile, 2);
         }
 
-        // The world's thumbnail is a readable image.
+        // The world's thumbnail is a 256 x 256 image of 24 or 32-bit colour (as the editor's Add Description
+        // asks for).
         public static bool IsThumbnailValid(string worldFile)
         {
             string thumbnail = GetThumbnailFilePath(worldFile);
@@ -429,7 +440,9 @@ namespace Sims3.CSHost
             {
                 using (Image image = Image.FromFile(thumbnail))
                 {
-                    return image.Width > 0;
+                    PixelFormat format = image.PixelFormat;
+                    return image.Width == 256 && image.Height == 256 &&
+                        (format == PixelFormat.Format24bppRgb || format == PixelFormat.Format32bppRgb || format == PixelFormat.Format32bppArgb);
                 }
             }
             catch (Exception)

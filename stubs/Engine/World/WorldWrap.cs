@@ -106,6 +106,10 @@ namespace Sims3.CSHost
         internal List<ObjectManagerWrap> Managers()
         {
             List<ObjectManagerWrap> managers = new List<ObjectManagerWrap>(mLayers);
+            for (int i = 0; i < managers.Count; i++)
+            {
+                managers.AddRange(((LayerWrap)managers[i]).mSubLayers.ToArray());
+            }
             managers.AddRange(mLots.ToArray());
             return managers;
         }
@@ -328,12 +332,24 @@ namespace Sims3.CSHost
             LotWrap lot = objMgr as LotWrap;
             if (layer != null && layer != mGlobal && !mLayers.Contains(layer))
             {
+                DetachLayer(layer);
                 mLayers.Add(layer);
             }
             else if (lot != null && lot.mParent == null)
             {
                 PutLot(lot, mActive as LayerWrap != mGlobal ? mActive as LayerWrap : null);
             }
+        }
+
+        // Takes the layer out of the layer that holds it.
+        internal void DetachLayer(LayerWrap layer)
+        {
+            if (layer.mParent != null)
+            {
+                layer.mParent.mSubLayers.Remove(layer);
+                layer.mParent = null;
+            }
+            mLayers.Remove(layer);
         }
 
         // Puts the lot in the world, on the layer.
@@ -354,7 +370,7 @@ namespace Sims3.CSHost
             }
         }
 
-        // A layer leaves with its lots.
+        // A layer leaves with its lots and layers.
         public void RemoveObjectManager(ObjectManagerWrap objMgr)
         {
             LayerWrap layer = objMgr as LayerWrap;
@@ -368,11 +384,16 @@ namespace Sims3.CSHost
                 lot.mParent = null;
                 mLots.Remove(lot);
             }
-            else if (layer != null && mLayers.Remove(layer))
+            else if (layer != null && Managers().Contains(layer))
             {
+                DetachLayer(layer);
                 foreach (LotWrap layerLot in layer.mLots.ToArray())
                 {
                     RemoveObjectManager(layerLot);
+                }
+                foreach (LayerWrap subLayer in layer.mSubLayers.ToArray())
+                {
+                    RemoveObjectManager(subLayer);
                 }
                 if (mActive == layer)
                 {

@@ -398,8 +398,9 @@ namespace WorldBuilderCS {
                 }
             }
 
-            if ((selectedNode != null) && ((selectedNode == null) || (selectedNode.Tag == null) || (selectedNode.Tag is Layer))) {
-                return false;
+            if ((selectedNode != null) && (selectedNode.Tag is Layer)) {
+                mContextMenuNode = selectedNode;  // AddLot puts the lot on the layer whose Add Lot started the tool
+                return true;
             }
 
             ObjectManager activeObjMgr = world.GetActiveObjectManager();

@@ -1,0 +1,456 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using Crownwood.DotNetMagic.Controls;
+using Crownwood.DotNetMagic.Docking;
+using Crownwood.DotNetMagic.Menus;
+using Sims3.CSHost;
+using WorldBuilderCS.Forms;
+using WorldBuilderCS.WorldHost;
+using Xunit;
+
+namespace WorldBuilderCS.Tests
+{
+    // The World Layers panel (its right-click menus, label edits, keys, drag and drop, filter), the render
+    // panel's Space menu and the docking windows' right-click menu.
+    [Collection("MainForm")]
+    public class LayerJobsTests : System.IDisposable
+    {
+        private MainFormFixture mApp;
+
+        public LayerJobsTests(MainFormFixture app)
+        {
+            mApp = app;
+        }
+
+        public void Dispose()
+        {
+            mApp.CloseWorld();
+        }
+
+        private Node NewWorldWithActiveLayer()
+        {
+            mApp.NewFlatWorld();
+            Node layer = mApp.AddLayer();
+            mApp.ContextMenu(layer, "Make Active");
+            return layer;
+        }
+
+        private static Node References(Node objMgrNode)
+        {
+            return objMgrNode.Nodes[0];
+        }
+
+        private static Node Objects(Node objMgrNode)
+        {
+            return objMgrNode.Nodes[1];
+        }
+
+        private static ulong Id(Node objMgrNode)
+        {
+            return ((ObjectManager)objMgrNode.Tag).Id;
+        }
+
+        private Sims3.Math.Vector3 Ground(float x, float z)
+        {
+            return new Sims3.Math.Vector3(x, mApp.World.GetTerrainHeight(x, z), z);
+        }
+
+        // Add Lot on the layer, then a 16 x 12 lot placed from (x, z).
+        private Node AddLot(Node layer, float x, float z)
+        {
+            mApp.ContextMenu(layer, "Add Lot");
+            mApp.PlaceLot(Ground(x, z), Ground(x + 16, z), Ground(x + 16, z + 12));
+            return References(layer).Nodes[References(layer).Nodes.Count - 1];
+        }
+
+        private Node NodeOf(RCSGameObject gameObject)
+        {
+            return mApp.NodeOf(gameObject.ObjectId);
+        }
+
+        [Fact]
+        public void AddLayerPutsANewLayerInTheWorldAndTheTree()
+        {
+            mApp.NewFlatWorld();
+            uint layers = mApp.World.NumberObjectManagers;
+
+            Node node = mApp.AddLayer();
+
+            Assert.IsType<Layer>(node.Tag);
+            Assert.Equal(layers + 1, mApp.World.NumberObjectManagers);
+            Assert.Same(mApp.WorldNode, node.Parent);
+            Assert.StartsWith("Layer_", node.Text);
+            Assert.NotNull(node.Image);
+            Assert.NotNull(mApp.World.GetObjectManagerGivenId(Id(node)));
+        }
+
+        [Fact]
+        public void AddLayerOnALayerPutsItInsideThatLayerAndTheFileKeepsIt()
+        {
+            mApp.NewFlatWorld();
+            Node parent = mApp.AddLayer();
+
+            mApp.ContextMenu(parent, "Add Layer");
+
+            Node child = mApp.Tree.SelectedNode;
+            Assert.Same(References(parent), child.Parent);
+            Assert.Equal(Id(parent), ((Layer)child.Tag).GetParent().Id);
+            ulong parentId = Id(parent), childId = Id(child);
+            mApp.ReopenWorld(Path.Combine(mApp.Dir, "Nested.world"));
+            Assert.Same(References(mApp.NodeOf(parentId)), mApp.NodeOf(childId).Parent);
+        }
+
+        [Fact]
+        public void MakeActiveSetsTheWorldsActiveLayer()
+        {
+            mApp.NewFlatWorld();
+            Node first = mApp.AddLayer();
+            Node second = mApp.AddLayer();
+
+            mApp.ContextMenu(second, "Make Active");
+
+            Assert.Equal(Id(second), mApp.World.GetActiveObjectManager().Id);
+            Assert.Equal(Id(second).ToString(), mApp.Form.WorldSettings["ActiveLayer"]);
+            Assert.True(second.NodeFont.Bold);
+            Assert.False(first.NodeFont != null && first.NodeFont.Bold);
+        }
+
+        [Fact]
+        public void AddLotPlacesTheLotOnThatLayer()
+        {
+            Node active = NewWorldWithActiveLayer();
+            Node other = mApp.AddLayer();
+
+            Node lotNode = AddLot(other, 40, 40);
+
+            Lot lot = Assert.IsType<Lot>(lotNode.Tag);
+            Assert.Equal(0, References(active).Nodes.Count);
+            Assert.Equal(Id(other), lot.GetParent().Id);
+            mApp.Form.CallUndo();
+            Assert.Equal(0, References(other).Nodes.Count);
+            Assert.Null(mApp.World.GetObjectManagerGivenId(lot.Id));
+            mApp.Form.CallRedo();
+            Assert.Equal(1, References(active).Nodes.Count + References(other).Nodes.Count);
+        }
+
+        [Fact]
+        public void DeleteAllObjectsEmptiesTheLayer()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            mApp.AddEffect("fxA");
+            mApp.AddEffect("fxB");
+            Assert.Equal(2, Objects(layer).Nodes.Count);
+
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, null);
+            mApp.ContextMenu(layer, "Delete All Objects");
+
+            Assert.Equal(0, Objects(layer).Nodes.Count);
+            Assert.Equal(0u, ((Layer)layer.Tag).ObjectCount);
+            mApp.Form.CallUndo();
+            Assert.Equal(2, Objects(layer).Nodes.Count);
+            Assert.Equal(2u, ((Layer)layer.Tag).ObjectCount);
+            mApp.Form.CallRedo();
+            Assert.Equal(0u, ((Layer)layer.Tag).ObjectCount);
+        }
+
+        [Fact]
+        public void DeleteAllObjectManagersTakesTheLayersLotsAndLayers()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Lot lot = (Lot)AddLot(layer, 40, 40).Tag;
+            mApp.ContextMenu(layer, "Add Layer");
+            Node child = mApp.Tree.SelectedNode;
+            Assert.Equal(2, References(layer).Nodes.Count);
+
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, null);
+            mApp.ContextMenu(layer, "Delete All Layers");
+
+            Assert.Equal(0, References(layer).Nodes.Count);
+            Assert.Equal(0u, ((Layer)layer.Tag).ReferencesCount);
+            Assert.Null(mApp.World.GetObjectManagerGivenId(lot.Id));
+            Assert.Null(mApp.World.GetObjectManagerGivenId(Id(child)));
+        }
+
+        [Fact]
+        public void DeleteTakesTheLayerOutOfTheWorld()
+        {
+            mApp.NewFlatWorld();
+            Node layer = mApp.AddLayer();
+            ulong id = Id(layer);
+
+            string asked = null;
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, text => asked = text);
+            mApp.ContextMenu(layer, "Delete");
+
+            Assert.Equal("Do you want to delete the layer?", asked);
+            Assert.Null(mApp.NodeOf(id));
+            Assert.Null(mApp.World.GetObjectManagerGivenId(id));
+            Assert.Equal(0u, mApp.World.NumberObjectManagers);
+        }
+
+        [Fact]
+        public void LabelEditRenamesTheLayer()
+        {
+            mApp.NewFlatWorld();
+            Node layer = mApp.AddLayer();
+
+            mApp.EditLabel(layer, "Hills");
+
+            Assert.Equal("Hills", layer.Text);
+            Assert.Equal("Hills", ((Layer)layer.Tag).GetName());
+        }
+
+        [Fact]
+        public void FindInRenderPanelTurnsTheCameraToTheLot()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Node lotNode = AddLot(layer, 20, 20);
+            Lot lot = (Lot)lotNode.Tag;
+
+            mApp.ContextMenu(lotNode, "Find in Render Panel");
+
+            Sims3.Math.Vector3 center = new Sims3.Math.Vector3();
+            lot.GetCenterPos(ref center);
+            Assert.Equal(center.x, Camera.Main.Target.x, 2);
+            Assert.Equal(center.z, Camera.Main.Target.z, 2);
+        }
+
+        [Fact]
+        public void DeleteLotTakesTheLotOutOfTheWorldUndoably()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Node lotNode = AddLot(layer, 40, 40);
+            ulong id = Id(lotNode);
+
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, null);
+            mApp.ContextMenu(lotNode, "Delete");
+
+            Assert.Equal(0, References(layer).Nodes.Count);
+            Assert.Null(mApp.World.GetObjectManagerGivenId(id));
+            mApp.Form.CallUndo();
+            Assert.Equal(1, References(layer).Nodes.Count);
+            Lot lot = (Lot)References(layer).Nodes[0].Tag;
+            Assert.Equal(16u, lot.SizeX);
+            mApp.Form.CallRedo();
+            Assert.Equal(0, References(layer).Nodes.Count);
+            Assert.Null(mApp.World.GetObjectManagerGivenId(lot.Id));
+        }
+
+        [Fact]
+        public void FindInRenderPanelTurnsTheCameraToTheObject()
+        {
+            NewWorldWithActiveLayer();
+            RCSGameObject fx = mApp.AddEffect("fxA");
+
+            mApp.ContextMenu(NodeOf(fx), "Find in Render Panel");
+
+            Sims3.Math.BoundingBox box;
+            Assert.True(fx.GetBoundingBox(out box));
+            Sims3.Math.Vector3 target = Camera.Main.Target - fx.Position;
+            Assert.InRange(target.x, box.min.x, box.max.x);
+            Assert.InRange(target.y, box.min.y, box.max.y);
+            Assert.InRange(target.z, box.min.z, box.max.z);
+        }
+
+        [Fact]
+        public void DeleteObjectTakesItOutOfTheLayerUndoably()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            RCSGameObject fx = mApp.AddEffect("fxA");
+
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, null);
+            mApp.ContextMenu(NodeOf(fx), "Delete");
+
+            Assert.Null(NodeOf(fx));
+            Assert.Equal(0u, ((Layer)layer.Tag).ObjectCount);
+            mApp.Form.CallUndo();
+            Assert.Same(Objects(layer), NodeOf(fx).Parent);
+            Assert.Equal(1u, ((Layer)layer.Tag).ObjectCount);
+            mApp.Form.CallRedo();
+            Assert.Null(NodeOf(fx));
+        }
+
+        [Fact]
+        public void MoveObjectToAnotherLayerMovesItToTheChosenLayer()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Node other = mApp.AddLayer();
+            mApp.EditLabel(other, "Hills");
+            RCSGameObject fx = mApp.AddEffect("fxA");
+
+            MainFormFixture.Answer<LayerSelectionDialog>(dialog =>
+            {
+                MainFormFixture.Get<ComboBox>(dialog, "comboBox1").SelectedItem = "Hills";
+                MainFormFixture.Get<Button>(dialog, "button1").PerformClick();
+            });
+            mApp.ContextMenu(NodeOf(fx), "Move Object to Another Layer");
+
+            Assert.Same(Objects(other), NodeOf(fx).Parent);
+            Assert.Equal(0u, ((Layer)layer.Tag).ObjectCount);
+            Assert.Equal(fx.ObjectId, ((Layer)other.Tag).GetObjectAtIndex(0).ObjectId);
+        }
+
+        [Fact]
+        public void ExpandAllAndCollapseAllFromTheEmptySpace()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            mApp.AddEffect("fxA");
+
+            mApp.ContextMenuSpace("Expand All");
+            Assert.True(Objects(layer).IsExpanded && mApp.WorldNode.IsExpanded);
+            mApp.ContextMenuSpace("Collapse All");
+            Assert.False(Objects(layer).IsExpanded || mApp.WorldNode.IsExpanded);
+        }
+
+        [Fact]
+        public void EscapeClearsTheSelection()
+        {
+            NewWorldWithActiveLayer();
+            RCSGameObject fx = mApp.AddEffect("fxA");
+            mApp.Tree.SelectedNode = NodeOf(fx);
+            Assert.Same(fx, MainFormFixture.Get<RCSGameObject>(mApp.Form, "mSelectedObject"));
+
+            mApp.Key(Keys.Escape);
+
+            Assert.Null(MainFormFixture.Get<RCSGameObject>(mApp.Form, "mSelectedObject"));
+        }
+
+        [Fact]
+        public void DraggingALotObjectOrLayerOntoALayerMovesItThere()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Node other = mApp.AddLayer();
+            Node lotNode = AddLot(layer, 40, 40);
+            RCSGameObject fx = mApp.AddEffect("fxA");
+            Node third = mApp.AddLayer();
+
+            Assert.Equal(DragDropEffects.Move, mApp.Drag(lotNode, other));
+            Assert.Equal(DragDropEffects.Move, mApp.Drag(NodeOf(fx), other));
+            Assert.Equal(DragDropEffects.Move, mApp.Drag(third, References(other)));
+
+            Assert.Same(References(other), mApp.NodeOf(Id(lotNode)).Parent);
+            Assert.Equal(Id(other), ((Lot)lotNode.Tag).GetParent().Id);
+            Assert.Same(Objects(other), NodeOf(fx).Parent);
+            Assert.Equal(1u, ((Layer)other.Tag).ObjectCount);
+            Assert.Same(References(other), mApp.NodeOf(Id(third)).Parent);
+            Assert.Equal(Id(other), ((Layer)third.Tag).GetParent().Id);
+        }
+
+        [Fact]
+        public void TheFilterShowsTheMatchingNodesOnly()
+        {
+            mApp.NewFlatWorld();
+            Node hills = mApp.AddLayer();
+            mApp.EditLabel(hills, "Hills");
+            mApp.AddLayer();
+            TextBox filter = MainFormFixture.Get<TextBox>(MainFormFixture.Get<Control>(mApp.Layers, "mSearchableTreeControl"), "mFilterBox");
+
+            filter.Text = "hill";
+            Assert.Equal(new[] { "Hills" }, Texts(mApp.WorldNode));
+            filter.Text = string.Empty;
+            Assert.Equal(3, mApp.WorldNode.Nodes.Count);
+        }
+
+        private static string[] Texts(Node node)
+        {
+            string[] texts = new string[node.Nodes.Count];
+            for (int i = 0; i < texts.Length; i++)
+            {
+                texts[i] = node.Nodes[i].Text;
+            }
+            return texts;
+        }
+
+        [Fact]
+        public void AddDescriptionSetsTheWorldsNameDescriptionAndThumbnail()
+        {
+            mApp.NewFlatWorld();
+            string thumbnail = Image(256, PixelFormat.Format24bppRgb);
+
+            MainFormFixture.Answer<WorldDescriptionForm>(form =>
+            {
+                MainFormFixture.Get<TextBox>(form, "mNameKeyTextBox").Text = "Hillside_Name";
+                MainFormFixture.Get<TextBox>(form, "mDescriptionKeyTextBox").Text = "Hillside_Description";
+                MainFormFixture.Get<TextBox>(form, "mImageTextBox").Text = thumbnail;
+                MainFormFixture.Get<Button>(form, "mOkButton").PerformClick();
+            });
+            mApp.ContextMenu(mApp.WorldNode, "Add Description");
+
+            Assert.Equal("Hillside_Name", mApp.World.GetLocalizedNameKey());
+            Assert.Equal("Hillside_Description", mApp.World.GetLocalizedDetailsKey());
+            Assert.Equal(thumbnail, mApp.World.GetThumbnailFilePath());
+            string file = Path.Combine(mApp.Dir, "Described.world");
+            mApp.SaveWorldAs(file);
+            Assert.Equal("Hillside_Name", World.GetLocalizedNameKey(file));
+            Assert.True(World.IsThumbnailValid(file));
+        }
+
+        private string Image(int size, PixelFormat format)
+        {
+            string path = Path.Combine(mApp.Dir, "thumb" + size + format + ".png");
+            using (Bitmap bitmap = new Bitmap(size, size, format))
+            {
+                bitmap.Save(path, ImageFormat.Png);
+            }
+            return path;
+        }
+
+        [Fact]
+        public void SpaceOverTheRenderPanelFindsTheSelectionInTheLayersPanel()
+        {
+            NewWorldWithActiveLayer();
+            RCSGameObject fx = mApp.AddEffect("fxA");
+            mApp.Tree.SelectedNode = NodeOf(fx);
+            mApp.Tree.DeselectAll();
+            Control panel = MainFormFixture.Get<Control>(mApp.Form, "mRenderPanel");
+            Cursor.Position = panel.PointToScreen(new Point(panel.Width / 2, panel.Height / 2));
+
+            MainFormFixture.AnswerPopupMenu(panel, "Find in World Layers");
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", panel, new KeyEventArgs(Keys.Space));
+
+            Assert.Same(NodeOf(fx), mApp.Tree.SelectedNode);
+        }
+
+        [Fact]
+        public void SpaceOverTheRenderPanelLocksAndUnlocksTheSelectedRoads()
+        {
+            mApp.NewFlatWorld();
+            RoadIntersection road = mApp.World.GetTerrain().CreateRoadIntersection(new Sims3.Math.Vector2(60, 60), 0.0f, false, false);
+            mApp.Form.SelectRoadObject(road);
+            Control panel = MainFormFixture.Get<Control>(mApp.Form, "mRenderPanel");
+            Cursor.Position = panel.PointToScreen(new Point(panel.Width / 2, panel.Height / 2));
+
+            MainFormFixture.AnswerPopupMenu(panel, "Lock Road Object");
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", panel, new KeyEventArgs(Keys.Space));
+            road.Rotation = 1.0f;
+            Assert.Equal(0.0f, road.Rotation);
+
+            MainFormFixture.AnswerPopupMenu(panel, "Unlock Road Object");
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", panel, new KeyEventArgs(Keys.Space));
+            road.Rotation = 1.0f;
+            Assert.Equal(1.0f, road.Rotation);
+        }
+
+        [Fact]
+        public void TheDockedWindowsRightClickMenuIsSuppressed()
+        {
+            bool cancelled = false;
+            DockingManager dockMgr = MainFormFixture.Get<DockingManager>(mApp.Form, "mDockMgr");
+            DockingManager.ContextMenuHandler seen = delegate(PopupMenu pm, CancelEventArgs e)
+            {
+                cancelled = e.Cancel;
+                e.Cancel = true;
+            };
+            dockMgr.ContextMenu += seen;
+            Control caption = MainFormFixture.Get<Control>(mApp.Layers.Parent, "mCaption");
+
+            MainFormFixture.Call(caption, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+
+            dockMgr.ContextMenu -= seen;
+            Assert.True(cancelled);
+        }
+    }
+}
