@@ -452,5 +452,154 @@ namespace WorldBuilderCS.Tests
             dockMgr.ContextMenu -= seen;
             Assert.True(cancelled);
         }
+        [Fact]
+        public void OpenMakesTheLayerNamedInTheSettingsFileActive()
+        {
+            mApp.NewFlatWorld();
+            Node first = mApp.AddLayer();
+            ulong second = Id(mApp.AddLayer());
+            mApp.ContextMenu(first, "Make Active");
+            string file = Path.Combine(mApp.Dir, "Active.world");
+            mApp.SaveWorldAs(file);
+            mApp.CloseWorld();
+
+            string settings = Path.ChangeExtension(file, ".wbsettings");
+            string text = File.ReadAllText(settings);
+            Assert.Contains("\"" + Id(first) + "\"", text);
+            File.WriteAllText(settings, text.Replace("\"" + Id(first) + "\"", "\"" + second + "\""));
+            MainFormFixture.Answer<OpenFileDialog>(file);
+            mApp.Click("mOpenWorldMenuItem");
+
+            Assert.Equal(second, mApp.World.GetActiveObjectManager().Id);
+            Assert.True(mApp.NodeOf(second).NodeFont.Bold);
+        }
+
+        [Fact]
+        public void TheActiveLayerOfOneWorldIsNotTakenIntoTheNext()
+        {
+            NewWorldWithActiveLayer();
+            mApp.NewFlatWorld();
+            ulong id = Id(mApp.AddLayer());
+
+            mApp.ReopenWorld(Path.Combine(mApp.Dir, "Next.world"));
+
+            Assert.NotEqual(id, mApp.World.GetActiveObjectManager().Id);
+            Assert.False(mApp.NodeOf(id).NodeFont != null && mApp.NodeOf(id).NodeFont.Bold);
+        }
+
+        [Fact]
+        public void DeletingTheActiveLayerAsksFirstAndLeavesNoLayerActive()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            ulong id = Id(layer);
+
+            MainFormFixture.AnswerMessageBox(DialogResult.No, null);
+            mApp.ContextMenu(layer, "Delete");
+            Assert.NotNull(mApp.World.GetObjectManagerGivenId(id));
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, null);
+            mApp.ContextMenu(layer, "Delete");
+
+            Assert.NotEqual(id, mApp.World.GetActiveObjectManager().Id);
+            mApp.ReopenWorld(Path.Combine(mApp.Dir, "Deleted.world"));
+            Assert.Equal(0u, mApp.World.NumberObjectManagers);
+            Assert.NotEqual(id, mApp.World.GetActiveObjectManager().Id);
+        }
+
+        [Fact]
+        public void ALayerNameWithAMarkOrNoTextIsRefusedAndTheFileKeepsTheName()
+        {
+            mApp.NewFlatWorld();
+            Node layer = mApp.AddLayer();
+            ulong id = Id(layer);
+            mApp.EditLabel(layer, "Hills");
+
+            foreach (string name in new[] { "Hill.s", "Hill@s", "Hill,s", "Hill!s", "" })
+            {
+                mApp.EditLabel(layer, name);
+                Assert.Equal("Hills", layer.Text);
+                Assert.Equal("Hills", ((Layer)layer.Tag).GetName());
+            }
+            mApp.ReopenWorld(Path.Combine(mApp.Dir, "Named.world"));
+            Assert.Equal("Hills", mApp.NodeOf(id).Text);
+        }
+
+        [Fact]
+        public void DraggingWhereTheTreeForbidsMovesNothing()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Node lotNode = AddLot(layer, 40, 40);
+            RCSGameObject fx = mApp.AddEffect("fxA");
+            mApp.ContextMenu(layer, "Add Layer");
+            Node child = mApp.Tree.SelectedNode;
+            Node global = mApp.Tree.GetNodeFromKey("GlobalObjMgrNodeKey");
+
+            Assert.Equal(DragDropEffects.None, mApp.Drag(lotNode, mApp.WorldNode));
+            Assert.Equal(DragDropEffects.None, mApp.Drag(lotNode, layer));
+            Assert.Equal(DragDropEffects.None, mApp.Drag(NodeOf(fx), lotNode));
+            Assert.Equal(DragDropEffects.None, mApp.Drag(NodeOf(fx), global));
+            Assert.Equal(DragDropEffects.None, mApp.Drag(child, Objects(layer)));
+            mApp.Drag(layer, References(child));
+
+            Assert.Same(References(layer), lotNode.Parent);
+            Assert.Same(Objects(layer), NodeOf(fx).Parent);
+            Assert.Same(References(layer), child.Parent);
+            Assert.Same(mApp.WorldNode, layer.Parent);
+            Assert.Null(((Layer)layer.Tag).GetParent());
+        }
+
+        [Fact]
+        public void TheUserEditionsMenusHaveNoOpenForEdit()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            Node lotNode = AddLot(layer, 40, 40);
+            foreach (Node node in new[] { mApp.WorldNode, mApp.Tree.GetNodeFromKey("GlobalObjMgrNodeKey"), layer, lotNode })
+            {
+                MainFormFixture.Call(mApp.Layers, "OnShowContextMenuNode", mApp.Tree, new CancelNodeEventArgs(node));
+                foreach (MenuItem item in mApp.Tree.ContextMenuNode.MenuItems)
+                {
+                    Assert.NotEqual("Open for Edit", item.Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheThumbnailRuleOfAddDescriptionIsTheOneTheWorldFileIsCheckedBy()
+        {
+            mApp.NewFlatWorld();
+            string[] images = { Image(256, PixelFormat.Format24bppRgb), Image(256, PixelFormat.Format32bppArgb),
+                                Image(128, PixelFormat.Format24bppRgb), Image(256, PixelFormat.Format8bppIndexed), mApp.Dir };
+            bool[] valid = { true, true, false, false, false };
+
+            for (int i = 0; i < images.Length; i++)
+            {
+                mApp.World.SetThumbnailFilePath(images[i]);
+                string file = Path.Combine(mApp.Dir, "Thumbnail" + i + ".world");
+                mApp.SaveWorldAs(file);
+                Assert.Equal(valid[i], WorldDescriptionForm.GetThumbnailError(images[i]) == null);
+                Assert.Equal(valid[i], World.IsThumbnailValid(file));
+            }
+        }
+
+        [Fact]
+        public void AddDescriptionRefusesAThumbnailOfTheWrongSize()
+        {
+            mApp.NewFlatWorld();
+            string shown = null;
+
+            MainFormFixture.Answer<WorldDescriptionForm>(form =>
+            {
+                MainFormFixture.Get<TextBox>(form, "mNameKeyTextBox").Text = "Hillside_Name";
+                MainFormFixture.Get<TextBox>(form, "mImageTextBox").Text = Image(128, PixelFormat.Format24bppRgb);
+                MainFormFixture.AnswerMessageBox(DialogResult.OK, text => shown = text);
+                MainFormFixture.Get<Button>(form, "mOkButton").PerformClick();
+                Assert.True(form.Visible);
+                MainFormFixture.Get<Button>(form, "mCancelButton").PerformClick();
+            });
+            mApp.ContextMenu(mApp.WorldNode, "Add Description");
+
+            Assert.Equal("The thumbnail size is not valid. (256 x 256)", shown);
+            Assert.Equal(string.Empty, mApp.World.GetLocalizedNameKey());
+            Assert.Equal(string.Empty, mApp.World.GetThumbnailFilePath());
+        }
     }
 }

@@ -120,6 +120,7 @@ namespace WorldBuilderCS
             mWorld.Dispose();
             mWorld = null;
          }
+         mWorldSettings = new WorldSettings();
 
          mSearchableMetadataView.ClearFilter();
 
