@@ -403,13 +403,19 @@ namespace WorldBuilderCS.Tests
         {
             NewWorldWithActiveLayer();
             RCSGameObject fx = mApp.AddEffect("fxA");
-            mApp.Tree.SelectedNode = NodeOf(fx);
-            mApp.Tree.DeselectAll();
             Control panel = MainFormFixture.Get<Control>(mApp.Form, "mRenderPanel");
-            Cursor.Position = panel.PointToScreen(new Point(panel.Width / 2, panel.Height / 2));
+            Sims3.Math.Vector3 position = fx.Position;
+            Sims3.Math.Vector2 screen = new Sims3.Math.Vector2();
+            WorldWrap.GetScreenCoordinates(ref position, ref screen);
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, (int)screen.x, (int)screen.y, 0);
+            MainFormFixture.Call(panel, "OnMouseDown", click);
+            MainFormFixture.Call(panel, "OnMouseUp", click);
+            Assert.Equal(fx.ObjectId, MainFormFixture.Get<RCSGameObject>(mApp.Form, "mSelectedObject").ObjectId);
+            mApp.Tree.DeselectAll();
+            Cursor.Position = panel.PointToScreen(new Point(click.X, click.Y));
 
             MainFormFixture.AnswerPopupMenu(panel, "Find in World Layers");
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", panel, new KeyEventArgs(Keys.Space));
+            MainFormFixture.Call(panel, "OnKeyDown", new KeyEventArgs(Keys.Space));
 
             Assert.Same(NodeOf(fx), mApp.Tree.SelectedNode);
         }
@@ -424,12 +430,12 @@ namespace WorldBuilderCS.Tests
             Cursor.Position = panel.PointToScreen(new Point(panel.Width / 2, panel.Height / 2));
 
             MainFormFixture.AnswerPopupMenu(panel, "Lock Road Object");
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", panel, new KeyEventArgs(Keys.Space));
+            MainFormFixture.Call(panel, "OnKeyDown", new KeyEventArgs(Keys.Space));
             road.Rotation = 1.0f;
             Assert.Equal(0.0f, road.Rotation);
 
             MainFormFixture.AnswerPopupMenu(panel, "Unlock Road Object");
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", panel, new KeyEventArgs(Keys.Space));
+            MainFormFixture.Call(panel, "OnKeyDown", new KeyEventArgs(Keys.Space));
             road.Rotation = 1.0f;
             Assert.Equal(1.0f, road.Rotation);
         }
