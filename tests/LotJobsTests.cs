@@ -157,7 +157,7 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(inside, Height(lot, 10, 7));
 
             float conformed = Height(lot, 0, 0);
-            Assert.Equal(MainFormFixture.Text("kLotConformEdges_UndoDialogCaption"), MainFormFixture.AnswerMessageBox(DialogResult.OK, Undo));
+            Assert.Equal(MainFormFixture.Text("kLotConformEdges_UndoDialogCaption"), MainFormFixture.AnswerMessageBoxDuring(DialogResult.OK, Undo));
             Assert.Equal(conformed, Height(lot, 0, 0));
         }
 
@@ -173,7 +173,7 @@ namespace WorldBuilderCS.Tests
             PropertyGrid grid = MainFormFixture.Get<PropertyGrid>(mApp.Form, "mPropertyBrowser");
             Assert.Same(LayerLots()[0], grid.SelectedObject);
 
-            MainFormFixture.AnswerMessageBox(DialogResult.Yes, () => mApp.KeyDownOnRenderPanel(Keys.Delete));
+            MainFormFixture.AnswerMessageBoxDuring(DialogResult.Yes, () => mApp.KeyDownOnRenderPanel(Keys.Delete));
             Assert.Empty(LayerLots());
             Assert.Null(mApp.World.GetLotAtLocation(30, 107));
             Assert.Null(grid.SelectedObject);
@@ -362,7 +362,7 @@ namespace WorldBuilderCS.Tests
         {
             mApp.Click("mSelectButton");
             mApp.ClickRenderPanel(at);
-            MainFormFixture.AnswerMessageBox(DialogResult.Yes, () => mApp.KeyDownOnRenderPanel(Keys.Delete));
+            MainFormFixture.AnswerMessageBoxDuring(DialogResult.Yes, () => mApp.KeyDownOnRenderPanel(Keys.Delete));
         }
 
         private void SelectAndMove(Vector3 from, Vector3 to)

@@ -49,7 +49,7 @@ namespace WorldBuilderCS.Tests
         }
 
         // Runs the action, answering a message box it shows with result; the box's caption is returned.
-        public static string AnswerMessageBox(DialogResult result, Action action)
+        public static string AnswerMessageBoxDuring(DialogResult result, Action action)
         {
             bool running = true;
             string caption = null;
@@ -66,7 +66,7 @@ namespace WorldBuilderCS.Tests
         // File > Close, not saving the changes.
         public void CloseWorldUnsaved()
         {
-            AnswerMessageBox(DialogResult.No, () => Click("mCloseWorldMenuItem"));
+            AnswerMessageBoxDuring(DialogResult.No, () => Click("mCloseWorldMenuItem"));
         }
 
         // The point of the terrain at (x, z).
