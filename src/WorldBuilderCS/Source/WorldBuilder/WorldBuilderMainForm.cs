@@ -98,6 +98,7 @@ namespace WorldBuilderCS
                 ToolStripMenuItem subItem = new ToolStripMenuItem();
                 string layerString = Enum.GetName(typeof(SceneLayer), layer);
                 subItem.Text = WorldBuilderUtils.GetLocalizedString("kSceneLayer_", layerString);
+                subItem.CheckOnClick = true;
                 subItem.Click += delegate(Object sender, EventArgs args)
                 {
                     SceneManager.SetLayerVisibility(layer, (sender as ToolStripMenuItem).Checked);
