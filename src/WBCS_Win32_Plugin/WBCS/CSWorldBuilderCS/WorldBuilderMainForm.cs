@@ -120,6 +120,7 @@ namespace WorldBuilderCS
             mWorld.Dispose();
             mWorld = null;
          }
+         mWorldSettings = new WorldSettings();
 
          mSearchableMetadataView.ClearFilter();
 
@@ -492,6 +493,8 @@ namespace WorldBuilderCS
 
             if (!mWorld.Load(worldFilePath))
             {
+               mWorld.Dispose();
+               mWorld = null;
                throw new System.IO.FileLoadException(String.Format(Strings.kFileLoadError, worldFilePath));
             }
             ExportAllWorldTextures();
@@ -533,6 +536,7 @@ namespace WorldBuilderCS
          finally
          {
             EnableUI(true, true);
+            UpdateMenus();
          }
       }
 
