@@ -624,6 +624,7 @@ namespace WorldBuilderCS
                         }
 
                         EnableUI(true, true);
+                        UpdateMenus();
                     };
                 }
                 catch (Exception)
