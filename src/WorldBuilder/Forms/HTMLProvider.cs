@@ -53,7 +53,13 @@ namespace WorldBuilderCS
                 textBox.ReadOnly = true;
                 textBox.ScrollBars = ScrollBars.Vertical;
                 textBox.Text = text;
+                Button closeButton = new Button();
+                closeButton.Dock = DockStyle.Bottom;
+                closeButton.DialogResult = DialogResult.OK;
+                closeButton.Text = "OK";
                 form.Controls.Add(textBox);
+                form.Controls.Add(closeButton);
+                form.AcceptButton = form.CancelButton = closeButton;
                 form.ClientSize = new Size(420, 260);
                 form.ShowInTaskbar = false;
                 form.StartPosition = FormStartPosition.CenterParent;

@@ -19,7 +19,8 @@ namespace WorldBuilderCS
         public TimeOfDay()
         {
             TableLayoutPanel table = new TableLayoutPanel();
-            table.Dock = DockStyle.Fill;
+            table.Dock = DockStyle.Top;
+            table.AutoSize = true;
             table.ColumnCount = 2;
             mTimeOfDayUpDown = AddRow(table, "Time of day (hours)", 24m, 0.25m);
             mTimeRateUpDown = AddRow(table, "Time rate", 1000m, 1m);
