@@ -268,8 +268,10 @@ namespace Sims3.CSHost
             return mTerrain;
         }
 
+        // The world's clock runs with game time, TimeRate game seconds a second.
         public void Update(float deltaRealTime, float deltaGameTime)
         {
+            TimeOfDay = (TimeOfDay + deltaGameTime * TimeRate / 3600.0f) % 24.0f;
             ShowWorld();
         }
 
