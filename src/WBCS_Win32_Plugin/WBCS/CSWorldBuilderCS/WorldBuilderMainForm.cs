@@ -493,6 +493,8 @@ namespace WorldBuilderCS
 
             if (!mWorld.Load(worldFilePath))
             {
+               mWorld.Dispose();
+               mWorld = null;
                throw new System.IO.FileLoadException(String.Format(Strings.kFileLoadError, worldFilePath));
             }
             ExportAllWorldTextures();
@@ -534,6 +536,7 @@ namespace WorldBuilderCS
          finally
          {
             EnableUI(true, true);
+            UpdateMenus();
          }
       }
 
