@@ -212,7 +212,7 @@ namespace WorldBuilderCS.Tests
             mApp.NewWorld(image);
             mApp.World.SetLocalizedNameKey(name);
             mApp.World.SetLocalizedDetailsKey(name + " details");
-            mApp.World.SetThumbnailFilePath(image);
+            mApp.World.SetThumbnailFilePath(mApp.HeightImage("thumbnail", 256));
             mApp.SaveWorldAs(file);
 
             string said = null;

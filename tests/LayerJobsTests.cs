@@ -487,7 +487,7 @@ namespace WorldBuilderCS.Tests
             mApp.NewFlatWorld();
             ulong id = Id(mApp.AddLayer());
 
-            mApp.ReopenWorld(Path.Combine(mApp.Dir, "Next.world"));
+            mApp.ReopenWorld(Path.Combine(mApp.Dir, "Following.world"));
 
             Assert.NotEqual(id, mApp.World.GetActiveObjectManager().Id);
             Assert.False(mApp.NodeOf(id).NodeFont != null && mApp.NodeOf(id).NodeFont.Bold);

@@ -46,22 +46,6 @@ namespace WorldBuilderCS.Tests
             Assert.Null(World);
         }
 
-        // A key pressed on the main form with the Control key held (Control.ModifierKeys reads the X keyboard).
-        public void CtrlKey(Keys key)
-        {
-            Type x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
-            byte[] state = Get<byte[]>(x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null), "key_state_table");
-            state[0x11] = 0x80;
-            try
-            {
-                Call(Form, "mMainForm_KeyDown", Form, new KeyEventArgs(Keys.Control | key));
-            }
-            finally
-            {
-                state[0x11] = 0;
-            }
-        }
-
         // A World Layers menu command on a node, as the node's right-click menu runs it.
         public void LayerCommand(object node, string handler)
         {

@@ -47,7 +47,14 @@ namespace WorldBuilderCS.Tests
         {
             Form.Shutdown(true);
             Form.Dispose();
+            // Dialogs the program left undisposed are disposed here, not by finalizers at unload.
+            foreach (Form dialog in sAnswered)
+            {
+                dialog.Dispose();
+            }
         }
+
+        private static List<Form> sAnswered = new List<Form>();
 
         public World World
         {
@@ -89,6 +96,7 @@ namespace WorldBuilderCS.Tests
         // File > Save World As..., through the save dialog; the save results are read and closed.
         public string SaveWorldAs(string path)
         {
+            Assert.False(File.Exists(path), path + " would be replaced");
             string results = null;
             Answer<SaveFileDialog>(path);
             Answer<MessageForm>(form =>
@@ -136,6 +144,7 @@ namespace WorldBuilderCS.Tests
                     {
                         timer.Stop();
                         timer.Dispose();
+                        sAnswered.Add(dialog);
                         fill(dialog);
                         return;
                     }
