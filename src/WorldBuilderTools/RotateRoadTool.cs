@@ -221,6 +221,7 @@ namespace WorldBuilderCS
                 return;
 
             float deltaRot = turnRight ? Geometry.Radians(90f) : Geometry.Radians(-90f);
+            mApp.SubmitUndoCommand(new CmdRotateRoadSquare(false, squareObj, deltaRot));
 
             RoadIntersection intersection = squareObj as RoadIntersection;
             if (null != intersection)
@@ -255,8 +256,6 @@ namespace WorldBuilderCS
                     }
                 }
             }
-
-            mApp.SubmitUndoCommand(new CmdRotateRoadSquare(false, squareObj, deltaRot));
         }
     }
 }

@@ -474,7 +474,8 @@ namespace Sims3.CSHost
     }
 
     // A square piece of road with a port in the middle of each side: port i faces the square's x axis
-    // turned by i quarter turns (the same turn as Matrix44.SetRotationY).
+    // turned back by i quarter turns (the same turn as Matrix44.SetRotationY), so that turning the square
+    // a quarter turn brings port i + 1 where port i was (RotateRoadTool hands the joins on that way).
     public class RoadSquare : RoadObject
     {
         internal Vector2 mPosition;
@@ -508,7 +509,7 @@ namespace Sims3.CSHost
 
         public Vector2 GetPortNormal(uint port)
         {
-            double a = mRotation + port * System.Math.PI / 2.0;
+            double a = mRotation - port * System.Math.PI / 2.0;
             return new Vector2((float)System.Math.Cos(a), -(float)System.Math.Sin(a));
         }
 

@@ -1,0 +1,105 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Sims3.CSHost;
+using Sims3.Math;
+using Xunit;
+
+namespace WorldBuilderCS.Tests
+{
+    // The render panel's mouse and keys as a user drives them, for the road and object jobs.
+    public partial class MainFormFixture
+    {
+        public Control RenderPanel
+        {
+            get { return Get<Control>(Form, "mRenderPanel"); }
+        }
+
+        // The point of the ground at (x, z).
+        public Vector3 Ground(float x, float z)
+        {
+            return new Vector3(x, World.GetTerrainHeight(x, z), z);
+        }
+
+        public MouseEventArgs MouseAt(Vector3 world, MouseButtons button, int clicks)
+        {
+            Vector2 screen = new Vector2();
+            Assert.True(WorldWrap.GetScreenCoordinates(ref world, ref screen));
+            return new MouseEventArgs(button, clicks, (int)Math.Round(screen.x), (int)Math.Round(screen.y), 0);
+        }
+
+        public void MouseDown(Vector3 world, int clicks = 1)
+        {
+            Call(Form, "mRenderPanel_MouseDown", RenderPanel, MouseAt(world, MouseButtons.Left, clicks));
+        }
+
+        public void MouseMove(Vector3 world, MouseButtons buttons = MouseButtons.Left)
+        {
+            Call(Form, "mRenderPanel_MouseMove", RenderPanel, MouseAt(world, buttons, 0));
+        }
+
+        public void MouseUp(Vector3 world)
+        {
+            Call(Form, "mRenderPanel_MouseUp", RenderPanel, MouseAt(world, MouseButtons.Left, 1));
+        }
+
+        // Presses the left button at one point, drags in steps to another and lets go there.
+        public void Drag(Vector3 from, Vector3 to)
+        {
+            MouseDown(from);
+            for (int i = 1; i <= 4; i++)
+            {
+                MouseMove(from + (to - from) * (i / 4.0f));
+            }
+            MouseUp(to);
+        }
+
+        // A key pressed over the render panel.
+        public void Key(Keys key)
+        {
+            Call(Form, "mRenderPanel_KeyDown", RenderPanel, new KeyEventArgs(key));
+        }
+
+        // A key pressed in the main window (its key preview) with the modifiers held.
+        public void MainKey(Keys modifiers, Keys key)
+        {
+            Hold(modifiers);
+            try
+            {
+                Call(Form, "mMainForm_KeyDown", Form, new KeyEventArgs(modifiers | key));
+            }
+            finally
+            {
+                Hold(Keys.None);
+            }
+        }
+
+        // The next message box is answered with the result.
+        public static void AnswerMessageBox(DialogResult result)
+        {
+            Answer<Form>(box => box.GetType().Name == "MessageBoxForm", box => box.DialogResult = result);
+        }
+
+        // Closes the world without saving it.
+        public void CloseWorld()
+        {
+            if (World != null && World.IsModified())
+            {
+                AnswerMessageBox(DialogResult.No);
+            }
+            Click("mCloseWorldMenuItem");
+            Assert.Null(World);
+        }
+
+        // Holds the modifier keys (Control.ModifierKeys) as the X keyboard reports them.
+        public static void Hold(Keys modifiers)
+        {
+            Type x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            object keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+            byte[] state = Get<byte[]>(keyboard, "key_state_table");
+            state[0x10] = (byte)((modifiers & Keys.Shift) != 0 ? 0x80 : 0);
+            state[0x11] = (byte)((modifiers & Keys.Control) != 0 ? 0x80 : 0);
+            Assert.Equal(modifiers, Control.ModifierKeys);
+        }
+    }
+}

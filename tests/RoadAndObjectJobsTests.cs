@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Sims3.CSHost;
+using Sims3.Math;
+using Xunit;
+
+namespace WorldBuilderCS.Tests
+{
+    [Collection("MainForm")]
+    public class RoadAndObjectJobsTests : IDisposable
+    {
+        private MainFormFixture mApp;
+
+        public RoadAndObjectJobsTests(MainFormFixture app)
+        {
+            mApp = app;
+            mApp.NewWorld(mApp.HeightImage("plain", 128));
+        }
+
+        public void Dispose()
+        {
+            mApp.CloseWorld();
+        }
+
+        private WorldTerrain Terrain
+        {
+            get { return mApp.World.GetTerrain(); }
+        }
+
+        // The road objects of a kind in the world (a deleted one is hidden).
+        private List<T> Roads<T>() where T : RoadObject
+        {
+            List<T> roads = new List<T>();
+            foreach (RoadObject road in MainFormFixture.Get<List<RoadObject>>(MainFormFixture.Get<WorldTerrainWrap>(Terrain, "mTerrainWrap"), "mRoads"))
+            {
+                if (road.Visible && road is T)
+                {
+                    roads.Add((T)road);
+                }
+            }
+            return roads;
+        }
+
+        private void Click(Vector3 world, int clicks = 1)
+        {
+            mApp.MouseDown(world, clicks);
+            mApp.MouseUp(world);
+        }
+
+        // Roads & Trees > road tool, then a radio button of its form.
+        private RoadToolForm StartRoadTool(string radioButton)
+        {
+            mApp.Click("mRoadToolsButton");
+            RoadToolForm form = MainFormFixture.Get<RoadToolForm>(mApp.Form, "mRoadToolForm");
+            Assert.True(form.Visible);
+            MainFormFixture.Get<RadioButton>(form, radioButton).Checked = true;
+            return form;
+        }
+
+        [Fact]
+        public void DrawsAFootpathOfTwoJoinedSplines()
+        {
+            StartRoadTool("mPlaceSidewalkModeRadioButton");
+            Assert.IsType<NewRoadTool>(mApp.Form.GetCurrentTool());
+            Click(mApp.Ground(20, 110));
+            Click(mApp.Ground(40, 110));
+            Click(mApp.Ground(40, 125));
+            Click(mApp.Ground(40, 125), 2);
+
+            List<RoadSpline> splines = Roads<RoadSpline>();
+            Assert.Equal(2, splines.Count);
+            Assert.True(splines[0].IsFootpath && splines[1].IsFootpath);
+            Assert.Same(splines[1], splines[0].GetConnectedObject(1));
+            Assert.Equal(0u, splines[0].GetConnectedPort(1));
+
+            mApp.MainKey(Keys.Control, Keys.Z);
+            Assert.Single(Roads<RoadSpline>());
+            Assert.Null(splines[0].GetConnectedObject(1));
+
+            mApp.MainKey(Keys.Control, Keys.Y);
+            Assert.Equal(2, Roads<RoadSpline>().Count);
+            Assert.Same(splines[1], splines[0].GetConnectedObject(1));
+        }
+    
+        // A street from (20, 110) to (40, 110) and an intersection clicked beside its free end.
+        private RoadIntersection StreetToIntersection(out RoadSpline street)
+        {
+            StartRoadTool("mPlaceRoadModeRadioButton");
+            Click(mApp.Ground(20, 110));
+            Click(mApp.Ground(40, 110));
+            Click(mApp.Ground(40, 110), 2);
+            street = Roads<RoadSpline>()[0];
+            StartRoadTool("mPlaceRoadIntersectionRadioButton");
+            Assert.IsType<NewIntersectionTool>(mApp.Form.GetCurrentTool());
+            Click(mApp.Ground(44, 110));
+            return Roads<RoadIntersection>()[0];
+        }
+
+        private static Vector2 End(RoadSpline spline, uint port)
+        {
+            return spline.GetKnotArray()[port == 0 ? 0 : 3];
+        }
+
+        private static void Near(Vector2 expected, Vector2 actual)
+        {
+            Assert.True((expected - actual).Length() < 0.01f, expected.x + "," + expected.y + " != " + actual.x + "," + actual.y);
+        }
+
+        [Fact]
+        public void PlacesAnIntersectionJoinedToTheFreeEndOfAStreet()
+        {
+            RoadSpline street;
+            RoadIntersection intersection = StreetToIntersection(out street);
+            Assert.Same(intersection, street.GetConnectedObject(1));
+            Near(intersection.GetPortPosition(street.GetConnectedPort(1)), End(street, 1));
+
+            mApp.Click("mUndoButton");
+            Assert.Empty(Roads<RoadIntersection>());
+            Assert.Null(street.GetConnectedObject(1));
+
+            mApp.Click("mRedoButton");
+            Assert.Single(Roads<RoadIntersection>());
+            Assert.Same(intersection, street.GetConnectedObject(1));
+        }
+
+        [Fact]
+        public void DraggingAnIntersectionCarriesTheStreetEnd()
+        {
+            RoadSpline street;
+            RoadIntersection intersection = StreetToIntersection(out street);
+            Vector2 end = End(street, 1);
+            mApp.Click("mMoveButton");
+            mApp.Drag(mApp.Ground(44, 110), mApp.Ground(44, 100));
+            Vector2 moved = End(street, 1);
+            Assert.True((end + new Vector2(0, -10) - moved).Length() < 0.5f);
+            Near(intersection.GetPortPosition(street.GetConnectedPort(1)), moved);
+
+            mApp.Click("mUndoButton");
+            Near(end, End(street, 1));
+            Near(intersection.GetPortPosition(street.GetConnectedPort(1)), end);
+            mApp.Click("mRedoButton");
+            Near(moved, End(street, 1));
+        }
+
+        [Fact]
+        public void TurningAnIntersectionKeepsTheStreetOnTheSamePort()
+        {
+            RoadSpline street;
+            RoadIntersection intersection = StreetToIntersection(out street);
+            uint port = street.GetConnectedPort(1);
+            Vector2 end = End(street, 1);
+            mApp.Click("mRotateButton");
+            Click(mApp.Ground(44, 110));
+            mApp.Key(Keys.Right);
+            Assert.Equal((port + 1) % 4, street.GetConnectedPort(1));
+            Assert.Same(street, intersection.GetConnectedObject((port + 1) % 4));
+            Near(intersection.GetPortPosition((port + 1) % 4), end);
+
+            mApp.Click("mUndoButton");
+            Assert.Equal(port, street.GetConnectedPort(1));
+            Assert.Same(street, intersection.GetConnectedObject(port));
+            Assert.Null(intersection.GetConnectedObject((port + 1) % 4));
+            Near(intersection.GetPortPosition(port), end);
+            mApp.Click("mRedoButton");
+            Assert.Equal((port + 1) % 4, street.GetConnectedPort(1));
+        }
+
+        [Fact]
+        public void DeletingAJoinedStreetFreesItsNeighbourAndUndoJoinsThemAgain()
+        {
+            RoadSpline street;
+            RoadIntersection intersection = StreetToIntersection(out street);
+            uint port = street.GetConnectedPort(1);
+            mApp.Click("mSelectButton");
+            Click(mApp.Ground(30, 110));
+            mApp.Key(Keys.Delete);
+            Assert.Empty(Roads<RoadSpline>());
+            Assert.Null(intersection.GetConnectedObject(port));
+
+            mApp.MainKey(Keys.Control, Keys.Z);
+            Assert.Single(Roads<RoadSpline>());
+            Assert.Same(street, intersection.GetConnectedObject(port));
+            mApp.MainKey(Keys.Control, Keys.Y);
+            Assert.Empty(Roads<RoadSpline>());
+        }
+
+        // An atlas entry dropped on the render panel at a point of the ground.
+        private void DropAtlasEntry(object entry, Vector3 world)
+        {
+            MouseEventArgs at = mApp.MouseAt(world, MouseButtons.None, 0);
+            System.Drawing.Point screen = mApp.RenderPanel.PointToScreen(at.Location);
+            DragEventArgs e = new DragEventArgs(new DataObject(entry), 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_DragDrop", mApp.RenderPanel, e);
+            Assert.Equal(DragDropEffects.Copy, e.Effect);
+        }
+
+        [Fact]
+        public void DroppingARoadAtlasEntryOnAStreetRetexturesTheSectionUnderIt()
+        {
+            RoadSpline street;
+            StreetToIntersection(out street);
+            uint[] before = street.GetAllAtlasEntries();
+            DropAtlasEntry(new RoadAtlasEntry(7), mApp.Ground(38, 110));
+            uint[] after = street.GetAllAtlasEntries();
+            Assert.Equal(7u, after[after.Length - 1]);
+            Assert.Equal(before[0], after[0]);
+
+            mApp.Click("mUndoButton");
+            Assert.Equal(before, street.GetAllAtlasEntries());
+            mApp.Click("mRedoButton");
+            Assert.Equal(after, street.GetAllAtlasEntries());
+        }
+
+        [Fact]
+        public void GradingFlattensAStreetToTheHeightClicked()
+        {
+            StartRoadTool("mPlaceRoadModeRadioButton");
+            Click(mApp.Ground(64, 90));
+            Click(mApp.Ground(64, 120));
+            Click(mApp.Ground(64, 120), 2);
+            float[] before = { mApp.World.GetTerrainHeight(64, 118), mApp.World.GetTerrainHeight(64, 92) };
+            Assert.True(before[1] > before[0] + 1.0f);
+
+            mApp.Click("mGradingRoadToolButton");
+            Form form = MainFormFixture.Get<Form>(mApp.Form, "mRoadGradingToolForm");
+            Assert.True(form.Visible);
+            MainFormFixture.Get<RadioButton>(form, "mFlattenRoadRadioButton").Checked = true;
+            Vector3 at = mApp.Ground(64, 105);
+            Click(at);
+            float level = mApp.World.GetTerrainHeight(64, 105);
+            Assert.Equal(at.y, level, 0);
+            Assert.Equal(level, mApp.World.GetTerrainHeight(64, 118));
+            Assert.Equal(level, mApp.World.GetTerrainHeight(64, 92));
+
+            mApp.Click("mUndoButton");
+            Assert.Equal(before[1], mApp.World.GetTerrainHeight(64, 92));
+            mApp.Click("mRedoButton");
+            Assert.Equal(level, mApp.World.GetTerrainHeight(64, 92));
+        }
+    }
+}
