@@ -1,8 +1,10 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
+using Crownwood.DotNetMagic.Controls;
 using Sims3.CSHost;
 using Sims3.Math;
+using WorldBuilderCS.WorldHost;
 using Xunit;
 
 namespace WorldBuilderCS.Tests
@@ -19,6 +21,17 @@ namespace WorldBuilderCS.Tests
         public Vector3 Ground(float x, float z)
         {
             return new Vector3(x, World.GetTerrainHeight(x, z), z);
+        }
+
+        // Clicks a toolbar button with the mouse (a toggle button turns on its press).
+        public void PressButton(string button)
+        {
+            ToolStripItem item = Get<ToolStripItem>(Form, button);
+            MouseEventArgs left = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+            Call(item, "OnMouseDown", left);
+            item.PerformClick();
+            Call(item, "OnMouseUp", left);
+            Application.DoEvents();
         }
 
         public MouseEventArgs MouseAt(Vector3 world, MouseButtons button, int clicks)
@@ -72,6 +85,43 @@ namespace WorldBuilderCS.Tests
             {
                 Hold(Keys.None);
             }
+        }
+
+        // Double-clicks the first entry of a list of the Metadata browser (Game Objects, Effects, SpeedTrees).
+        public void DoubleClickMetadata(string list)
+        {
+            foreach (Node group in Form.MetadataView.Nodes)
+            {
+                if (group.Text == list)
+                {
+                    Form.MetadataView.SelectedNode = group.Nodes[0];
+                    typeof(WorldBuilderMainForm).GetMethod("mMetaDataView_DoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, new object[] { Form.MetadataView, EventArgs.Empty });
+                    return;
+                }
+            }
+            Assert.True(false, list + " is not listed");
+        }
+
+        public RCSGameObject Selected
+        {
+            get { return Get<RCSGameObject>(Form, "mSelectedObject"); }
+        }
+
+        // World Layers: the world's context menu Add Layer, then the new layer's Make Active.
+        public void AddActiveLayer()
+        {
+            WorldLayersControl layers = Get<WorldLayersControl>(Form, "mWorldLayersControl");
+            Node world = Get<TreeControl>(layers, "mTreeControl").GetNodeFromKey("WorldNodeKey");
+            Set(layers, "mContextMenuNode", world);
+            Call(layers, "OnAddLayerToWorld", null, EventArgs.Empty);
+            Set(layers, "mContextMenuNode", world.Nodes[world.Nodes.Count - 1]);
+            Call(layers, "OnSetActiveLayer", null, EventArgs.Empty);
+        }
+
+        // The World Layers panel's node of a game object.
+        public Node LayersNode(ulong objectId)
+        {
+            return Get<TreeControl>(Get<WorldLayersControl>(Form, "mWorldLayersControl"), "mTreeControl").GetNodeFromKey(objectId);
         }
 
         // The next message box is answered with the result.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Sims3.CSHost;
 using Sims3.Math;
+using WorldBuilderCS.WorldHost;
 using Xunit;
 
 namespace WorldBuilderCS.Tests
@@ -237,6 +238,198 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(before[1], mApp.World.GetTerrainHeight(64, 92));
             mApp.Click("mRedoButton");
             Assert.Equal(level, mApp.World.GetTerrainHeight(64, 92));
+        }
+    
+        // Double-clicks the first entry of a Metadata list, moves it over the ground and clicks it down.
+        private RCSGameObject Place(string list, Vector3 at)
+        {
+            if (mApp.World.NumberObjectManagers == 0)
+            {
+                mApp.AddActiveLayer();
+            }
+            mApp.DoubleClickMetadata(list);
+            Assert.Equal("PlaceNewObjectTool", mApp.Form.GetCurrentTool().GetType().Name);
+            RCSGameObject placed = mApp.Selected;
+            mApp.MouseMove(at, MouseButtons.None);
+            Click(at);
+            mApp.Key(Keys.Escape);
+            return placed;
+        }
+
+        [Fact]
+        public void PlacesAGameObjectAnEffectAndATreeFromTheMetadataBrowser()
+        {
+            Vector3[] spots = { mApp.Ground(30, 100), mApp.Ground(40, 100), mApp.Ground(50, 100) };
+            List<RCSGameObject> placed = new List<RCSGameObject>();
+            string[] lists = { "Game Objects", "Effects", "Trees" };
+            for (int i = 0; i < 3; i++)
+            {
+                placed.Add(Place(lists[i], spots[i]));
+                Assert.True((placed[i].Position - spots[i]).Length() < 1.0f);
+                Assert.NotNull(mApp.LayersNode(placed[i].ObjectId));
+            }
+
+            mApp.Click("mUndoButton");
+            Assert.Null(mApp.LayersNode(placed[2].ObjectId));
+            Assert.NotNull(mApp.LayersNode(placed[1].ObjectId));
+            mApp.Click("mRedoButton");
+            Assert.NotNull(mApp.LayersNode(placed[2].ObjectId));
+            Assert.True((placed[2].Position - spots[2]).Length() < 1.0f);
+        }
+    
+        private static void Near(Vector3 expected, Vector3 actual, float within)
+        {
+            Assert.True((expected - actual).Length() < within, expected.x + "," + expected.y + "," + expected.z + " != " + actual.x + "," + actual.y + "," + actual.z);
+        }
+
+        private PropertyGrid Properties
+        {
+            get { return MainFormFixture.Get<PropertyGrid>(mApp.Form, "mPropertyBrowser"); }
+        }
+
+        // The Properties grid's row of a property.
+        private GridItem Row(string name)
+        {
+            GridItem root = Properties.SelectedGridItem;
+            while (root.Parent != null)
+            {
+                root = root.Parent;
+            }
+            return Row(root, name);
+        }
+
+        private static GridItem Row(GridItem item, string name)
+        {
+            if (item.PropertyDescriptor != null && item.PropertyDescriptor.Name == name)
+            {
+                return item;
+            }
+            foreach (GridItem child in item.GridItems)
+            {
+                GridItem found = Row(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void SelectsAnObjectEscapeClearsDeleteDeletes()
+        {
+            Vector3 spot = mApp.Ground(40, 100);
+            RCSGameObject placed = Place("Game Objects", spot);
+            mApp.Click("mSelectButton");
+            Click(spot);
+            Assert.Same(placed, mApp.Selected);
+            Assert.Same(placed, Properties.SelectedObject);
+            mApp.Key(Keys.Escape);
+            Assert.Null(mApp.Selected);
+            Assert.Null(Properties.SelectedObject);
+
+            Click(spot);
+            mApp.Key(Keys.Delete);
+            Assert.Null(mApp.LayersNode(placed.ObjectId));
+            Assert.Null(mApp.Selected);
+            mApp.MainKey(Keys.Control, Keys.Z);
+            Assert.NotNull(mApp.LayersNode(placed.ObjectId));
+            Near(spot, placed.Position, 1.0f);
+            mApp.MainKey(Keys.Control, Keys.Y);
+            Assert.Null(mApp.LayersNode(placed.ObjectId));
+        }
+
+        [Fact]
+        public void MovesAnObjectByDraggingIt()
+        {
+            Vector3 spot = mApp.Ground(40, 100);
+            RCSGameObject placed = Place("Game Objects", spot);
+            Vector3 start = placed.Position;
+            mApp.Click("mMoveButton");
+            Click(spot);
+            Vector3 grab = spot + new Vector3(2, 6, 0);
+            mApp.Drag(grab, grab + new Vector3(10, 0, 5));
+            Near(mApp.Ground(50, 105), placed.Position, 1.0f);
+            Assert.Equal(placed.PositionX, Row("PositionX").Value);
+
+            mApp.Click("mUndoButton");
+            Near(start, placed.Position, 0.01f);
+            mApp.Click("mRedoButton");
+            Near(mApp.Ground(50, 105), placed.Position, 1.0f);
+        }
+
+        [Fact]
+        public void RotatesAnObjectByDraggingAcrossIt()
+        {
+            Vector3 spot = mApp.Ground(40, 100);
+            RCSGameObject placed = Place("Game Objects", spot);
+            mApp.Click("mRotateButton");
+            Click(spot);
+            Vector3 grab = spot + new Vector3(2, 6, 0);
+            mApp.Drag(grab, grab + new Vector3(4, 0, 0));
+            float turned = placed.Rotation.y;
+            Assert.NotEqual(0.0f, turned);
+            Near(placed.Position, spot, 1.0f);
+
+            mApp.Click("mUndoButton");
+            Assert.Equal(0.0f, placed.Rotation.y, 4);
+            mApp.Click("mRedoButton");
+            Assert.Equal(turned, placed.Rotation.y, 4);
+        }
+
+        [Fact]
+        public void EditsAnObjectsPlacementInThePropertiesGrid()
+        {
+            Vector3 spot = mApp.Ground(40, 100);
+            RCSGameObject placed = Place("Game Objects", spot);
+            mApp.Click("mSelectButton");
+            Click(spot);
+            Assert.Same(placed, Properties.SelectedObject);
+            Row("PositionX").PropertyDescriptor.SetValue(placed, 45.0f);
+            Row("RotationY").PropertyDescriptor.SetValue(placed, 90.0f);
+            Assert.Equal(45.0f, placed.Position.x);
+            Assert.Equal(90.0f, placed.RotationY, 3);
+
+            mApp.Click("mUndoButton");
+            Assert.Equal(45.0f, placed.Position.x);
+            Assert.Equal(0.0f, placed.RotationY, 3);
+            mApp.Click("mUndoButton");
+            Assert.Equal(spot.x, placed.Position.x, 0);
+            Assert.Equal(placed.PositionX, Row("PositionX").Value);
+            mApp.Click("mRedoButton");
+            mApp.Click("mRedoButton");
+            Assert.Equal(45.0f, placed.Position.x);
+            Assert.Equal(90.0f, placed.RotationY, 3);
+        }
+
+        [Fact]
+        public void SnapToGridPutsAPlacedObjectInTheMiddleOfAGridCell()
+        {
+            mApp.PressButton("mSnapToGridModeButton");
+            Form settings = MainFormFixture.Get<Form>(mApp.Form, "mTerrainGridSettingsForm");
+            Assert.True(settings.Visible);
+            RCSGameObject placed = Place("Game Objects", mApp.Ground(40.2f, 100.3f));
+            Assert.Equal(40.5f, placed.Position.x);
+            Assert.Equal(100.5f, placed.Position.z);
+
+            mApp.PressButton("mSnapToGridModeButton");
+            Assert.False(settings.Visible);
+            placed = Place("Game Objects", mApp.Ground(50.2f, 100.3f));
+            Assert.NotEqual(50.5f, placed.Position.x);
+        }
+
+        [Fact]
+        public void ClustersAndUnclustersTheTreesOfTheLayers()
+        {
+            Place("Trees", mApp.Ground(40, 100));
+            Layer layer = (Layer)mApp.World.GetObjectManagerAtIndex(0);
+            Assert.True(layer.IsUnclusteredTreeAvailable());
+            mApp.Click("mClusterTreesButton");
+            Assert.False(layer.IsUnclusteredTreeAvailable());
+
+            MainFormFixture.Answer<ClusterTreesDialog>(dialog => MainFormFixture.Get<Button>(dialog, "mOkButton").PerformClick());
+            mApp.Click("mUnclusterTreesButton");
+            Assert.True(layer.IsUnclusteredTreeAvailable());
         }
     }
 }

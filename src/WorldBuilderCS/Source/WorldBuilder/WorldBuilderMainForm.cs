@@ -432,6 +432,7 @@ namespace WorldBuilderCS
                 // Add an effect node
                 Node effectNode = GetEffectNodes();
                 MetadataView.Nodes.Add(effectNode);
+                MetadataView.Nodes.Add(GetSpeedTreeNodes(0));
             }
             else
             {
