@@ -88,18 +88,21 @@ namespace WorldBuilderCS.Tests
         }
 
         // Double-clicks the first entry of a list of the Metadata browser (Game Objects, Effects, SpeedTrees).
-        public void DoubleClickMetadata(string list)
+        public void DoubleClickMetadata(string list, string entry = "")
         {
             foreach (Node group in Form.MetadataView.Nodes)
             {
-                if (group.Text == list)
+                foreach (Node node in group.Nodes)
                 {
-                    Form.MetadataView.SelectedNode = group.Nodes[0];
-                    typeof(WorldBuilderMainForm).GetMethod("mMetaDataView_DoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, new object[] { Form.MetadataView, EventArgs.Empty });
-                    return;
+                    if (group.Text == list && node.Text.StartsWith(entry))
+                    {
+                        Form.MetadataView.SelectedNode = node;
+                        Call(Form, "mMetaDataView_DoubleClick", Form.MetadataView, EventArgs.Empty);
+                        return;
+                    }
                 }
             }
-            Assert.True(false, list + " is not listed");
+            Assert.True(false, list + " does not list " + entry);
         }
 
         public RCSGameObject Selected

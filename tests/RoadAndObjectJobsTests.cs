@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Crownwood.DotNetMagic.Controls;
 using Sims3.CSHost;
 using Sims3.Math;
 using WorldBuilderCS.WorldHost;
@@ -62,7 +63,7 @@ namespace WorldBuilderCS.Tests
         [Fact]
         public void DrawsAFootpathOfTwoJoinedSplines()
         {
-            StartRoadTool("mPlaceSidewalkModeRadioButton");
+            RoadToolForm form = StartRoadTool("mPlaceSidewalkModeRadioButton");
             Assert.IsType<NewRoadTool>(mApp.Form.GetCurrentTool());
             Click(mApp.Ground(20, 110));
             Click(mApp.Ground(40, 110));
@@ -75,15 +76,26 @@ namespace WorldBuilderCS.Tests
             Assert.Same(splines[1], splines[0].GetConnectedObject(1));
             Assert.Equal(0u, splines[0].GetConnectedPort(1));
 
+            WorldBuilderCS.Controls.CAWBaseButtonControl undo = MainFormFixture.Get<WorldBuilderCS.Controls.CAWBaseButtonControl>(mApp.Form, "mUndoButton");
+            WorldBuilderCS.Controls.CAWBaseButtonControl redo = MainFormFixture.Get<WorldBuilderCS.Controls.CAWBaseButtonControl>(mApp.Form, "mRedoButton");
+            Assert.True(undo.Enabled && !redo.Enabled);
             mApp.MainKey(Keys.Control, Keys.Z);
             Assert.Single(Roads<RoadSpline>());
             Assert.Null(splines[0].GetConnectedObject(1));
+            Assert.True(redo.Enabled);
 
             mApp.MainKey(Keys.Control, Keys.Y);
             Assert.Equal(2, Roads<RoadSpline>().Count);
             Assert.Same(splines[1], splines[0].GetConnectedObject(1));
+            Assert.False(redo.Enabled);
+
+            // Escape takes the tool down and hides its form.
+            mApp.MainKey(Keys.None, Keys.Escape);
+            Assert.False(form.Visible);
+            Assert.Equal("SelectTool", mApp.Form.GetCurrentTool().GetType().Name);
         }
-    
+
+
         // A street from (20, 110) to (40, 110) and an intersection clicked beside its free end.
         private RoadIntersection StreetToIntersection(out RoadSpline street)
         {
@@ -186,12 +198,12 @@ namespace WorldBuilderCS.Tests
             Assert.Empty(Roads<RoadSpline>());
         }
 
-        // An atlas entry dropped on the render panel at a point of the ground.
-        private void DropAtlasEntry(object entry, Vector3 world)
+        // An atlas entry dropped on the render panel at a point of the ground (key state 4: with Shift).
+        private void DropAtlasEntry(object entry, Vector3 world, int keyState = 0)
         {
             MouseEventArgs at = mApp.MouseAt(world, MouseButtons.None, 0);
             System.Drawing.Point screen = mApp.RenderPanel.PointToScreen(at.Location);
-            DragEventArgs e = new DragEventArgs(new DataObject(entry), 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
+            DragEventArgs e = new DragEventArgs(new DataObject(entry), keyState, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
             MainFormFixture.Call(mApp.Form, "mRenderPanel_DragDrop", mApp.RenderPanel, e);
             Assert.Equal(DragDropEffects.Copy, e.Effect);
         }
@@ -430,6 +442,209 @@ namespace WorldBuilderCS.Tests
             MainFormFixture.Answer<ClusterTreesDialog>(dialog => MainFormFixture.Get<Button>(dialog, "mOkButton").PerformClick());
             mApp.Click("mUnclusterTreesButton");
             Assert.True(layer.IsUnclusteredTreeAvailable());
+        }
+    
+        // Fills the road textures dialog with a name and one picture for every texture, then OK.
+        private void AnswerRoadTextures(string name, string picture)
+        {
+            MainFormFixture.Answer<RoadTexturesForm>(dialog =>
+            {
+                MainFormFixture.Get<TextBox>(dialog, "mRoadName").Text = name;
+                foreach (string box in new string[] { "mStreetBaseFilePath", "mStreetDetailFilePath", "mSidewalkBaseFilePath", "mSidewalkNormalMapFilePath", "mCornerFilePath", "mCornerNormalMapFilePath", "mCrosswalkFilePath" })
+                {
+                    MainFormFixture.Get<TextBox>(dialog, box).Text = picture;
+                }
+                MainFormFixture.Get<Button>(dialog, "mOKButton").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void AddsEditsAndDeletesARoadTextureSet()
+        {
+            RoadToolForm form = StartRoadTool("mPlaceRoadModeRadioButton");
+            TreeControl sets = MainFormFixture.Get<TreeControl>(form, "mRoadObjectTexturesTreeControl");
+            string picture = mApp.HeightImage("cobbles", 16);
+            AnswerRoadTextures("Cobbles", picture);
+            MainFormFixture.Get<Button>(form, "mAddRoadTexturesButton").PerformClick();
+            Assert.Equal(2u, Terrain.GetRoadTextureArraySize());
+            Assert.Equal("Cobbles", Terrain.GetRoadName(1));
+            Assert.Equal(picture, Terrain.GetRoadTextureFilePath(WorldTerrain.RoadTextureTypes.kStreetTexture, 1));
+            Assert.Equal("Cobbles", sets.Nodes[1].Text);
+
+            sets.SelectedNode = sets.Nodes[1];
+            AnswerRoadTextures("Setts", picture);
+            MainFormFixture.Call(form, "mEditToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal("Setts", Terrain.GetRoadName(1));
+            Assert.Equal("Setts", sets.Nodes[1].Text);
+
+            MainFormFixture.Call(form, "setActiveToolStripMenuItem_Click", null, EventArgs.Empty);
+            Click(mApp.Ground(20, 110));
+            Click(mApp.Ground(40, 110));
+            Click(mApp.Ground(40, 110), 2);
+            Assert.Single(Terrain.GetRoadTextureSetRoadSplines(1));
+
+            // A set that roads use stays; once they are gone it goes.
+            MainFormFixture.AnswerMessageBox(DialogResult.OK);
+            MainFormFixture.Call(form, "mDeleteToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(2u, Terrain.GetRoadTextureArraySize());
+            Assert.True(Terrain.GetRoadTextureSetRoadSplines(1)[0].Selected);
+            mApp.Click("mSelectButton");
+            mApp.Key(Keys.Delete);
+            Assert.Empty(Terrain.GetRoadTextureSetRoadSplines(1));
+            mApp.Click("mRoadToolsButton");
+            sets.SelectedNode = sets.Nodes[1];
+            MainFormFixture.Call(form, "mDeleteToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(1u, Terrain.GetRoadTextureArraySize());
+            Assert.Equal(1, sets.Nodes.Count);
+        }
+    
+        [Fact]
+        public void DroppedAtlasEntriesMakeStickersAndIntersectionsAndRetextureWholePieces()
+        {
+            RoadSpline street;
+            RoadIntersection intersection = StreetToIntersection(out street);
+            DropAtlasEntry(new StickerAtlasEntry(3), mApp.Ground(30, 95));
+            Sticker sticker = Assert.Single(Roads<Sticker>());
+            Assert.Equal(new uint[] { 3 }, sticker.GetAllAtlasEntries());
+
+            DropAtlasEntry(new RoadAtlasEntry(4), mApp.Ground(60, 95));
+            Assert.Equal(2, Roads<RoadIntersection>().Count);
+
+            DropAtlasEntry(new RoadAtlasEntry(5), mApp.Ground(44, 110));
+            Assert.Equal(new uint[] { 5 }, intersection.GetAllAtlasEntries());
+
+            // With Shift every section of the street takes the entry, and new streets start with it.
+            DropAtlasEntry(new RoadAtlasEntry(6), mApp.Ground(30, 110), 4);
+            Assert.All(street.GetAllAtlasEntries(), entry => Assert.Equal(6u, entry));
+            Assert.Equal(6u, Terrain.DefaultStreetAtlasEntry);
+
+            mApp.Click("mUndoButton");
+            Assert.DoesNotContain(6u, street.GetAllAtlasEntries());
+            mApp.Click("mUndoButton");
+            Assert.NotEqual(new uint[] { 5 }, intersection.GetAllAtlasEntries());
+            mApp.Click("mUndoButton");
+            Assert.Single(Roads<RoadIntersection>());
+            mApp.Click("mUndoButton");
+            Assert.Empty(Roads<Sticker>());
+        }
+
+        [Fact]
+        public void ALockedStreetStaysWhereItIsUntilUnlocked()
+        {
+            StartRoadTool("mPlaceRoadModeRadioButton");
+            Click(mApp.Ground(20, 110));
+            Click(mApp.Ground(40, 110));
+            Click(mApp.Ground(40, 110), 2);
+            RoadSpline street = Roads<RoadSpline>()[0];
+            Vector2 start = End(street, 0);
+            mApp.Click("mMoveButton");
+            Click(mApp.Ground(30, 110));
+            MainFormFixture.Call(mApp.Form, "OnLockRoadObject", null, EventArgs.Empty);
+            mApp.Drag(mApp.Ground(30, 110), mApp.Ground(30, 100));
+            Near(start, End(street, 0));
+
+            MainFormFixture.Call(mApp.Form, "OnUnLockRoadObject", null, EventArgs.Empty);
+            mApp.Drag(mApp.Ground(30, 110), mApp.Ground(30, 100));
+            Assert.True((start + new Vector2(0, -10) - End(street, 0)).Length() < 0.5f);
+        }
+
+        [Fact]
+        public void ARoadDrawnToWithinReachOfAFreeEndJoinsItAndEnds()
+        {
+            StartRoadTool("mPlaceRoadModeRadioButton");
+            Click(mApp.Ground(20, 110));
+            Click(mApp.Ground(40, 110));
+            Click(mApp.Ground(40, 110), 2);
+            RoadSpline first = Roads<RoadSpline>()[0];
+
+            // 6 m off is out of reach: the road goes on.
+            Click(mApp.Ground(60, 95));
+            Click(mApp.Ground(40, 116));
+            Assert.Null(first.GetConnectedObject(1));
+            Click(mApp.Ground(40, 116), 2);
+
+            // 3 m off joins the end and the road ends there.
+            Click(mApp.Ground(60, 125));
+            Click(mApp.Ground(43, 110));
+            RoadSpline second = Roads<RoadSpline>()[2];
+            Assert.Same(second, first.GetConnectedObject(1));
+            Near(End(first, 1), End(second, 1));
+            Click(mApp.Ground(30, 125));
+            Assert.Equal(3, Roads<RoadSpline>().Count);
+        }
+
+        [Fact]
+        public void DraggingAJoinedEndAwayPartsItAndDroppingItOnAFreeEndJoinsIt()
+        {
+            StartRoadTool("mPlaceSidewalkModeRadioButton");
+            Click(mApp.Ground(20, 110));
+            Click(mApp.Ground(40, 110));
+            Click(mApp.Ground(60, 110));
+            Click(mApp.Ground(60, 110), 2);
+            List<RoadSpline> splines = Roads<RoadSpline>();
+            Vector2[] knots = splines[1].GetKnotArray();
+            mApp.Click("mMoveButton");
+            Click(mApp.Ground(50, 110));
+            mApp.Drag(mApp.Ground(42, 110), mApp.Ground(52, 100));
+            Assert.Null(splines[0].GetConnectedObject(1));
+            Assert.Null(splines[1].GetConnectedObject(0));
+            Assert.True((knots[0] + new Vector2(10, -10) - splines[1].GetKnotArray()[0]).Length() < 0.5f);
+            Assert.True((knots[1] + new Vector2(10, -10) - splines[1].GetKnotArray()[1]).Length() < 0.5f);
+            Assert.Equal(knots[3], splines[1].GetKnotArray()[3]);
+
+            mApp.Click("mUndoButton");
+            Assert.Same(splines[1], splines[0].GetConnectedObject(1));
+            Assert.Equal(knots, splines[1].GetKnotArray());
+
+            // Dropped within reach of the first street's free end, it joins that end.
+            mApp.Drag(mApp.Ground(42, 110), mApp.Ground(22, 111));
+            Assert.Same(splines[1], splines[0].GetConnectedObject(0));
+            Near(End(splines[0], 0), End(splines[1], 0));
+        }
+
+        [Fact]
+        public void TurningAnIntersectionLeftHandsTheJoinToTheFormerPort()
+        {
+            RoadSpline street;
+            RoadIntersection intersection = StreetToIntersection(out street);
+            uint port = street.GetConnectedPort(1);
+            Vector2 end = End(street, 1);
+            mApp.Click("mRotateButton");
+            mApp.Key(Keys.Left);
+            Assert.Equal((port + 3) % 4, street.GetConnectedPort(1));
+            Near(intersection.GetPortPosition((port + 3) % 4), end);
+        }
+
+        [Fact]
+        public void PlacingABridgeLaysARoadOverIt()
+        {
+            mApp.AddActiveLayer();
+            Vector3 spot = mApp.Ground(40, 100);
+            mApp.DoubleClickMetadata("Game Objects", "Stone Road Bridge");
+            RCSGameObject bridge = mApp.Selected;
+            mApp.MouseMove(spot, MouseButtons.None);
+            Click(spot);
+            mApp.Key(Keys.Escape);
+            RoadSpline road = Terrain.GetRoadBridgeSpline(bridge.ObjectId);
+            Assert.True(road.IsRoadBridge && road.Visible);
+            Assert.True((End(road, 0) - End(road, 1)).Length() > 10.0f);
+
+            mApp.Click("mUndoButton");
+            Assert.Null(mApp.LayersNode(bridge.ObjectId));
+            Assert.False(road.Visible);
+        }
+
+        [Fact]
+        public void OnATurnedGridPlacedObjectsTurnWithItAndSnapToItsCells()
+        {
+            mApp.PressButton("mSnapToGridModeButton");
+            Form settings = MainFormFixture.Get<Form>(mApp.Form, "mTerrainGridSettingsForm");
+            MainFormFixture.Get<NumericUpDown>(settings, "mRotationUpDown").Value = 30;
+            RCSGameObject first = Place("Game Objects", mApp.Ground(40.1f, 100.1f));
+            RCSGameObject second = Place("Game Objects", mApp.Ground(first.Position.x + 0.15f, first.Position.z + 0.15f));
+            Assert.Equal(30.0f, first.RotationY, 3);
+            Near(first.Position, second.Position, 0.001f);
+            mApp.PressButton("mSnapToGridModeButton");
         }
     }
 }

@@ -149,7 +149,11 @@ namespace Crownwood.DotNetMagic.Docking
             {
                 if (mShown.Count == 1 && content.mVisible)
                 {
-                    Controls.Add(content.mControl);
+                    // A form added again where it already is (the snap grid settings) crashes Mono.
+                    if (content.mControl.Parent != this)
+                    {
+                        Controls.Add(content.mControl);
+                    }
                     Controls.SetChildIndex(content.mControl, 0);
                 }
                 else if (content.mVisible)
