@@ -328,10 +328,10 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
-        public void SelectsAnObjectEscapeClearsDeleteDeletes()
+        public void SelectsATreeEscapeClearsDeleteDeletes()
         {
             Vector3 spot = mApp.Ground(40, 100);
-            RCSGameObject placed = Place("Game Objects", spot);
+            RCSGameObject placed = Place("Trees", spot);
             mApp.Click("mSelectButton");
             Click(spot);
             Assert.Same(placed, mApp.Selected);
@@ -610,6 +610,10 @@ namespace WorldBuilderCS.Tests
             uint port = street.GetConnectedPort(1);
             Vector2 end = End(street, 1);
             mApp.Click("mRotateButton");
+
+            // The render panel takes the keyboard, the arrows too, so that they reach the tool.
+            Assert.True(mApp.RenderPanel.CanFocus);
+            Assert.True((bool)MainFormFixture.Call(mApp.RenderPanel, "IsInputKey", Keys.Left));
             mApp.Key(Keys.Left);
             Assert.Equal((port + 3) % 4, street.GetConnectedPort(1));
             Near(intersection.GetPortPosition((port + 3) % 4), end);

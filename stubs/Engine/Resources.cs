@@ -62,12 +62,12 @@ namespace Sims3.CSHost
                 item.mName = fields[1];
                 uint type = item.mKind == CatalogItem.kTree ? kTreeType : kObjectType;
                 item.mKey = new ResourceKey(type, 0, Utils.HashString64(item.mName));
-                if (fields.Length >= 6)
+                if (fields.Length >= 5)
                 {
                     item.mSize = new Vector3(float.Parse(fields[2], System.Globalization.CultureInfo.InvariantCulture),
                                              float.Parse(fields[3], System.Globalization.CultureInfo.InvariantCulture),
                                              float.Parse(fields[4], System.Globalization.CultureInfo.InvariantCulture));
-                    if (fields[5] != "-")
+                    if (fields.Length >= 6 && fields[5] != "-")
                     {
                         item.mFlags = (CatalogProductObject.eTypeFlag)Enum.Parse(typeof(CatalogProductObject.eTypeFlag), fields[5]);
                     }

@@ -9,6 +9,18 @@ namespace WorldBuilderCS
     {
         private bool mbSizeUpdatesLocked = false;
 
+        /// The panel takes the keyboard when it is clicked, so that the current tool gets its keys
+        /// (Delete, Escape, Space, the arrows) through the panel's KeyDown.
+        public RenderPanelEx()
+        {
+            SetStyle(ControlStyles.Selectable, true);
+        }
+
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return true;
+        }
+
         /// While true (the user drags the main form's border) the panel keeps its size, so the
         /// renderer is not resized at every step; when unlocked it takes its laid-out size.
         public bool SizeUpdatesLocked
