@@ -612,7 +612,7 @@ namespace WorldBuilderCS.Tests
             mApp.Click("mRotateButton");
 
             // The render panel takes the keyboard, the arrows too, so that they reach the tool.
-            Assert.True(mApp.RenderPanel.CanFocus);
+            Assert.True(mApp.RenderPanel.CanSelect);
             Assert.True((bool)MainFormFixture.Call(mApp.RenderPanel, "IsInputKey", Keys.Left));
             mApp.Key(Keys.Left);
             Assert.Equal((port + 3) % 4, street.GetConnectedPort(1));
