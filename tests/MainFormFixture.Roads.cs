@@ -87,7 +87,7 @@ namespace WorldBuilderCS.Tests
             }
         }
 
-        // Double-clicks the first entry of a list of the Metadata browser (Game Objects, Effects, SpeedTrees).
+        // Double-clicks the first entry of a Metadata browser list (Game Objects, Effects, Trees) that starts with entry.
         public void DoubleClickMetadata(string list, string entry = "")
         {
             foreach (Node group in Form.MetadataView.Nodes)
