@@ -20,7 +20,7 @@ namespace WorldBuilderCS.Tests
         public FileJobsTests(MainFormFixture app)
         {
             mApp = app;
-            mApp.Discard();
+            mApp.CloseWorld();
         }
 
         private T Get<T>(string name)
@@ -80,7 +80,7 @@ namespace WorldBuilderCS.Tests
             MainFormFixture.Answer<NewWorldDialog>(dialog =>
             {
                 MainFormFixture.Answer<OpenFileDialog>(wide);
-                MainFormFixture.AnswerPrompt(DialogResult.OK, text =>
+                MainFormFixture.AnswerMessageBox(DialogResult.OK, text =>
                 {
                     sizeError = text;
                     MainFormFixture.CancelFileDialog();
@@ -88,16 +88,16 @@ namespace WorldBuilderCS.Tests
                 MainFormFixture.Get<Button>(dialog, "mBrowseButton").PerformClick();
                 taken = MainFormFixture.Get<TextBox>(dialog, "mImageFileTextBox").Text;
 
-                MainFormFixture.AnswerPrompt(DialogResult.OK, text => missingError = text);
+                MainFormFixture.AnswerMessageBox(DialogResult.OK, text => missingError = text);
                 MainFormFixture.Get<Button>(dialog, "buttonOk").PerformClick();
                 stillOpen = dialog.Visible;
                 MainFormFixture.Get<Button>(dialog, "button1").PerformClick();
             });
             mApp.Click("mNewWorldMenuItem");
 
-            Assert.Equal(MainFormFixture.Str("kError_InvalidHeightmapSize"), sizeError);
+            Assert.Equal(MainFormFixture.Text("kError_InvalidHeightmapSize"), sizeError);
             Assert.Equal(string.Empty, taken);
-            Assert.Equal(MainFormFixture.Str("kError_NoHeightMap"), missingError);
+            Assert.Equal(MainFormFixture.Text("kError_NoHeightMap"), missingError);
             Assert.True(stillOpen);
             Assert.Null(mApp.World);
         }
@@ -112,10 +112,10 @@ namespace WorldBuilderCS.Tests
 
             string error = null;
             MainFormFixture.Answer<OpenFileDialog>(notes);
-            MainFormFixture.AnswerPrompt(DialogResult.OK, text => error = text);
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, text => error = text);
             mApp.Click("mOpenWorldMenuItem");
 
-            Assert.StartsWith(MainFormFixture.Str("kMainForm_UnableToLoadFile") + " '" + notes + "'", error);
+            Assert.StartsWith(MainFormFixture.Text("kMainForm_UnableToLoadFile") + " '" + notes + "'", error);
             Assert.Null(mApp.World);
             Assert.False(Get<ToolStripItem>("mSaveWorldMenuItem").Enabled);
             Assert.False(Get<ToolStripItem>("mViewStripMenuItem").Enabled);
@@ -165,11 +165,11 @@ namespace WorldBuilderCS.Tests
             mApp.World.SetLocalizedNameKey("Closing");
 
             string asked = null;
-            MainFormFixture.AnswerPrompt(DialogResult.Yes, text => asked = text);
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, text => asked = text);
             MainFormFixture.Answer<MessageForm>(form => form.Close());
             mApp.Click("mCloseWorldMenuItem");
 
-            Assert.Equal(MainFormFixture.Str("kSaveCurrentWorkQuery"), asked);
+            Assert.Equal(MainFormFixture.Text("kSaveCurrentWorkQuery"), asked);
             Assert.Null(mApp.World);
             Assert.Equal("Closing", World.GetLocalizedNameKey(file));
         }
@@ -193,7 +193,7 @@ namespace WorldBuilderCS.Tests
             });
             mApp.Click("mSaveWorldMenuItem");
 
-            Assert.Equal(MainFormFixture.Str("kSuccess_WorldSave"), results);
+            Assert.Equal(MainFormFixture.Text("kSuccess_WorldSave"), results);
             Assert.False(mApp.World.IsModified());
             Assert.Contains("key=\"ActiveLayer\" value=\"" + layer.Id + "\"", File.ReadAllText(Path.ChangeExtension(file, ".wbsettings")));
 
@@ -217,13 +217,13 @@ namespace WorldBuilderCS.Tests
 
             string said = null;
             MainFormFixture.Answer<OpenFileDialog>(file);
-            MainFormFixture.AnswerPrompt(DialogResult.OK, text => said = text);
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, text => said = text);
             mApp.Click("mExportWorldMenu");
 
             string package = Path.Combine(Path.Combine(ResourceMgr.GetUserDataPath(), "Exports"), name + ".sims3pack");
             try
             {
-                Assert.Equal(MainFormFixture.Str("kSuccess_WorldExport"), said);
+                Assert.Equal(MainFormFixture.Text("kSuccess_WorldExport"), said);
                 Assert.Contains(Package.Open(package).Keys, key => key.mType == ContentManager.kWorldType);
             }
             finally
@@ -242,12 +242,12 @@ namespace WorldBuilderCS.Tests
 
             string said = null;
             MainFormFixture.Answer<OpenFileDialog>(file);
-            MainFormFixture.AnswerPrompt(DialogResult.OK, text => said = text);
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, text => said = text);
             mApp.Click("mExportWorldMenu");
 
-            Assert.Contains(MainFormFixture.Str("kError_NoName"), said);
-            Assert.Contains(MainFormFixture.Str("kError_NoDescription"), said);
-            Assert.Contains(MainFormFixture.Str("kError_NoThumbnail"), said);
+            Assert.Contains(MainFormFixture.Text("kError_NoName"), said);
+            Assert.Contains(MainFormFixture.Text("kError_NoDescription"), said);
+            Assert.Contains(MainFormFixture.Text("kError_NoThumbnail"), said);
             Assert.False(File.Exists(Path.Combine(Path.Combine(ResourceMgr.GetUserDataPath(), "Exports"), name + ".sims3pack")));
         }
 
@@ -262,7 +262,7 @@ namespace WorldBuilderCS.Tests
             string log = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Game"), "Launches.log");
             File.Delete(log);
 
-            MainFormFixture.AnswerPrompt(DialogResult.Yes, null);
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes, null);
             Get<ToolStripItem>("mEditinGameButton").PerformClick();
             Assert.False(Get<ToolStripItem>("mFileStripMenuItem").Enabled);
             Stopwatch waited = Stopwatch.StartNew();
@@ -455,14 +455,14 @@ namespace WorldBuilderCS.Tests
                 MainFormFixture.Get<Button>(form, "mOkButton").PerformClick();
             });
             mApp.Click("mVersionMenuItem");
-            MainFormFixture.Answer<Form>(form => form.Text == MainFormFixture.Str("kApp_Credits"), form =>
+            MainFormFixture.Answer<Form>(form => form.Text == MainFormFixture.Text("kApp_Credits"), form =>
             {
                 credits = form.Controls[0].Text;
                 ((Button)form.CancelButton).PerformClick();
             });
             mApp.Click("mCreditsMenuItem");
 
-            Assert.Equal(MainFormFixture.Str("kAppName"), name);
+            Assert.Equal(MainFormFixture.Text("kAppName"), name);
             Assert.Equal(typeof(WorldBuilderMainForm).Assembly.GetName().Version.ToString(), version);
             Assert.Contains("Credits", credits);
         }

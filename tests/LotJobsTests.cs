@@ -24,7 +24,7 @@ namespace WorldBuilderCS.Tests
 
         public void Dispose()
         {
-            mApp.CloseWorldUnsaved();
+            mApp.CloseWorld();
         }
 
         // The lots listed under the active layer in World Layers.

@@ -59,6 +59,7 @@ namespace WorldBuilderCS.Tests
         {
             DiscardChanges();
             Click("mCloseWorldMenuItem");
+            Assert.Null(World);
         }
 
         private void DiscardChanges()
@@ -149,7 +150,7 @@ namespace WorldBuilderCS.Tests
         }
 
         // The next message box is answered with the result (as its button gives it); its text is handed to seen.
-        public static void AnswerMessageBox(DialogResult result, Action<string> seen)
+        public static void AnswerMessageBox(DialogResult result, Action<string> seen = null)
         {
             Answer<Form>(form => form.GetType().Name == "MessageBoxForm", form =>
             {

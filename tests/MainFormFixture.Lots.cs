@@ -63,12 +63,6 @@ namespace WorldBuilderCS.Tests
             return caption;
         }
 
-        // File > Close, not saving the changes.
-        public void CloseWorldUnsaved()
-        {
-            AnswerMessageBoxDuring(DialogResult.No, () => Click("mCloseWorldMenuItem"));
-        }
-
         // The point of the terrain at (x, z).
         public Vector3 Ground(float x, float z)
         {

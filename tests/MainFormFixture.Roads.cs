@@ -17,12 +17,6 @@ namespace WorldBuilderCS.Tests
             get { return Get<Control>(Form, "mRenderPanel"); }
         }
 
-        // The point of the ground at (x, z).
-        public Vector3 Ground(float x, float z)
-        {
-            return new Vector3(x, World.GetTerrainHeight(x, z), z);
-        }
-
         // Clicks a toolbar button with the mouse (a toggle button turns on its press).
         public void PressButton(string button)
         {
@@ -67,12 +61,6 @@ namespace WorldBuilderCS.Tests
             MouseUp(to);
         }
 
-        // A key pressed over the render panel.
-        public void Key(Keys key)
-        {
-            Call(Form, "mRenderPanel_KeyDown", RenderPanel, new KeyEventArgs(key));
-        }
-
         // A key pressed in the main window (its key preview) with the modifiers held.
         public void MainKey(Keys modifiers, Keys key)
         {
@@ -110,38 +98,10 @@ namespace WorldBuilderCS.Tests
             get { return Get<RCSGameObject>(Form, "mSelectedObject"); }
         }
 
-        // World Layers: the world's context menu Add Layer, then the new layer's Make Active.
-        public void AddActiveLayer()
-        {
-            WorldLayersControl layers = Get<WorldLayersControl>(Form, "mWorldLayersControl");
-            Node world = Get<TreeControl>(layers, "mTreeControl").GetNodeFromKey("WorldNodeKey");
-            Set(layers, "mContextMenuNode", world);
-            Call(layers, "OnAddLayerToWorld", null, EventArgs.Empty);
-            Set(layers, "mContextMenuNode", world.Nodes[world.Nodes.Count - 1]);
-            Call(layers, "OnSetActiveLayer", null, EventArgs.Empty);
-        }
-
         // The World Layers panel's node of a game object.
         public Node LayersNode(ulong objectId)
         {
             return Get<TreeControl>(Get<WorldLayersControl>(Form, "mWorldLayersControl"), "mTreeControl").GetNodeFromKey(objectId);
-        }
-
-        // The next message box is answered with the result.
-        public static void AnswerMessageBox(DialogResult result)
-        {
-            Answer<Form>(box => box.GetType().Name == "MessageBoxForm", box => box.DialogResult = result);
-        }
-
-        // Closes the world without saving it.
-        public void CloseWorld()
-        {
-            if (World != null && World.IsModified())
-            {
-                AnswerMessageBox(DialogResult.No);
-            }
-            Click("mCloseWorldMenuItem");
-            Assert.Null(World);
         }
 
         // Holds the modifier keys (Control.ModifierKeys) as the X keyboard reports them.

@@ -12,22 +12,6 @@ namespace WorldBuilderCS.Tests
 {
     public partial class MainFormFixture
     {
-        // The next message box is answered with result.
-        public static void AnswerMessageBox(DialogResult result)
-        {
-            Answer<Form>(dialog => dialog.GetType().Name == "MessageBoxForm", dialog => dialog.DialogResult = result);
-        }
-
-        // File > Close World, not saving the changes.
-        public void CloseTerrainWorld()
-        {
-            if (World != null && World.IsModified())
-            {
-                AnswerMessageBox(DialogResult.No);
-            }
-            Click("mCloseWorldMenuItem");
-        }
-
         // A grey image of size by size pixels with the grey level grey(x, z) at pixel (x, z).
         public string GreyImage(string name, int size, Func<int, int, int> grey)
         {
@@ -72,12 +56,6 @@ namespace WorldBuilderCS.Tests
             {
                 HoldCtrl(false);
             }
-        }
-
-        // The point of the terrain at world (x, z).
-        public Vector3 TerrainAt(float x, float z)
-        {
-            return new Vector3(x, World.GetTerrainHeight(x, z), z);
         }
 
         // Left-button mouse event arguments at the render panel's point of a world position.

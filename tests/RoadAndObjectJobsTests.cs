@@ -165,7 +165,7 @@ namespace WorldBuilderCS.Tests
             Vector2 end = End(street, 1);
             mApp.Click("mRotateButton");
             Click(mApp.Ground(44, 110));
-            mApp.Key(Keys.Right);
+            mApp.KeyDownOnRenderPanel(Keys.Right);
             Assert.Equal((port + 1) % 4, street.GetConnectedPort(1));
             Assert.Same(street, intersection.GetConnectedObject((port + 1) % 4));
             Near(intersection.GetPortPosition((port + 1) % 4), end);
@@ -187,7 +187,7 @@ namespace WorldBuilderCS.Tests
             uint port = street.GetConnectedPort(1);
             mApp.Click("mSelectButton");
             Click(mApp.Ground(30, 110));
-            mApp.Key(Keys.Delete);
+            mApp.KeyDownOnRenderPanel(Keys.Delete);
             Assert.Empty(Roads<RoadSpline>());
             Assert.Null(intersection.GetConnectedObject(port));
 
@@ -264,7 +264,7 @@ namespace WorldBuilderCS.Tests
             RCSGameObject placed = mApp.Selected;
             mApp.MouseMove(at, MouseButtons.None);
             Click(at);
-            mApp.Key(Keys.Escape);
+            mApp.KeyDownOnRenderPanel(Keys.Escape);
             return placed;
         }
 
@@ -336,12 +336,12 @@ namespace WorldBuilderCS.Tests
             Click(spot);
             Assert.Same(placed, mApp.Selected);
             Assert.Same(placed, Properties.SelectedObject);
-            mApp.Key(Keys.Escape);
+            mApp.KeyDownOnRenderPanel(Keys.Escape);
             Assert.Null(mApp.Selected);
             Assert.Null(Properties.SelectedObject);
 
             Click(spot);
-            mApp.Key(Keys.Delete);
+            mApp.KeyDownOnRenderPanel(Keys.Delete);
             Assert.Null(mApp.LayersNode(placed.ObjectId));
             Assert.Null(mApp.Selected);
             mApp.MainKey(Keys.Control, Keys.Z);
@@ -489,7 +489,7 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(2u, Terrain.GetRoadTextureArraySize());
             Assert.True(Terrain.GetRoadTextureSetRoadSplines(1)[0].Selected);
             mApp.Click("mSelectButton");
-            mApp.Key(Keys.Delete);
+            mApp.KeyDownOnRenderPanel(Keys.Delete);
             Assert.Empty(Terrain.GetRoadTextureSetRoadSplines(1));
             mApp.Click("mRoadToolsButton");
             sets.SelectedNode = sets.Nodes[1];
@@ -614,7 +614,7 @@ namespace WorldBuilderCS.Tests
             // The render panel takes the keyboard, the arrows too, so that they reach the tool.
             Assert.True(mApp.RenderPanel.CanSelect);
             Assert.True((bool)MainFormFixture.Call(mApp.RenderPanel, "IsInputKey", Keys.Left));
-            mApp.Key(Keys.Left);
+            mApp.KeyDownOnRenderPanel(Keys.Left);
             Assert.Equal((port + 3) % 4, street.GetConnectedPort(1));
             Near(intersection.GetPortPosition((port + 3) % 4), end);
         }
@@ -628,7 +628,7 @@ namespace WorldBuilderCS.Tests
             RCSGameObject bridge = mApp.Selected;
             mApp.MouseMove(spot, MouseButtons.None);
             Click(spot);
-            mApp.Key(Keys.Escape);
+            mApp.KeyDownOnRenderPanel(Keys.Escape);
             RoadSpline road = Terrain.GetRoadBridgeSpline(bridge.ObjectId);
             Assert.True(road.IsRoadBridge && road.Visible);
             Assert.True((End(road, 0) - End(road, 1)).Length() > 10.0f);

@@ -23,7 +23,7 @@ namespace WorldBuilderCS.Tests
 
         public void Dispose()
         {
-            mApp.CloseTerrainWorld();
+            mApp.CloseWorld();
         }
 
         private T Get<T>(object o, string name)
@@ -113,7 +113,7 @@ namespace WorldBuilderCS.Tests
             SelectListItem("mSculptingModifiersListView", 2);   // HillExtreme
             SetBrush(8, 100, 50);
 
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90), mApp.TerrainAt(32, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(32, 90));
             float raised = mApp.World.GetTerrainHeight(30, 90);
             Assert.True(raised > before + 1.0f);
             Assert.Equal(outside, mApp.World.GetTerrainHeight(90, 90));
@@ -136,7 +136,7 @@ namespace WorldBuilderCS.Tests
             Layers.Nodes[dirt].Select();
             SetBrush(10, 100, 0);
 
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90), mApp.TerrainAt(34, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(34, 90));
             Assert.Equal(255, LayerOpacity(dirt, 30, 90));
             Assert.Equal(0, LayerOpacity(dirt, 90, 90));
 
@@ -172,7 +172,7 @@ namespace WorldBuilderCS.Tests
             mApp.NewWorld(mApp.HeightImage("sea", 128));
             Sea sea = mApp.World.GetSea();
             float before = sea.GetSeaLevel();
-            Vector3 ground = mApp.TerrainAt(40, 90);
+            Vector3 ground = mApp.Ground(40, 90);
             mApp.Click("mChangeSeaLevelButton");
             Assert.IsType<ChangeSeaLevelTool>(mApp.Form.GetCurrentTool());
             mApp.ClickRenderPanel(ground);
@@ -240,7 +240,7 @@ namespace WorldBuilderCS.Tests
         public void PondToolFillsAPitAndRaisesItsWater()
         {
             NewPitWorld("pond");
-            Vector3 floor = mApp.TerrainAt(64, 66);
+            Vector3 floor = mApp.Ground(64, 66);
             mApp.Click("mPondToolButton");
             Assert.IsType<PondTool>(mApp.Form.GetCurrentTool());
             Control panel = Get<Control>(mApp.Form, "mRenderPanel");
@@ -276,7 +276,7 @@ namespace WorldBuilderCS.Tests
         {
             NewPitWorld("spill");
             mApp.Click("mPondToolButton");
-            mApp.ClickRenderPanel(mApp.TerrainAt(30, 100));
+            mApp.ClickRenderPanel(mApp.Ground(30, 100));
             Assert.Equal(0u, mApp.World.GetPondsCount());
             Assert.IsType<PondTool>(mApp.Form.GetCurrentTool());
         }
@@ -294,7 +294,7 @@ namespace WorldBuilderCS.Tests
                 Assert.Equal(255, preview.GetPixel(58, 32).R);
                 Assert.Equal(0, preview.GetPixel(3, 3).R);
             }
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(64, 100));
+            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
             Assert.Equal(mApp.World.GetTerrainHeight(64, 100), mApp.World.GetTerrainHeight(72, 100));
             mApp.Click("mUndoButton");
 
@@ -305,7 +305,7 @@ namespace WorldBuilderCS.Tests
             {
                 weight = preview.GetPixel(57, 32).R / (float)preview.GetPixel(32, 32).R;
             }
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(64, 100));
+            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
             float ratio = (mApp.World.GetTerrainHeight(72, 100) - flat) / (mApp.World.GetTerrainHeight(64, 100) - flat);
             Assert.InRange(ratio, 0.15f, 0.25f);
             Assert.InRange(weight, ratio - 0.05f, ratio + 0.05f);
@@ -318,11 +318,11 @@ namespace WorldBuilderCS.Tests
             {
                 Assert.Equal(255, preview.GetPixel(3, 3).R);
             }
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(64, 100));
+            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
             Assert.Equal(255, LayerOpacity(1, 72, 108));
             mApp.Click("mUndoButton");
             Get<ComboBox>(BrushForm, "mBrushShapeComboBox").SelectedIndex = 0;
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(64, 100));
+            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
             Assert.Equal(0, LayerOpacity(1, 72, 108));
             Assert.Equal(255, LayerOpacity(1, 64, 100));
         }
@@ -334,7 +334,7 @@ namespace WorldBuilderCS.Tests
             float before = mApp.World.GetTerrainHeight(30, 90);
             StartTerrainTools(1);
             SelectListItem("mSculptingModifiersListView", -1);
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90), mApp.TerrainAt(32, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(32, 90));
             Assert.Equal(before, mApp.World.GetTerrainHeight(30, 90));
             Assert.False(Get<Controls.CAWBaseButtonControl>(mApp.Form, "mUndoButton").Enabled);
         }
@@ -346,12 +346,12 @@ namespace WorldBuilderCS.Tests
             TabControl modes = Get<TabControl>(BrushForm, "mToolModesTabControl");
             StartTerrainTools(2);
             SetBrush(10, 100, 0);
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
 
             modes.SelectedIndex = 0;
             Layers.Nodes[1].Select();
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(90, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(90, 90));
             Assert.Equal(255, LayerOpacity(1, 30, 90));
             Assert.Equal(0, LayerOpacity(1, 90, 90));
 
@@ -359,8 +359,8 @@ namespace WorldBuilderCS.Tests
             Get<Button>(BrushForm, "mInvertMaskButton").PerformClick();
             modes.SelectedIndex = 0;
             Layers.Nodes[2].Select();
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(90, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(90, 90));
             Assert.Equal(0, LayerOpacity(2, 30, 90));
             Assert.Equal(255, LayerOpacity(2, 90, 90));
         }
@@ -375,12 +375,12 @@ namespace WorldBuilderCS.Tests
             MainFormFixture.Call(Get<CheckBox>(BrushForm, "mPaintIndividualCheckBox"), "OnClick", EventArgs.Empty);
             TextBox color = Get<TextBox>(BrushForm, "mPaintColorTextBox");
             color.Text = "100";
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
             Assert.Equal(100, LayerOpacity(1, 30, 90));
 
             MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", Get<Control>(mApp.Form, "mRenderPanel"), new KeyEventArgs(Keys.C));
             Assert.Equal("255", color.Text);
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
             Assert.Equal(255, LayerOpacity(1, 30, 90));
         }
 
@@ -404,7 +404,7 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(name, mApp.World.GetTerrain().GetLayerName(1));
 
             SetBrush(10, 100, 0);
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
             Get<ToolStripMenuItem>(BrushForm, "deleteToolStripMenuItem").PerformClick();
             Assert.Equal(count - 1, mApp.World.GetTerrain().GetPaintingLayersCount());
             Assert.Equal((int)count - 1, Layers.Nodes.Count);
@@ -428,7 +428,7 @@ namespace WorldBuilderCS.Tests
             StartTerrainTools(0);
             Layers.Nodes[1].Select();
             SetBrush(10, 100, 0);
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
             MainFormFixture.AnswerMessageBox(DialogResult.No);
             Get<Button>(BrushForm, "mClearButton").PerformClick();
             Assert.Equal(255, LayerOpacity(1, 30, 90));
@@ -479,7 +479,7 @@ namespace WorldBuilderCS.Tests
             Assert.Equal("14", Get<TextBox>(BrushForm, "mBrushSizeTextBox").Text);
 
             string mask = Path.Combine(mApp.Dir, "mask.png");
-            mApp.StrokeOnRenderPanel(mApp.TerrainAt(30, 90));
+            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
             Assert.True(mApp.World.ExportMaskLayerMap(mask));
             using (Bitmap image = new Bitmap(mask))
             {
