@@ -607,5 +607,23 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(string.Empty, mApp.World.GetLocalizedNameKey());
             Assert.Equal(string.Empty, mApp.World.GetThumbnailFilePath());
         }
+
+        [Fact]
+        public void ObjectsAndLotsWaitForALayerMadeActive()
+        {
+            mApp.NewFlatWorld();
+            System.Collections.Generic.List<string> said = new System.Collections.Generic.List<string>();
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, said.Add);
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, said.Add);
+            mApp.DoubleClickMetadata("Game Objects");
+            Assert.Equal(MainFormFixture.Text("kError_AddScriptObject"), said[0]);
+
+            string lotSaid = null;
+            mApp.Click("mNewLotButton");
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, text => lotSaid = text);
+            mApp.ClickRenderPanel(Ground(64, 64));
+            Assert.Equal(MainFormFixture.Text("kLayers_PleaseAddNewLayerBeforeAddingLot"), lotSaid);
+            Assert.Equal(0u, mApp.World.GetGlobalObjectManager().ObjectCount);
+        }
     }
 }

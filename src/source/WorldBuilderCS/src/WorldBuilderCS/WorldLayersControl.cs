@@ -216,7 +216,7 @@ namespace WorldBuilderCS {
                     MessageBox.Show(Strings.kObject_PleaseAddNewLayer);
                     return false;
                 }
-                selectedNode = mTreeControl.GetNodeFromKey(activeObjMgr.Id);
+                selectedNode = mTreeControl.GetNodeFromKey(activeObjMgr.Id) ?? mTreeControl.GetNodeFromKey(kGlobalObjMgrNodeKey);
                 activeObjMgr.Dispose();
             }
 
@@ -404,7 +404,7 @@ namespace WorldBuilderCS {
             }
 
             ObjectManager activeObjMgr = world.GetActiveObjectManager();
-            if (activeObjMgr != null) {
+            if (activeObjMgr != null && activeObjMgr.Id != 0) {
                 return true;
             } else {
                 uint numLayers = world.NumberObjectManagers;
