@@ -52,6 +52,7 @@ namespace WorldBuilderCS.Tests
             {
                 dialog.Dispose();
             }
+            Directory.Delete(Dir, true);
         }
 
         private static List<Form> sAnswered = new List<Form>();
