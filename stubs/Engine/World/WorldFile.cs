@@ -230,72 +230,81 @@ namespace Sims3.CSHost
                 Report(3, path + " is not a world file of this editor");
                 return false;
             }
-            Clear();
-            mTerrain.Read(new BinaryReader(new MemoryStream(terrain)));
-            List<string> layerOrder = new List<string>();
-            string activeName = ReadWorld(new BinaryReader(new MemoryStream(world)), layerOrder);
-            List<string> warnings = new List<string>();
-            List<KeyValuePair<LotWrap, string>> lots = new List<KeyValuePair<LotWrap, string>>();
-            foreach (ResourceKey key in package.Keys)
+            try
             {
-                if (key.mType != kLayerResourceType && key.mType != kLotResourceType)
+                Clear();
+                mTerrain.Read(new BinaryReader(new MemoryStream(terrain)));
+                List<string> layerOrder = new List<string>();
+                string activeName = ReadWorld(new BinaryReader(new MemoryStream(world)), layerOrder);
+                List<string> warnings = new List<string>();
+                List<KeyValuePair<LotWrap, string>> lots = new List<KeyValuePair<LotWrap, string>>();
+                foreach (ResourceKey key in package.Keys)
                 {
-                    continue;
+                    if (key.mType != kLayerResourceType && key.mType != kLotResourceType)
+                    {
+                        continue;
+                    }
+                    BinaryReader r = new BinaryReader(new MemoryStream(package.Get(key)));
+                    ulong id = r.ReadUInt64();
+                    if (id == 0 || GetObjectManagerGivenId(id) != null)
+                    {
+                        warnings.Add(package.GetName(key) + " takes a new id");
+                        id = NewId();
+                    }
+                    mNextId = System.Math.Max(mNextId, id + 1);
+                    if (key.mType == kLayerResourceType)
+                    {
+                        LayerWrap layer = new LayerWrap(this, id);
+                        layer.Read(r);
+                        mLayers.Add(layer);
+                        mSavedNames[layer] = package.GetName(key);
+                    }
+                    else
+                    {
+                        LotWrap lot = new LotWrap(this, id, new tNewLotDescription());
+                        string parentName;
+                        lot.Read(r, out parentName);
+                        mLots.Add(lot);
+                        mSavedNames[lot] = package.GetName(key);
+                        lots.Add(new KeyValuePair<LotWrap, string>(lot, parentName));
+                    }
                 }
-                BinaryReader r = new BinaryReader(new MemoryStream(package.Get(key)));
-                ulong id = r.ReadUInt64();
-                if (id == 0 || GetObjectManagerGivenId(id) != null)
+                mLayers.Sort(delegate(LayerWrap a, LayerWrap b)
                 {
-                    warnings.Add(package.GetName(key) + " takes a new id");
-                    id = NewId();
-                }
-                mNextId = System.Math.Max(mNextId, id + 1);
-                if (key.mType == kLayerResourceType)
+                    return Order(layerOrder, SavedName(a)).CompareTo(Order(layerOrder, SavedName(b)));
+                });
+                foreach (KeyValuePair<LotWrap, string> lot in lots)
                 {
-                    LayerWrap layer = new LayerWrap(this, id);
-                    layer.Read(r);
-                    mLayers.Add(layer);
-                    mSavedNames[layer] = package.GetName(key);
+                    LayerWrap layer = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == lot.Value; });
+                    if (layer == null && lot.Value.Length > 0)
+                    {
+                        warnings.Add(SavedName(lot.Key) + " has lost its layer " + lot.Value);
+                    }
+                    PutLot(lot.Key, layer);
                 }
-                else
+                mActive = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == activeName; }) ?? (ObjectManagerWrap)mGlobal;
+                foreach (LayerWrap layer in mLayers.ToArray())
                 {
-                    LotWrap lot = new LotWrap(this, id, new tNewLotDescription());
-                    string parentName;
-                    lot.Read(r, out parentName);
-                    mLots.Add(lot);
-                    mSavedNames[lot] = package.GetName(key);
-                    lots.Add(new KeyValuePair<LotWrap, string>(lot, parentName));
+                    LayerWrap parent = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == layer.mParentName; });
+                    if (parent != null)
+                    {
+                        parent.AddReference(layer);
+                    }
                 }
+                mSavePath = path;
+                ClearModified();
+                Report(warnings.Count > 0 ? 2 : 0, string.Join(Environment.NewLine, warnings.ToArray()));
+                sCurrent = this;
+                mCameraPending = true;
+                ShowWorld();
+                return true;
             }
-            mLayers.Sort(delegate(LayerWrap a, LayerWrap b)
+            catch (IOException e)
             {
-                return Order(layerOrder, SavedName(a)).CompareTo(Order(layerOrder, SavedName(b)));
-            });
-            foreach (KeyValuePair<LotWrap, string> lot in lots)
-            {
-                LayerWrap layer = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == lot.Value; });
-                if (layer == null && lot.Value.Length > 0)
-                {
-                    warnings.Add(SavedName(lot.Key) + " has lost its layer " + lot.Value);
-                }
-                PutLot(lot.Key, layer);
+                Clear();
+                Report(3, path + " is damaged: " + e.Message);
+                return false;
             }
-            mActive = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == activeName; }) ?? (ObjectManagerWrap)mGlobal;
-            foreach (LayerWrap layer in mLayers.ToArray())
-            {
-                LayerWrap parent = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == layer.mParentName; });
-                if (parent != null)
-                {
-                    parent.AddReference(layer);
-                }
-            }
-            mSavePath = path;
-            ClearModified();
-            Report(warnings.Count > 0 ? 2 : 0, string.Join(Environment.NewLine, warnings.ToArray()));
-            sCurrent = this;
-            mCameraPending = true;
-            ShowWorld();
-            return true;
         }
 
         private static int Order(List<string> order, string name)
