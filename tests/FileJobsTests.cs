@@ -180,10 +180,7 @@ namespace WorldBuilderCS.Tests
             string file = Path.Combine(mApp.Dir, "Layered.world");
             mApp.NewWorld(mApp.HeightImage("hill", 128));
             mApp.SaveWorldAs(file);
-            object layersTree = MainFormFixture.Get<object>(Get<object>("mWorldLayersControl"), "mTreeControl");
-            mApp.LayerCommand(MainFormFixture.Call(layersTree, "GetNodeFromKey", "WorldNodeKey"), "OnAddLayerToWorld");
-            ObjectManager layer = mApp.World.GetObjectManagerAtIndex(mApp.World.NumberObjectManagers - 1);
-            mApp.LayerCommand(MainFormFixture.Call(layersTree, "GetNodeFromKey", layer.Id), "OnSetActiveLayer");
+            ObjectManager layer = (ObjectManager)mApp.AddActiveLayer().Tag;
 
             string results = null;
             MainFormFixture.Answer<MessageForm>(form =>

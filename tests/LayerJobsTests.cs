@@ -33,9 +33,7 @@ namespace WorldBuilderCS.Tests
         private Node NewWorldWithActiveLayer()
         {
             mApp.NewFlatWorld();
-            Node layer = mApp.AddLayer();
-            mApp.ContextMenu(layer, "Make Active");
-            return layer;
+            return mApp.AddActiveLayer();
         }
 
         private static Node References(Node objMgrNode)
@@ -53,16 +51,12 @@ namespace WorldBuilderCS.Tests
             return ((ObjectManager)objMgrNode.Tag).Id;
         }
 
-        private Sims3.Math.Vector3 Ground(float x, float z)
-        {
-            return new Sims3.Math.Vector3(x, mApp.World.GetTerrainHeight(x, z), z);
-        }
-
         // Add Lot on the layer, then a 16 x 12 lot placed from (x, z).
         private Node AddLot(Node layer, float x, float z)
         {
             mApp.ContextMenu(layer, "Add Lot");
-            mApp.PlaceLot(Ground(x, z), Ground(x + 16, z), Ground(x + 16, z + 12));
+            mApp.DrawLot(mApp.Ground(x, z), mApp.Ground(x + 16, z), mApp.Ground(x + 16, z + 12),
+                dialog => MainFormFixture.Get<Button>(dialog, "mOkButton").PerformClick());
             return References(layer).Nodes[References(layer).Nodes.Count - 1];
         }
 
@@ -403,11 +397,8 @@ namespace WorldBuilderCS.Tests
         {
             NewWorldWithActiveLayer();
             RCSGameObject fx = mApp.AddEffect("fxA");
-            Control panel = MainFormFixture.Get<Control>(mApp.Form, "mRenderPanel");
-            Sims3.Math.Vector3 position = fx.Position;
-            Sims3.Math.Vector2 screen = new Sims3.Math.Vector2();
-            WorldWrap.GetScreenCoordinates(ref position, ref screen);
-            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, (int)screen.x, (int)screen.y, 0);
+            Control panel = mApp.RenderPanel;
+            MouseEventArgs click = mApp.RenderPanelMouse(fx.Position);
             MainFormFixture.Call(panel, "OnMouseDown", click);
             MainFormFixture.Call(panel, "OnMouseUp", click);
             Assert.Equal(fx.ObjectId, MainFormFixture.Get<RCSGameObject>(mApp.Form, "mSelectedObject").ObjectId);
@@ -426,7 +417,7 @@ namespace WorldBuilderCS.Tests
             mApp.NewFlatWorld();
             RoadIntersection road = mApp.World.GetTerrain().CreateRoadIntersection(new Sims3.Math.Vector2(60, 60), 0.0f, false, false);
             mApp.Form.SelectRoadObject(road);
-            Control panel = MainFormFixture.Get<Control>(mApp.Form, "mRenderPanel");
+            Control panel = mApp.RenderPanel;
             Cursor.Position = panel.PointToScreen(new Point(panel.Width / 2, panel.Height / 2));
 
             MainFormFixture.AnswerPopupMenu(panel, "Lock Road Object");
@@ -621,7 +612,7 @@ namespace WorldBuilderCS.Tests
             string lotSaid = null;
             mApp.Click("mNewLotButton");
             MainFormFixture.AnswerMessageBox(DialogResult.OK, text => lotSaid = text);
-            mApp.ClickRenderPanel(Ground(64, 64));
+            mApp.ClickRenderPanel(mApp.Ground(64, 64));
             Assert.Equal(MainFormFixture.Text("kLayers_PleaseAddNewLayerBeforeAddingLot"), lotSaid);
             Assert.Equal(0u, mApp.World.GetGlobalObjectManager().ObjectCount);
         }

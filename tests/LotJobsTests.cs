@@ -90,7 +90,7 @@ namespace WorldBuilderCS.Tests
         [Fact]
         public void AddLotFromTheLayersMenu()
         {
-            mApp.LayersMenu(mLayer.Key, MainFormFixture.Text("kMenu_AddLot"));
+            mApp.ContextMenu(mLayer, MainFormFixture.Text("kMenu_AddLot"));
             mApp.DrawLot(mApp.Ground(20, 100), mApp.Ground(40, 100), mApp.Ground(40, 115), dialog => dialog.Close());
             Assert.Equal(20u, Assert.Single(LayerLots()).SizeX);
         }
@@ -213,12 +213,11 @@ namespace WorldBuilderCS.Tests
             mApp.ClickRenderPanel(mApp.Ground(30, 107));
             float rotation = lot.RotationDegree;
             mApp.Click("mRotateButton");
-            Control panel = MainFormFixture.Get<Control>(mApp.Form, "mRenderPanel");
             MouseEventArgs down = mApp.RenderPanelMouse(mApp.Ground(30, 107));
             MouseEventArgs to = new MouseEventArgs(MouseButtons.Left, 1, down.X - 40, down.Y, 0);
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseDown", panel, down);
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseMove", panel, to);
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseUp", panel, to);
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseDown", mApp.RenderPanel, down);
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseMove", mApp.RenderPanel, to);
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseUp", mApp.RenderPanel, to);
             Assert.NotEqual(rotation, lot.RotationDegree);
 
             Undo();

@@ -1,7 +1,4 @@
-using System;
-using System.Reflection;
 using System.Windows.Forms;
-using Xunit;
 
 namespace WorldBuilderCS.Tests
 {
@@ -13,14 +10,6 @@ namespace WorldBuilderCS.Tests
         {
             Answer<Form>(dialog => dialog.GetType().Name == "DialogForm", dialog =>
                 Get<Button>(Get<object>(dialog, "owner"), "cancelButton").PerformClick());
-        }
-
-        // A World Layers menu command on a node, as the node's right-click menu runs it.
-        public void LayerCommand(object node, string handler)
-        {
-            object layers = Get<object>(Form, "mWorldLayersControl");
-            Set(layers, "mContextMenuNode", node);
-            Call(layers, handler, null, EventArgs.Empty);
         }
     }
 }

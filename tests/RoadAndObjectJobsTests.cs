@@ -18,10 +18,12 @@ namespace WorldBuilderCS.Tests
         {
             mApp = app;
             mApp.NewWorld(mApp.HeightImage("plain", 128));
+            mApp.NearestPixel = true;
         }
 
         public void Dispose()
         {
+            mApp.NearestPixel = false;
             mApp.CloseWorld();
         }
 
@@ -44,12 +46,6 @@ namespace WorldBuilderCS.Tests
             return roads;
         }
 
-        private void Click(Vector3 world, int clicks = 1)
-        {
-            mApp.MouseDown(world, clicks);
-            mApp.MouseUp(world);
-        }
-
         // Roads & Trees > road tool, then a radio button of its form.
         private RoadToolForm StartRoadTool(string radioButton)
         {
@@ -65,10 +61,10 @@ namespace WorldBuilderCS.Tests
         {
             RoadToolForm form = StartRoadTool("mPlaceSidewalkModeRadioButton");
             Assert.IsType<NewRoadTool>(mApp.Form.GetCurrentTool());
-            Click(mApp.Ground(20, 110));
-            Click(mApp.Ground(40, 110));
-            Click(mApp.Ground(40, 125));
-            Click(mApp.Ground(40, 125), 2);
+            mApp.ClickRenderPanel(mApp.Ground(20, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 125));
+            mApp.ClickRenderPanel(mApp.Ground(40, 125), 2);
 
             List<RoadSpline> splines = Roads<RoadSpline>();
             Assert.Equal(2, splines.Count);
@@ -100,13 +96,13 @@ namespace WorldBuilderCS.Tests
         private RoadIntersection StreetToIntersection(out RoadSpline street)
         {
             StartRoadTool("mPlaceRoadModeRadioButton");
-            Click(mApp.Ground(20, 110));
-            Click(mApp.Ground(40, 110));
-            Click(mApp.Ground(40, 110), 2);
+            mApp.ClickRenderPanel(mApp.Ground(20, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110), 2);
             street = Roads<RoadSpline>()[0];
             StartRoadTool("mPlaceRoadIntersectionRadioButton");
             Assert.IsType<NewIntersectionTool>(mApp.Form.GetCurrentTool());
-            Click(mApp.Ground(44, 110));
+            mApp.ClickRenderPanel(mApp.Ground(44, 110));
             return Roads<RoadIntersection>()[0];
         }
 
@@ -144,7 +140,7 @@ namespace WorldBuilderCS.Tests
             RoadIntersection intersection = StreetToIntersection(out street);
             Vector2 end = End(street, 1);
             mApp.Click("mMoveButton");
-            mApp.Drag(mApp.Ground(44, 110), mApp.Ground(44, 100));
+            mApp.DragInSteps(mApp.Ground(44, 110), mApp.Ground(44, 100));
             Vector2 moved = End(street, 1);
             Assert.True((end + new Vector2(0, -10) - moved).Length() < 0.5f);
             Near(intersection.GetPortPosition(street.GetConnectedPort(1)), moved);
@@ -164,7 +160,7 @@ namespace WorldBuilderCS.Tests
             uint port = street.GetConnectedPort(1);
             Vector2 end = End(street, 1);
             mApp.Click("mRotateButton");
-            Click(mApp.Ground(44, 110));
+            mApp.ClickRenderPanel(mApp.Ground(44, 110));
             mApp.KeyDownOnRenderPanel(Keys.Right);
             Assert.Equal((port + 1) % 4, street.GetConnectedPort(1));
             Assert.Same(street, intersection.GetConnectedObject((port + 1) % 4));
@@ -186,7 +182,7 @@ namespace WorldBuilderCS.Tests
             RoadIntersection intersection = StreetToIntersection(out street);
             uint port = street.GetConnectedPort(1);
             mApp.Click("mSelectButton");
-            Click(mApp.Ground(30, 110));
+            mApp.ClickRenderPanel(mApp.Ground(30, 110));
             mApp.KeyDownOnRenderPanel(Keys.Delete);
             Assert.Empty(Roads<RoadSpline>());
             Assert.Null(intersection.GetConnectedObject(port));
@@ -201,8 +197,7 @@ namespace WorldBuilderCS.Tests
         // An atlas entry dropped on the render panel at a point of the ground (key state 4: with Shift).
         private void DropAtlasEntry(object entry, Vector3 world, int keyState = 0)
         {
-            MouseEventArgs at = mApp.MouseAt(world, MouseButtons.None, 0);
-            System.Drawing.Point screen = mApp.RenderPanel.PointToScreen(at.Location);
+            System.Drawing.Point screen = mApp.RenderPanel.PointToScreen(mApp.RenderPanelMouse(world).Location);
             DragEventArgs e = new DragEventArgs(new DataObject(entry), keyState, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
             MainFormFixture.Call(mApp.Form, "mRenderPanel_DragDrop", mApp.RenderPanel, e);
             Assert.Equal(DragDropEffects.Copy, e.Effect);
@@ -229,9 +224,9 @@ namespace WorldBuilderCS.Tests
         public void GradingFlattensAStreetToTheHeightClicked()
         {
             StartRoadTool("mPlaceRoadModeRadioButton");
-            Click(mApp.Ground(64, 90));
-            Click(mApp.Ground(64, 120));
-            Click(mApp.Ground(64, 120), 2);
+            mApp.ClickRenderPanel(mApp.Ground(64, 90));
+            mApp.ClickRenderPanel(mApp.Ground(64, 120));
+            mApp.ClickRenderPanel(mApp.Ground(64, 120), 2);
             float[] before = { mApp.World.GetTerrainHeight(64, 118), mApp.World.GetTerrainHeight(64, 92) };
             Assert.True(before[1] > before[0] + 1.0f);
 
@@ -240,7 +235,7 @@ namespace WorldBuilderCS.Tests
             Assert.True(form.Visible);
             MainFormFixture.Get<RadioButton>(form, "mFlattenRoadRadioButton").Checked = true;
             Vector3 at = mApp.Ground(64, 105);
-            Click(at);
+            mApp.ClickRenderPanel(at);
             float level = mApp.World.GetTerrainHeight(64, 105);
             Assert.Equal(at.y, level, 0);
             Assert.Equal(level, mApp.World.GetTerrainHeight(64, 118));
@@ -262,8 +257,8 @@ namespace WorldBuilderCS.Tests
             mApp.DoubleClickMetadata(list);
             Assert.Equal("PlaceNewObjectTool", mApp.Form.GetCurrentTool().GetType().Name);
             RCSGameObject placed = mApp.Selected;
-            mApp.MouseMove(at, MouseButtons.None);
-            Click(at);
+            mApp.MoveOverRenderPanel(at);
+            mApp.ClickRenderPanel(at);
             mApp.KeyDownOnRenderPanel(Keys.Escape);
             return placed;
         }
@@ -278,14 +273,14 @@ namespace WorldBuilderCS.Tests
             {
                 placed.Add(Place(lists[i], spots[i]));
                 Assert.True((placed[i].Position - spots[i]).Length() < 1.0f);
-                Assert.NotNull(mApp.LayersNode(placed[i].ObjectId));
+                Assert.NotNull(mApp.NodeOf(placed[i].ObjectId));
             }
 
             mApp.Click("mUndoButton");
-            Assert.Null(mApp.LayersNode(placed[2].ObjectId));
-            Assert.NotNull(mApp.LayersNode(placed[1].ObjectId));
+            Assert.Null(mApp.NodeOf(placed[2].ObjectId));
+            Assert.NotNull(mApp.NodeOf(placed[1].ObjectId));
             mApp.Click("mRedoButton");
-            Assert.NotNull(mApp.LayersNode(placed[2].ObjectId));
+            Assert.NotNull(mApp.NodeOf(placed[2].ObjectId));
             Assert.True((placed[2].Position - spots[2]).Length() < 1.0f);
         }
     
@@ -333,22 +328,22 @@ namespace WorldBuilderCS.Tests
             Vector3 spot = mApp.Ground(40, 100);
             RCSGameObject placed = Place("Trees", spot);
             mApp.Click("mSelectButton");
-            Click(spot);
+            mApp.ClickRenderPanel(spot);
             Assert.Same(placed, mApp.Selected);
             Assert.Same(placed, Properties.SelectedObject);
             mApp.KeyDownOnRenderPanel(Keys.Escape);
             Assert.Null(mApp.Selected);
             Assert.Null(Properties.SelectedObject);
 
-            Click(spot);
+            mApp.ClickRenderPanel(spot);
             mApp.KeyDownOnRenderPanel(Keys.Delete);
-            Assert.Null(mApp.LayersNode(placed.ObjectId));
+            Assert.Null(mApp.NodeOf(placed.ObjectId));
             Assert.Null(mApp.Selected);
             mApp.MainKey(Keys.Control, Keys.Z);
-            Assert.NotNull(mApp.LayersNode(placed.ObjectId));
+            Assert.NotNull(mApp.NodeOf(placed.ObjectId));
             Near(spot, placed.Position, 1.0f);
             mApp.MainKey(Keys.Control, Keys.Y);
-            Assert.Null(mApp.LayersNode(placed.ObjectId));
+            Assert.Null(mApp.NodeOf(placed.ObjectId));
         }
 
         [Fact]
@@ -358,9 +353,9 @@ namespace WorldBuilderCS.Tests
             RCSGameObject placed = Place("Game Objects", spot);
             Vector3 start = placed.Position;
             mApp.Click("mMoveButton");
-            Click(spot);
+            mApp.ClickRenderPanel(spot);
             Vector3 grab = spot + new Vector3(2, 6, 0);
-            mApp.Drag(grab, grab + new Vector3(10, 0, 5));
+            mApp.DragInSteps(grab, grab + new Vector3(10, 0, 5));
             Near(mApp.Ground(50, 105), placed.Position, 1.0f);
             Assert.Equal(placed.PositionX, Row("PositionX").Value);
 
@@ -376,9 +371,9 @@ namespace WorldBuilderCS.Tests
             Vector3 spot = mApp.Ground(40, 100);
             RCSGameObject placed = Place("Game Objects", spot);
             mApp.Click("mRotateButton");
-            Click(spot);
+            mApp.ClickRenderPanel(spot);
             Vector3 grab = spot + new Vector3(2, 6, 0);
-            mApp.Drag(grab, grab + new Vector3(4, 0, 0));
+            mApp.DragInSteps(grab, grab + new Vector3(4, 0, 0));
             float turned = placed.Rotation.y;
             Assert.NotEqual(0.0f, turned);
             Near(placed.Position, spot, 1.0f);
@@ -395,7 +390,7 @@ namespace WorldBuilderCS.Tests
             Vector3 spot = mApp.Ground(40, 100);
             RCSGameObject placed = Place("Game Objects", spot);
             mApp.Click("mSelectButton");
-            Click(spot);
+            mApp.ClickRenderPanel(spot);
             Assert.Same(placed, Properties.SelectedObject);
             Row("PositionX").PropertyDescriptor.SetValue(placed, 45.0f);
             Row("RotationY").PropertyDescriptor.SetValue(placed, 90.0f);
@@ -478,9 +473,9 @@ namespace WorldBuilderCS.Tests
             Assert.Equal("Setts", sets.Nodes[1].Text);
 
             MainFormFixture.Call(form, "setActiveToolStripMenuItem_Click", null, EventArgs.Empty);
-            Click(mApp.Ground(20, 110));
-            Click(mApp.Ground(40, 110));
-            Click(mApp.Ground(40, 110), 2);
+            mApp.ClickRenderPanel(mApp.Ground(20, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110), 2);
             Assert.Single(Terrain.GetRoadTextureSetRoadSplines(1));
 
             // A set that roads use stays; once they are gone it goes.
@@ -532,19 +527,19 @@ namespace WorldBuilderCS.Tests
         public void ALockedStreetStaysWhereItIsUntilUnlocked()
         {
             StartRoadTool("mPlaceRoadModeRadioButton");
-            Click(mApp.Ground(20, 110));
-            Click(mApp.Ground(40, 110));
-            Click(mApp.Ground(40, 110), 2);
+            mApp.ClickRenderPanel(mApp.Ground(20, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110), 2);
             RoadSpline street = Roads<RoadSpline>()[0];
             Vector2 start = End(street, 0);
             mApp.Click("mMoveButton");
-            Click(mApp.Ground(30, 110));
+            mApp.ClickRenderPanel(mApp.Ground(30, 110));
             MainFormFixture.Call(mApp.Form, "OnLockRoadObject", null, EventArgs.Empty);
-            mApp.Drag(mApp.Ground(30, 110), mApp.Ground(30, 100));
+            mApp.DragInSteps(mApp.Ground(30, 110), mApp.Ground(30, 100));
             Near(start, End(street, 0));
 
             MainFormFixture.Call(mApp.Form, "OnUnLockRoadObject", null, EventArgs.Empty);
-            mApp.Drag(mApp.Ground(30, 110), mApp.Ground(30, 100));
+            mApp.DragInSteps(mApp.Ground(30, 110), mApp.Ground(30, 100));
             Assert.True((start + new Vector2(0, -10) - End(street, 0)).Length() < 0.5f);
         }
 
@@ -552,24 +547,24 @@ namespace WorldBuilderCS.Tests
         public void ARoadDrawnToWithinReachOfAFreeEndJoinsItAndEnds()
         {
             StartRoadTool("mPlaceRoadModeRadioButton");
-            Click(mApp.Ground(20, 110));
-            Click(mApp.Ground(40, 110));
-            Click(mApp.Ground(40, 110), 2);
+            mApp.ClickRenderPanel(mApp.Ground(20, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110), 2);
             RoadSpline first = Roads<RoadSpline>()[0];
 
             // 6 m off is out of reach: the road goes on.
-            Click(mApp.Ground(60, 95));
-            Click(mApp.Ground(40, 116));
+            mApp.ClickRenderPanel(mApp.Ground(60, 95));
+            mApp.ClickRenderPanel(mApp.Ground(40, 116));
             Assert.Null(first.GetConnectedObject(1));
-            Click(mApp.Ground(40, 116), 2);
+            mApp.ClickRenderPanel(mApp.Ground(40, 116), 2);
 
             // 3 m off joins the end and the road ends there.
-            Click(mApp.Ground(60, 125));
-            Click(mApp.Ground(43, 110));
+            mApp.ClickRenderPanel(mApp.Ground(60, 125));
+            mApp.ClickRenderPanel(mApp.Ground(43, 110));
             RoadSpline second = Roads<RoadSpline>()[2];
             Assert.Same(second, first.GetConnectedObject(1));
             Near(End(first, 1), End(second, 1));
-            Click(mApp.Ground(30, 125));
+            mApp.ClickRenderPanel(mApp.Ground(30, 125));
             Assert.Equal(3, Roads<RoadSpline>().Count);
         }
 
@@ -577,15 +572,15 @@ namespace WorldBuilderCS.Tests
         public void DraggingAJoinedEndAwayPartsItAndDroppingItOnAFreeEndJoinsIt()
         {
             StartRoadTool("mPlaceSidewalkModeRadioButton");
-            Click(mApp.Ground(20, 110));
-            Click(mApp.Ground(40, 110));
-            Click(mApp.Ground(60, 110));
-            Click(mApp.Ground(60, 110), 2);
+            mApp.ClickRenderPanel(mApp.Ground(20, 110));
+            mApp.ClickRenderPanel(mApp.Ground(40, 110));
+            mApp.ClickRenderPanel(mApp.Ground(60, 110));
+            mApp.ClickRenderPanel(mApp.Ground(60, 110), 2);
             List<RoadSpline> splines = Roads<RoadSpline>();
             Vector2[] knots = splines[1].GetKnotArray();
             mApp.Click("mMoveButton");
-            Click(mApp.Ground(50, 110));
-            mApp.Drag(mApp.Ground(42, 110), mApp.Ground(52, 100));
+            mApp.ClickRenderPanel(mApp.Ground(50, 110));
+            mApp.DragInSteps(mApp.Ground(42, 110), mApp.Ground(52, 100));
             Assert.Null(splines[0].GetConnectedObject(1));
             Assert.Null(splines[1].GetConnectedObject(0));
             Assert.True((knots[0] + new Vector2(10, -10) - splines[1].GetKnotArray()[0]).Length() < 0.5f);
@@ -597,7 +592,7 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(knots, splines[1].GetKnotArray());
 
             // Dropped within reach of the first street's free end, it joins that end.
-            mApp.Drag(mApp.Ground(42, 110), mApp.Ground(22, 111));
+            mApp.DragInSteps(mApp.Ground(42, 110), mApp.Ground(22, 111));
             Assert.Same(splines[1], splines[0].GetConnectedObject(0));
             Near(End(splines[0], 0), End(splines[1], 0));
         }
@@ -626,15 +621,15 @@ namespace WorldBuilderCS.Tests
             Vector3 spot = mApp.Ground(40, 100);
             mApp.DoubleClickMetadata("Game Objects", "Stone Road Bridge");
             RCSGameObject bridge = mApp.Selected;
-            mApp.MouseMove(spot, MouseButtons.None);
-            Click(spot);
+            mApp.MoveOverRenderPanel(spot);
+            mApp.ClickRenderPanel(spot);
             mApp.KeyDownOnRenderPanel(Keys.Escape);
             RoadSpline road = Terrain.GetRoadBridgeSpline(bridge.ObjectId);
             Assert.True(road.IsRoadBridge && road.Visible);
             Assert.True((End(road, 0) - End(road, 1)).Length() > 10.0f);
 
             mApp.Click("mUndoButton");
-            Assert.Null(mApp.LayersNode(bridge.ObjectId));
+            Assert.Null(mApp.NodeOf(bridge.ObjectId));
             Assert.False(road.Visible);
         }
 

@@ -26,11 +26,6 @@ namespace WorldBuilderCS.Tests
             mApp.CloseWorld();
         }
 
-        private T Get<T>(object o, string name)
-        {
-            return MainFormFixture.Get<T>(o, name);
-        }
-
         private TerrainBrushForm BrushForm
         {
             get { return mApp.Form.TerrainPaintingToolForm; }
@@ -42,12 +37,12 @@ namespace WorldBuilderCS.Tests
             mApp.Click("mTerrainPaintingButton");
             Assert.IsType<PaintTerrainTool>(mApp.Form.GetCurrentTool());
             Assert.True(BrushForm.Visible);
-            Get<TabControl>(BrushForm, "mToolModesTabControl").SelectedIndex = mode;
+            MainFormFixture.Get<TabControl>(BrushForm, "mToolModesTabControl").SelectedIndex = mode;
         }
 
         private void SelectListItem(string listView, int tag)
         {
-            foreach (ListViewItem item in Get<ListView>(BrushForm, listView).Items)
+            foreach (ListViewItem item in MainFormFixture.Get<ListView>(BrushForm, listView).Items)
             {
                 item.Selected = (int)item.Tag == tag;
             }
@@ -55,9 +50,9 @@ namespace WorldBuilderCS.Tests
 
         private void SetBrush(int size, int opacity, int falloff)
         {
-            Get<TextBox>(BrushForm, "mBrushSizeTextBox").Text = size.ToString();
-            Get<TextBox>(BrushForm, "mBrushOpacityTextBox").Text = opacity.ToString();
-            Get<TextBox>(BrushForm, "mBrushFalloffTextBox").Text = falloff.ToString();
+            MainFormFixture.Get<TextBox>(BrushForm, "mBrushSizeTextBox").Text = size.ToString();
+            MainFormFixture.Get<TextBox>(BrushForm, "mBrushOpacityTextBox").Text = opacity.ToString();
+            MainFormFixture.Get<TextBox>(BrushForm, "mBrushFalloffTextBox").Text = falloff.ToString();
         }
 
         // A painting layer's opacity at world (x, z), read from its exported blend map.
@@ -73,7 +68,7 @@ namespace WorldBuilderCS.Tests
 
         private TreeControl Layers
         {
-            get { return Get<TreeControl>(BrushForm, "mTerrainLayersTreeControl"); }
+            get { return MainFormFixture.Get<TreeControl>(BrushForm, "mTerrainLayersTreeControl"); }
         }
 
         // Paint tab > Add...: a painting layer of a shipped texture, through the layer dialog.
@@ -81,17 +76,17 @@ namespace WorldBuilderCS.Tests
         {
             MainFormFixture.Answer<EditColorMapDialog>(dialog =>
             {
-                Get<TextBox>(dialog, "mNameTextBox").Text = name;
-                Get<TextBox>(dialog, "mTextureTextBox").Text = Path.Combine(mApp.Form.TerrainTexturesPath, texture);
+                MainFormFixture.Get<TextBox>(dialog, "mNameTextBox").Text = name;
+                MainFormFixture.Get<TextBox>(dialog, "mTextureTextBox").Text = Path.Combine(mApp.Form.TerrainTexturesPath, texture);
                 dialog.DialogResult = DialogResult.OK;
             });
-            Get<Button>(BrushForm, "mAddLayerButton").PerformClick();
+            MainFormFixture.Get<Button>(BrushForm, "mAddLayerButton").PerformClick();
         }
 
         // The brush preview as drawn.
         private Bitmap BrushPreview()
         {
-            Control preview = Get<Control>(BrushForm, "mBrushMaskImage");
+            Control preview = MainFormFixture.Get<Control>(BrushForm, "mBrushMaskImage");
             Bitmap image = new Bitmap(preview.Width, preview.Height);
             preview.DrawToBitmap(image, new Rectangle(0, 0, preview.Width, preview.Height));
             return image;
@@ -113,7 +108,7 @@ namespace WorldBuilderCS.Tests
             SelectListItem("mSculptingModifiersListView", 2);   // HillExtreme
             SetBrush(8, 100, 50);
 
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(32, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90), mApp.Ground(32, 90));
             float raised = mApp.World.GetTerrainHeight(30, 90);
             Assert.True(raised > before + 1.0f);
             Assert.Equal(outside, mApp.World.GetTerrainHeight(90, 90));
@@ -136,7 +131,7 @@ namespace WorldBuilderCS.Tests
             Layers.Nodes[dirt].Select();
             SetBrush(10, 100, 0);
 
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(34, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90), mApp.Ground(34, 90));
             Assert.Equal(255, LayerOpacity(dirt, 30, 90));
             Assert.Equal(0, LayerOpacity(dirt, 90, 90));
 
@@ -155,13 +150,13 @@ namespace WorldBuilderCS.Tests
         {
             mApp.NewWorld(mApp.HeightImage("autopaint", 128));
             mApp.Form.SetCurrentTool(WorldBuilderTool.eToolID.kToolTerrainAutoPaint);
-            Form form = Get<Form>(mApp.Form, "mTerrainAutoPaintToolForm");
+            Form form = MainFormFixture.Get<Form>(mApp.Form, "mTerrainAutoPaintToolForm");
             Assert.True(form.Visible);
-            Assert.True(Get<CheckBox>(form, "mBaseRock1CheckBox").Checked);
+            Assert.True(MainFormFixture.Get<CheckBox>(form, "mBaseRock1CheckBox").Checked);
             MainFormFixture.AnswerMessageBox(DialogResult.Yes);
-            Get<Button>(form, "mRepaintTerrainButton").PerformClick();
+            MainFormFixture.Get<Button>(form, "mRepaintTerrainButton").PerformClick();
 
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", Get<Control>(mApp.Form, "mRenderPanel"), new KeyEventArgs(Keys.Escape));
+            mApp.KeyDownOnRenderPanel(Keys.Escape);
             Assert.False(form.Visible);
             Assert.Equal("SelectTool", mApp.Form.GetCurrentTool().GetType().Name);
         }
@@ -214,13 +209,13 @@ namespace WorldBuilderCS.Tests
         public void VertexCountFormAppliesTheLodVertexCount()
         {
             mApp.NewWorld(mApp.HeightImage("lod", 128));
-            mApp.PressToggle("mVertexCountToolButton");
-            Form form = Get<Form>(mApp.Form, "mTerrainVertexCountForm");
+            mApp.PressButton("mVertexCountToolButton");
+            Form form = MainFormFixture.Get<Form>(mApp.Form, "mTerrainVertexCountForm");
             Assert.True(form.Visible);
-            Get<NumericUpDown>(form, "mHLodTotalVertsUpDown").Value = 1000;
-            Get<Button>(form, "mHighLodApplyButton").PerformClick();
-            Assert.Equal("1000", Get<TextBox>(form, "mHLodVertsAfterTextBox").Text);
-            mApp.PressToggle("mVertexCountToolButton");
+            MainFormFixture.Get<NumericUpDown>(form, "mHLodTotalVertsUpDown").Value = 1000;
+            MainFormFixture.Get<Button>(form, "mHighLodApplyButton").PerformClick();
+            Assert.Equal("1000", MainFormFixture.Get<TextBox>(form, "mHLodVertsAfterTextBox").Text);
+            mApp.PressButton("mVertexCountToolButton");
             Assert.False(form.Visible);
         }
 
@@ -228,11 +223,11 @@ namespace WorldBuilderCS.Tests
         public void SceneStatisticsFormListsTheScene()
         {
             mApp.NewWorld(mApp.HeightImage("stats", 128));
-            mApp.PressToggle("mSceneStatisticsButton");
-            Form form = Get<Form>(mApp.Form, "mSceneStatisticsForm");
+            mApp.PressButton("mSceneStatisticsButton");
+            Form form = MainFormFixture.Get<Form>(mApp.Form, "mSceneStatisticsForm");
             Assert.True(form.Visible);
-            Assert.Contains(Get<ListView>(form, "mStatisticsListView").Items.Cast<ListViewItem>(), item => item.Text == "Visible layers");
-            mApp.PressToggle("mSceneStatisticsButton");
+            Assert.Contains(MainFormFixture.Get<ListView>(form, "mStatisticsListView").Items.Cast<ListViewItem>(), item => item.Text == "Visible layers");
+            mApp.PressButton("mSceneStatisticsButton");
             Assert.False(form.Visible);
         }
 
@@ -243,28 +238,27 @@ namespace WorldBuilderCS.Tests
             Vector3 floor = mApp.Ground(64, 66);
             mApp.Click("mPondToolButton");
             Assert.IsType<PondTool>(mApp.Form.GetCurrentTool());
-            Control panel = Get<Control>(mApp.Form, "mRenderPanel");
-            MouseEventArgs e = mApp.TerrainMouse(floor);
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseDown", panel, e);
+            MouseEventArgs e = mApp.RenderPanelMouse(floor);
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseDown", mApp.RenderPanel, e);
             Assert.Equal(1u, mApp.World.GetPondsCount());
             float level = mApp.World.GetPondById(0).GetWaterLevel();
             Assert.InRange(level, floor.y + 1.5f, floor.y + 2.5f);
             System.Threading.Thread.Sleep(100);
             mApp.Form.Draw();
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseUp", panel, e);
+            MainFormFixture.Call(mApp.Form, "mRenderPanel_MouseUp", mApp.RenderPanel, e);
             Assert.True(mApp.World.GetPondById(0).GetWaterLevel() > level);
             Assert.IsNotType<PondTool>(mApp.Form.GetCurrentTool());
 
             // Ctrl-click takes the pond away.
             mApp.Click("mPondToolButton");
-            MainFormFixture.HoldCtrl(true);
+            MainFormFixture.Hold(Keys.Control);
             try
             {
                 mApp.ClickRenderPanel(floor);
             }
             finally
             {
-                MainFormFixture.HoldCtrl(false);
+                MainFormFixture.Hold(Keys.None);
             }
             Assert.Equal(0u, mApp.World.GetPondsCount());
         }
@@ -294,7 +288,7 @@ namespace WorldBuilderCS.Tests
                 Assert.Equal(255, preview.GetPixel(58, 32).R);
                 Assert.Equal(0, preview.GetPixel(3, 3).R);
             }
-            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
+            mApp.DragOnRenderPanel(mApp.Ground(64, 100), mApp.Ground(64, 100));
             Assert.Equal(mApp.World.GetTerrainHeight(64, 100), mApp.World.GetTerrainHeight(72, 100));
             mApp.Click("mUndoButton");
 
@@ -305,24 +299,24 @@ namespace WorldBuilderCS.Tests
             {
                 weight = preview.GetPixel(57, 32).R / (float)preview.GetPixel(32, 32).R;
             }
-            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
+            mApp.DragOnRenderPanel(mApp.Ground(64, 100), mApp.Ground(64, 100));
             float ratio = (mApp.World.GetTerrainHeight(72, 100) - flat) / (mApp.World.GetTerrainHeight(64, 100) - flat);
             Assert.InRange(ratio, 0.15f, 0.25f);
             Assert.InRange(weight, ratio - 0.05f, ratio + 0.05f);
 
-            Get<TabControl>(BrushForm, "mToolModesTabControl").SelectedIndex = 0;
+            MainFormFixture.Get<TabControl>(BrushForm, "mToolModesTabControl").SelectedIndex = 0;
             Layers.Nodes[1].Select();
             SetBrush(20, 100, 0);
-            Get<ComboBox>(BrushForm, "mBrushShapeComboBox").SelectedIndex = 1;
+            MainFormFixture.Get<ComboBox>(BrushForm, "mBrushShapeComboBox").SelectedIndex = 1;
             using (Bitmap preview = BrushPreview())
             {
                 Assert.Equal(255, preview.GetPixel(3, 3).R);
             }
-            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
+            mApp.DragOnRenderPanel(mApp.Ground(64, 100), mApp.Ground(64, 100));
             Assert.Equal(255, LayerOpacity(1, 72, 108));
             mApp.Click("mUndoButton");
-            Get<ComboBox>(BrushForm, "mBrushShapeComboBox").SelectedIndex = 0;
-            mApp.StrokeOnRenderPanel(mApp.Ground(64, 100));
+            MainFormFixture.Get<ComboBox>(BrushForm, "mBrushShapeComboBox").SelectedIndex = 0;
+            mApp.DragOnRenderPanel(mApp.Ground(64, 100), mApp.Ground(64, 100));
             Assert.Equal(0, LayerOpacity(1, 72, 108));
             Assert.Equal(255, LayerOpacity(1, 64, 100));
         }
@@ -334,33 +328,33 @@ namespace WorldBuilderCS.Tests
             float before = mApp.World.GetTerrainHeight(30, 90);
             StartTerrainTools(1);
             SelectListItem("mSculptingModifiersListView", -1);
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(32, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90), mApp.Ground(32, 90));
             Assert.Equal(before, mApp.World.GetTerrainHeight(30, 90));
-            Assert.False(Get<Controls.CAWBaseButtonControl>(mApp.Form, "mUndoButton").Enabled);
+            Assert.False(MainFormFixture.Get<Controls.CAWBaseButtonControl>(mApp.Form, "mUndoButton").Enabled);
         }
 
         [Fact]
         public void TheMaskHoldsBackPaintWhereItIsNotPaintedUntilInverted()
         {
             mApp.NewWorld(mApp.HeightImage("mask", 128));
-            TabControl modes = Get<TabControl>(BrushForm, "mToolModesTabControl");
+            TabControl modes = MainFormFixture.Get<TabControl>(BrushForm, "mToolModesTabControl");
             StartTerrainTools(2);
             SetBrush(10, 100, 0);
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
 
             modes.SelectedIndex = 0;
             Layers.Nodes[1].Select();
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
-            mApp.StrokeOnRenderPanel(mApp.Ground(90, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(90, 90), mApp.Ground(90, 90));
             Assert.Equal(255, LayerOpacity(1, 30, 90));
             Assert.Equal(0, LayerOpacity(1, 90, 90));
 
             modes.SelectedIndex = 2;
-            Get<Button>(BrushForm, "mInvertMaskButton").PerformClick();
+            MainFormFixture.Get<Button>(BrushForm, "mInvertMaskButton").PerformClick();
             modes.SelectedIndex = 0;
             Layers.Nodes[2].Select();
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
-            mApp.StrokeOnRenderPanel(mApp.Ground(90, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(90, 90), mApp.Ground(90, 90));
             Assert.Equal(0, LayerOpacity(2, 30, 90));
             Assert.Equal(255, LayerOpacity(2, 90, 90));
         }
@@ -372,15 +366,15 @@ namespace WorldBuilderCS.Tests
             StartTerrainTools(0);
             Layers.Nodes[1].Select();
             SetBrush(10, 100, 0);
-            MainFormFixture.Call(Get<CheckBox>(BrushForm, "mPaintIndividualCheckBox"), "OnClick", EventArgs.Empty);
-            TextBox color = Get<TextBox>(BrushForm, "mPaintColorTextBox");
+            MainFormFixture.Call(MainFormFixture.Get<CheckBox>(BrushForm, "mPaintIndividualCheckBox"), "OnClick", EventArgs.Empty);
+            TextBox color = MainFormFixture.Get<TextBox>(BrushForm, "mPaintColorTextBox");
             color.Text = "100";
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
             Assert.Equal(100, LayerOpacity(1, 30, 90));
 
-            MainFormFixture.Call(mApp.Form, "mRenderPanel_KeyDown", Get<Control>(mApp.Form, "mRenderPanel"), new KeyEventArgs(Keys.C));
+            mApp.KeyDownOnRenderPanel(Keys.C);
             Assert.Equal("255", color.Text);
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
             Assert.Equal(255, LayerOpacity(1, 30, 90));
         }
 
@@ -394,18 +388,18 @@ namespace WorldBuilderCS.Tests
             string name = mApp.World.GetTerrain().GetLayerName(1);
             MainFormFixture.Answer<EditColorMapDialog>(dialog =>
             {
-                Get<TextBox>(dialog, "mNameTextBox").Text = "Renamed";
+                MainFormFixture.Get<TextBox>(dialog, "mNameTextBox").Text = "Renamed";
                 dialog.DialogResult = DialogResult.OK;
             });
-            Get<ToolStripMenuItem>(BrushForm, "editToolStripMenuItem").PerformClick();
+            MainFormFixture.Get<ToolStripMenuItem>(BrushForm, "editToolStripMenuItem").PerformClick();
             Assert.Equal("Renamed", mApp.World.GetTerrain().GetLayerName(1));
             Assert.StartsWith("Renamed", Layers.Nodes[1].Text);
             mApp.Click("mUndoButton");
             Assert.Equal(name, mApp.World.GetTerrain().GetLayerName(1));
 
             SetBrush(10, 100, 0);
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
-            Get<ToolStripMenuItem>(BrushForm, "deleteToolStripMenuItem").PerformClick();
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
+            MainFormFixture.Get<ToolStripMenuItem>(BrushForm, "deleteToolStripMenuItem").PerformClick();
             Assert.Equal(count - 1, mApp.World.GetTerrain().GetPaintingLayersCount());
             Assert.Equal((int)count - 1, Layers.Nodes.Count);
             mApp.Click("mUndoButton");
@@ -417,7 +411,7 @@ namespace WorldBuilderCS.Tests
 
             Layers.Nodes[0].Select();
             MainFormFixture.AnswerMessageBox(DialogResult.OK);
-            Get<ToolStripMenuItem>(BrushForm, "deleteToolStripMenuItem").PerformClick();
+            MainFormFixture.Get<ToolStripMenuItem>(BrushForm, "deleteToolStripMenuItem").PerformClick();
             Assert.Equal(count - 1, mApp.World.GetTerrain().GetPaintingLayersCount());
         }
 
@@ -428,12 +422,12 @@ namespace WorldBuilderCS.Tests
             StartTerrainTools(0);
             Layers.Nodes[1].Select();
             SetBrush(10, 100, 0);
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
             MainFormFixture.AnswerMessageBox(DialogResult.No);
-            Get<Button>(BrushForm, "mClearButton").PerformClick();
+            MainFormFixture.Get<Button>(BrushForm, "mClearButton").PerformClick();
             Assert.Equal(255, LayerOpacity(1, 30, 90));
             MainFormFixture.AnswerMessageBox(DialogResult.Yes);
-            Get<Button>(BrushForm, "mClearButton").PerformClick();
+            MainFormFixture.Get<Button>(BrushForm, "mClearButton").PerformClick();
             Assert.Equal(0, LayerOpacity(1, 30, 90));
             Assert.Equal(255, LayerOpacity(0, 30, 90));
         }
@@ -444,8 +438,8 @@ namespace WorldBuilderCS.Tests
             mApp.NewWorld(mApp.HeightImage("preset", 128));
             StartTerrainTools(0);
             SetBrush(23, 40, 60);
-            Get<Button>(BrushForm, "mAddBrushPresetButton").PerformClick();
-            ListView presets = Get<ListView>(BrushForm, "mBrushesListView");
+            MainFormFixture.Get<Button>(BrushForm, "mAddBrushPresetButton").PerformClick();
+            ListView presets = MainFormFixture.Get<ListView>(BrushForm, "mBrushesListView");
             ListViewItem preset = presets.Items[presets.Items.Count - 1];
             SetBrush(5, 100, 100);
             foreach (ListViewItem item in presets.Items)
@@ -456,12 +450,12 @@ namespace WorldBuilderCS.Tests
             {
                 MainFormFixture.Call(BrushForm, "mBrushesListView_DoubleClick", presets, EventArgs.Empty);
                 Assert.Equal(23u, BrushForm.CurBrush.size);
-                Assert.Equal("60", Get<TextBox>(BrushForm, "mBrushFalloffTextBox").Text);
+                Assert.Equal("60", MainFormFixture.Get<TextBox>(BrushForm, "mBrushFalloffTextBox").Text);
             }
             finally
             {
                 // The presets are the user's: the one added goes again.
-                Get<ToolStripMenuItem>(BrushForm, "mDeleteToolStripMenuItem").PerformClick();
+                MainFormFixture.Get<ToolStripMenuItem>(BrushForm, "mDeleteToolStripMenuItem").PerformClick();
             }
             Assert.DoesNotContain(preset, presets.Items.Cast<ListViewItem>());
         }
@@ -476,10 +470,10 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(16u, BrushForm.CurBrush.size);
             mApp.CtrlKey(Keys.PageDown);
             mApp.CtrlKey(Keys.PageDown);
-            Assert.Equal("14", Get<TextBox>(BrushForm, "mBrushSizeTextBox").Text);
+            Assert.Equal("14", MainFormFixture.Get<TextBox>(BrushForm, "mBrushSizeTextBox").Text);
 
             string mask = Path.Combine(mApp.Dir, "mask.png");
-            mApp.StrokeOnRenderPanel(mApp.Ground(30, 90));
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
             Assert.True(mApp.World.ExportMaskLayerMap(mask));
             using (Bitmap image = new Bitmap(mask))
             {
