@@ -6,7 +6,6 @@ using System.Reflection;
 using Sims3;
 using Sims3.CSHost.IO;
 using Sims3.LDAL;
-using WorldBuilderCS;
 using Xunit;
 
 namespace WorldBuilderCS.Tests
