@@ -1,7 +1,6 @@
-// Stand-in for the engine runtime's log (Sims3.Log): categorised lines by severity, kept in memory
-// and handed to listeners (the program's log view).
+// Stand-in for the engine runtime's log (Sims3.Log): categorised lines by severity, handed to listeners
+// (the program's log view); warnings and errors also go to stderr.
 using System;
-using System.Collections.Generic;
 
 namespace Sims3
 {
@@ -13,8 +12,6 @@ namespace Sims3
 
         public static event LineHandler LineLogged;
 
-        public static List<string> Lines = new List<string>();
-
         public static void gDebug(string category, string format, params object[] args) { Write(Severity.Debug, category, format, args); }
         public static void gInfo(string category, string format, params object[] args) { Write(Severity.Info, category, format, args); }
         public static void gWarn(string category, string format, params object[] args) { Write(Severity.Warning, category, format, args); }
@@ -23,10 +20,6 @@ namespace Sims3
         private static void Write(Severity severity, string category, string format, object[] args)
         {
             string text = (args == null || args.Length == 0) ? format : string.Format(format, args);
-            lock (Lines)
-            {
-                Lines.Add(severity + " [" + category + "] " + text);
-            }
             if (severity >= Severity.Warning)
             {
                 Console.Error.WriteLine(severity + " [" + category + "] " + text);
