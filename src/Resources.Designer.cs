@@ -684,6 +684,34 @@ namespace WorldBuilderCS.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap snap_to_lot {
+            get {
+                object obj = ResourceManager.GetObject("snap_to_lot", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap snap_to_lot_ac {
+            get {
+                object obj = ResourceManager.GetObject("snap_to_lot_ac", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap snap_to_lot_di {
+            get {
+                object obj = ResourceManager.GetObject("snap_to_lot_di", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap snap_to_lot_hl {
+            get {
+                object obj = ResourceManager.GetObject("snap_to_lot_hl", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap terrain_autopaint_tool {
             get {
                 object obj = ResourceManager.GetObject("terrain_autopaint_tool", resourceCulture);

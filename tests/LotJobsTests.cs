@@ -240,7 +240,7 @@ namespace WorldBuilderCS.Tests
             Lot lot = PlaceLot();
             mApp.PlaceLot(mApp.Ground(60, 110), mApp.Ground(75, 110), mApp.Ground(75, 120), dialog => dialog.Close());
             Lot other = mApp.World.GetLotAtLocation(65, 115);
-            MainFormFixture.Call(mApp.Form, "SetCurrentTool", WorldBuilderTool.eToolID.kToolSnapLot);
+            mApp.Click("mSnapLotButton");
             Content snapLot = MainFormFixture.Get<DockingManager>(mApp.Form, "mDockMgr").Contents[MainFormFixture.Text("kSnapLotFormContentName")];
             Assert.True(snapLot.Visible);
             // Dragged to within the threshold (1) of the other lot, the lot's far corner meets the other's corner.
@@ -259,8 +259,7 @@ namespace WorldBuilderCS.Tests
             // The panel hides with the tool and shows again with it.
             mApp.Click("mSelectButton");
             Assert.False(snapLot.Visible);
-            MainFormFixture.Call(mApp.Form, "SetCurrentTool", WorldBuilderTool.eToolID.kToolSnapLot);
-            Application.DoEvents();
+            mApp.Click("mSnapLotButton");
             Assert.True(snapLot.Visible);
         }
 
@@ -436,7 +435,7 @@ namespace WorldBuilderCS.Tests
             Lot lot = PlaceLot();
             mApp.PlaceLot(mApp.Ground(60, 110), mApp.Ground(75, 110), mApp.Ground(75, 120), dialog => dialog.Close());
             Lot other = mApp.World.GetLotAtLocation(65, 115);
-            MainFormFixture.Call(mApp.Form, "SetCurrentTool", WorldBuilderTool.eToolID.kToolSnapLot);
+            mApp.Click("mSnapLotButton");
             // Dropped 3 off the other lot's corner in x and z, beyond the threshold (1): it stays where dropped.
             Vector3 start = mApp.Ground(30, 107);
             Vector3 aim = start + other.Position - FarCorner(lot) + new Vector3(-3, 0, -3);

@@ -149,7 +149,7 @@ namespace WorldBuilderCS.Tests
         public void AutoPaintToolShowsItsFormUntilEscape()
         {
             mApp.NewWorld(mApp.HeightImage("autopaint", 128));
-            mApp.Form.SetCurrentTool(WorldBuilderTool.eToolID.kToolTerrainAutoPaint);
+            mApp.Click("mTerrainAutoPaintButton");
             Form form = MainFormFixture.Get<Form>(mApp.Form, "mTerrainAutoPaintToolForm");
             Assert.True(form.Visible);
             Assert.True(MainFormFixture.Get<CheckBox>(form, "mBaseRock1CheckBox").Checked);

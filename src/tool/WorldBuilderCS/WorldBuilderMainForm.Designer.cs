@@ -38,9 +38,11 @@ namespace WorldBuilderCS
 		private Controls.CAWPushedButtonControl mCloneLotButton;
 		private Controls.CAWPushedButtonControl mFlattenLotButton;
 		private Controls.CAWPushedButtonControl mConformEdgesButton;
+		private Controls.CAWPushedButtonControl mSnapLotButton;
 		private Crownwood.DotNetMagic.Controls.TabPage mTerrainTab;
 		private System.Windows.Forms.ToolStrip mTerrainToolBar;
 		private Controls.CAWPushedButtonControl mTerrainPaintingButton;
+		private Controls.CAWPushedButtonControl mTerrainAutoPaintButton;
 		private Controls.CAWPushedButtonControl mChangeSeaLevelButton;
 		private Controls.CAWBaseButtonControl mExportHeightMapButton;
 		private Controls.CAWBaseButtonControl mImportHeightMapButton;

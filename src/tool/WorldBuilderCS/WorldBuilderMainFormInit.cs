@@ -31,9 +31,11 @@ namespace WorldBuilderCS
 			mCloneLotButton = new Controls.CAWPushedButtonControl();
 			mFlattenLotButton = new Controls.CAWPushedButtonControl();
 			mConformEdgesButton = new Controls.CAWPushedButtonControl();
+			mSnapLotButton = new Controls.CAWPushedButtonControl();
 			mTerrainTab = new Crownwood.DotNetMagic.Controls.TabPage();
 			mTerrainToolBar = new System.Windows.Forms.ToolStrip();
 			mTerrainPaintingButton = new Controls.CAWPushedButtonControl();
+			mTerrainAutoPaintButton = new Controls.CAWPushedButtonControl();
 			mChangeSeaLevelButton = new Controls.CAWPushedButtonControl();
 			mExportHeightMapButton = new Controls.CAWBaseButtonControl();
 			mImportHeightMapButton = new Controls.CAWBaseButtonControl();
@@ -269,7 +271,8 @@ namespace WorldBuilderCS
 			this.toolStripSeparator12,
 			mCloneLotButton,
 			mFlattenLotButton,
-			mConformEdgesButton});
+			mConformEdgesButton,
+			mSnapLotButton});
 			mLotsToolBar.Name = "mLotsToolBar";
 			// 
 			// mNewLotButton
@@ -329,6 +332,19 @@ namespace WorldBuilderCS
 			mConformEdgesButton.Pushed = false;
 			mConformEdgesButton.Click += new System.EventHandler(ConformEdgesButtonClick);
 			// 
+			// mSnapLotButton
+			// 
+			resources.ApplyResources(mSnapLotButton, "mSnapLotButton");
+			mSnapLotButton.DefaultImage = global::WorldBuilderCS.Properties.Resources.snap_to_lot;
+			mSnapLotButton.DisabledImage = global::WorldBuilderCS.Properties.Resources.snap_to_lot_di;
+			mSnapLotButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+			mSnapLotButton.HighlightedImage = global::WorldBuilderCS.Properties.Resources.snap_to_lot_hl;
+			mSnapLotButton.Image = global::WorldBuilderCS.Properties.Resources.snap_to_lot;
+			mSnapLotButton.Name = "mSnapLotButton";
+			mSnapLotButton.PressedImage = global::WorldBuilderCS.Properties.Resources.snap_to_lot_ac;
+			mSnapLotButton.Pushed = false;
+			mSnapLotButton.Click += new System.EventHandler(SnapLotButtonClick);
+			// 
 			// mTerrainTab
 			// 
 			this.mTerrainTab.Controls.Add(mTerrainToolBar);
@@ -350,6 +366,7 @@ namespace WorldBuilderCS
 			mTerrainToolBar.ImageScalingSize = new System.Drawing.Size(38, 38);
 			mTerrainToolBar.Items.AddRange(new System.Windows.Forms.ToolStripItem[]{
 			mTerrainPaintingButton,
+			mTerrainAutoPaintButton,
 			mChangeSeaLevelButton,
 			mExportHeightMapButton,
 			mImportHeightMapButton,
@@ -370,6 +387,19 @@ namespace WorldBuilderCS
 			mTerrainPaintingButton.PressedImage = global::WorldBuilderCS.Properties.Resources.terrain_editing_tools_ac;
 			mTerrainPaintingButton.Pushed = false;
 			mTerrainPaintingButton.Click += new System.EventHandler(mTerrainPaintingButton_Click);
+			// 
+			// mTerrainAutoPaintButton
+			// 
+			resources.ApplyResources(mTerrainAutoPaintButton, "mTerrainAutoPaintButton");
+			mTerrainAutoPaintButton.DefaultImage = global::WorldBuilderCS.Properties.Resources.terrain_autopaint_tool;
+			mTerrainAutoPaintButton.DisabledImage = global::WorldBuilderCS.Properties.Resources.terrain_autopaint_tool_di;
+			mTerrainAutoPaintButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+			mTerrainAutoPaintButton.HighlightedImage = global::WorldBuilderCS.Properties.Resources.terrain_autopaint_tool_hl;
+			mTerrainAutoPaintButton.Image = global::WorldBuilderCS.Properties.Resources.terrain_autopaint_tool;
+			mTerrainAutoPaintButton.Name = "mTerrainAutoPaintButton";
+			mTerrainAutoPaintButton.PressedImage = global::WorldBuilderCS.Properties.Resources.terrain_autopaint_tool_ac;
+			mTerrainAutoPaintButton.Pushed = false;
+			mTerrainAutoPaintButton.Click += new System.EventHandler(mTerrainAutoPaintButton_Click);
 			// 
 			// mChangeSeaLevelButton
 			// 
