@@ -249,10 +249,13 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
-        public void EditInGameStartsTheGameOnTheWorldAndCameraAndWakesTheEditorWhenItEnds()
+        public void EditInGameStartsTheGameOnTheWorldAndCameraAndReloadsTheWorldTheGameKeptWhenItEnds()
         {
             string file = Path.Combine(mApp.Dir, "Played.world");
+            string kept = Path.Combine(Path.Combine(ResourceMgr.GetUserDataPath(), "worlds"), "Played.world");
+            File.Delete(kept);
             mApp.NewWorld(mApp.HeightImage("hill", 128));
+            ulong layer = ((ObjectManager)mApp.AddLayer().Tag).Id;
             mApp.SaveWorldAs(file);
             Vector3 camera = new Vector3(), target = new Vector3();
             mApp.World.GetCameraParams(ref camera, ref target);
@@ -274,6 +277,9 @@ namespace WorldBuilderCS.Tests
             string launch = File.ReadAllText(log);
             Assert.Contains("-worldfile:" + file + " ", launch);
             Assert.Contains(string.Format("-camerapos:{0},{1},{2} -cameratarget:{3},{4},{5}", camera.x, camera.y, camera.z, target.x, target.y, target.z), launch);
+            Assert.Equal(kept, mApp.World.GetSaveFilePath());
+            Assert.NotNull(mApp.NodeOf(layer));
+            Assert.True(Get<ToolStripItem>("mSaveWorldMenuItem").Enabled);
         }
 
         [Fact]

@@ -611,7 +611,7 @@ namespace WorldBuilderCS
                     {
                         // Try to reload the world (we are using "closeasmorbatch" flag to manage this situation)
                         // Since when editInGame is active, the game uses default path for the world file
-                        string reworld = ResourceMgr.GetUserDataPath() + "worlds\\" + worldRegistry.GetWorldFilenameByName(worldfileName);
+                        string reworld = Path.Combine(ResourceMgr.GetUserDataPath(), "worlds", worldRegistry.GetWorldFilenameByName(worldfileName));
                         if (File.Exists(reworld))
                         {
                             ShutdownCurrentlyLoadedWorld(true);
