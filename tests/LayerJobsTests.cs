@@ -268,6 +268,22 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
+        public void AnObjectDeletedWithTheSelectToolComesBackUnderItsNameOnUndo()
+        {
+            NewWorldWithActiveLayer();
+            RCSGameObject fx = mApp.AddEffect("fxA");
+            string name = NodeOf(fx).Text;
+
+            mApp.Click("mSelectButton");
+            mApp.ClickRenderPanel(fx.Position);
+            mApp.KeyDownOnRenderPanel(Keys.Delete);
+            Assert.Null(NodeOf(fx));
+            mApp.Form.CallUndo();
+
+            Assert.Equal(name, NodeOf(fx).Text);
+        }
+
+        [Fact]
         public void MoveObjectToAnotherLayerMovesItToTheChosenLayer()
         {
             Node layer = NewWorldWithActiveLayer();
@@ -285,6 +301,25 @@ namespace WorldBuilderCS.Tests
             Assert.Same(Objects(other), NodeOf(fx).Parent);
             Assert.Equal(0u, ((Layer)layer.Tag).ObjectCount);
             Assert.Equal(fx.ObjectId, ((Layer)other.Tag).GetObjectAtIndex(0).ObjectId);
+        }
+
+        [Fact]
+        public void MoveObjectToAnotherLayerReachesALayerInsideALayer()
+        {
+            Node layer = NewWorldWithActiveLayer();
+            mApp.ContextMenu(layer, "Add Layer");
+            Node child = mApp.Tree.SelectedNode;
+            RCSGameObject fx = mApp.AddEffect("fxA");
+
+            MainFormFixture.Answer<LayerSelectionDialog>(dialog =>
+            {
+                MainFormFixture.Get<ComboBox>(dialog, "comboBox1").SelectedItem = child.Text;
+                MainFormFixture.Get<Button>(dialog, "button1").PerformClick();
+            });
+            mApp.ContextMenu(NodeOf(fx), "Move Object to Another Layer");
+
+            Assert.Same(Objects(child), NodeOf(fx).Parent);
+            Assert.Equal(fx.ObjectId, ((Layer)child.Tag).GetObjectAtIndex(0).ObjectId);
         }
 
         [Fact]

@@ -966,11 +966,11 @@ namespace WorldBuilderCS {
             }
         }
 
-        private bool IsObjectDisplayNameTaken(ObjectManager objectManager, string objectName) {
+        private bool IsObjectDisplayNameTaken(ObjectManager objectManager, string objectName, RCSGameObject gameObject) {
             if (objectManager != null) {
                 for (uint i = 0; i < objectManager.ObjectCount; ++i) {
                     RCSGameObject obj = objectManager.GetObjectAtIndex(i);
-                    if ((obj != null) && obj.Valid && (objectManager.GetGameObjDisplayName(obj) == objectName)) {
+                    if ((obj != null) && obj.Valid && (obj.ObjectId != gameObject.ObjectId) && (objectManager.GetGameObjDisplayName(obj) == objectName)) {
                         return true;
                     }
                 }
@@ -983,7 +983,7 @@ namespace WorldBuilderCS {
                 gameObjName = objMgr.GetGameObjDisplayName(gameObject);
             }           
 
-            for (uint i = objMgr.ObjectCount - 1; (IsObjectDisplayNameTaken(objMgr, gameObjName)) && (i < uint.MaxValue); gameObjName = gameObject.InstanceName + "_" + (i++)) {
+            for (uint i = objMgr.ObjectCount - 1; (String.IsNullOrEmpty(gameObjName) || IsObjectDisplayNameTaken(objMgr, gameObjName, gameObject)) && (i < uint.MaxValue); gameObjName = gameObject.InstanceName + "_" + (i++)) {
             }
 
             // Only set new name if it is actually different from the old name.
@@ -2193,14 +2193,9 @@ namespace WorldBuilderCS {
                 return null;
             }
 
-            Node worldNode = mTreeControl.GetNodeFromKey(kWorldNodeKey);
-            if (worldNode == null || worldNode.Nodes.Count < 2) {
-                return null;
-            }
-
-            for (int i = 0; i < worldNode.Nodes.Count; i++) {
-                if (worldNode.Nodes[i].Text == name) {
-                    return worldNode.Nodes[i];
+            foreach (Node node in GetLayerNodes()) {
+                if (node.Text == name) {
+                    return mTreeControl.GetNodeFromKey(node.Key);
                 }
             }
 
