@@ -188,6 +188,7 @@ namespace Crownwood.DotNetMagic.Controls
         public TreeControl()
         {
             HideSelection = false;
+            DrawMode = TreeViewDrawMode.OwnerDrawText;
             LabelEdit = true;
             ShowNodeToolTips = true;
         }
@@ -388,6 +389,20 @@ namespace Crownwood.DotNetMagic.Controls
             {
                 ClickNode((Node)e.Node);
             }
+        }
+
+        // Each node's text in its own colours (the highlight colours while it is selected): Mono draws the selected
+        // node of a tree without the focus in the node's colour on the control colour, near-white on light grey.
+        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+        {
+            base.OnDrawNode(e);
+            using (Brush back = new SolidBrush(e.Node.BackColor))
+            {
+                e.Graphics.FillRectangle(back, e.Bounds);
+            }
+            Color fore = e.Node.ForeColor.IsEmpty ? ForeColor : e.Node.ForeColor;
+            TextRenderer.DrawText(e.Graphics, e.Node.Text, e.Node.NodeFont ?? Font, e.Bounds, fore, TextFormatFlags.NoPrefix |
+                TextFormatFlags.NoPadding | TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
