@@ -388,6 +388,15 @@ namespace WorldBuilderCS.Tests
             Answer<Form>(dialog => dialog.GetType().Name == "DialogForm", dialog =>
             {
                 T fileDialog = Get<object>(dialog, "owner") as T;
+                // Mono's file view makes image thumbnails on a thread that holds a lock while it waits for this one,
+                // and Open or Save waits for that lock to stop the thread: it is stopped here without the lock.
+                object view = Get<object>(fileDialog, "mwfFileView");
+                object thumbnails = Get<object>(view, "thumbCreator");
+                if (thumbnails != null)
+                {
+                    Set(thumbnails, "stopped", true);
+                    Set(view, "thumbCreator", null);
+                }
                 Get<ComboBox>(fileDialog, "fileNameComboBox").Text = path;
                 Get<Button>(fileDialog, "openSaveButton").PerformClick();
             });
