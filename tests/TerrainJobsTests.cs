@@ -206,6 +206,22 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
+        public void HeightMapImportIsAnUndoStepOfItsOwn()
+        {
+            mApp.NewWorld(mApp.HeightImage("importstep", 128));
+            float peak = mApp.World.GetTerrainHeight(64, 64);
+            mApp.Click("mChangeSeaLevelButton");
+            mApp.ClickRenderPanel(mApp.Ground(40, 90));
+            float level = mApp.World.GetSea().GetSeaLevel();
+
+            MainFormFixture.Answer<OpenFileDialog>(mApp.GreyImage("importflat", 128, (x, z) => 100));
+            mApp.Click("mImportHeightMapButton");
+            mApp.Click("mUndoButton");
+            Assert.Equal(peak, mApp.World.GetTerrainHeight(64, 64));
+            Assert.Equal(level, mApp.World.GetSea().GetSeaLevel());
+        }
+
+        [Fact]
         public void VertexCountFormAppliesTheLodVertexCount()
         {
             mApp.NewWorld(mApp.HeightImage("lod", 128));

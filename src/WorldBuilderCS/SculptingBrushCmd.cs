@@ -14,8 +14,10 @@ namespace WorldBuilderCS
 
         /// <param name="dirtyRect"> The height map area the edit is known to touch; the whole
         /// height map is backed up, so it is not needed. </param>
-        internal SculptingBrushCmd(WorldTerrain terrain, HeightMapUpdateRect dirtyRect, bool groupWithPreviousCommand)
-            : base(groupWithPreviousCommand)
+        /// <param name="wholeHeightMap"> The edit replaces the whole height map (an import), not a part
+        /// of it (a stroke, a grading); not needed either. Each edit is an undo step of its own. </param>
+        internal SculptingBrushCmd(WorldTerrain terrain, HeightMapUpdateRect dirtyRect, bool wholeHeightMap)
+            : base(false)
         {
             mTerrain = terrain;
             mTerrain.BackupCurrentHeightData();
