@@ -376,6 +376,20 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
+        public void PaintingAfterALookAtTheMaskTabPaints()
+        {
+            mApp.NewWorld(mApp.HeightImage("masklook", 128));
+            TabControl modes = MainFormFixture.Get<TabControl>(BrushForm, "mToolModesTabControl");
+            StartTerrainTools(0);
+            modes.SelectedIndex = 2;
+            modes.SelectedIndex = 0;
+            Layers.Nodes[1].Select();
+            SetBrush(10, 100, 0);
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
+            Assert.Equal(255, LayerOpacity(1, 30, 90));
+        }
+
+        [Fact]
         public void IndividualPaintingTakesTheLayerToTheColourAndCSwapsColours()
         {
             mApp.NewWorld(mApp.HeightImage("individual", 128));

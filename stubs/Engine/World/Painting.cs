@@ -1,7 +1,7 @@
 // Stand-in for the engine's world terrain (Sims3.CSHost.WorldTerrainWrap), part 2: the painting layers with
 // an opacity 0..255 per terrain vertex (layer 0 is the base, each layer is laid over the ones below), the
-// painting mask (a weight on layer painting while it is shown), the routable surface map, their paint undo,
-// and their import and export as grey images.
+// painting mask (a weight on layer painting while it is shown and painted), the routable surface map, their
+// paint undo, and their import and export as grey images.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -145,7 +145,8 @@ namespace Sims3.CSHost
         }
 
         // Painting a layer raises it towards opaque and the layers over it towards transparent; in the
-        // individual mode only the layer moves, towards mColor. While the mask shows it weighs the dab.
+        // individual mode only the layer moves, towards mColor. While the mask shows, it weighs the dab once
+        // something is painted on it.
         internal bool PaintLayerDab(ref TerrainPaintBrushParams brush, uint paintModes)
         {
             if (brush.mLayerId >= mLayers.Count)
@@ -156,9 +157,10 @@ namespace Sims3.CSHost
             float strength = System.Math.Min(brush.mOpacity, 100u) / 100.0f;
             float color = System.Math.Min(brush.mColor, 255u);
             bool individual = (paintModes & TerrainPaintBrushParams.kPaintModeIndividual) != 0;
+            bool masked = mMaskShown && Array.Exists(mMask, delegate(byte m) { return m != 0; });
             ForEachVertex(brush.mCurPt.x, brush.mCurPt.y, brush.mSize * 0.5f, brush.mShape, brush.mFallOff, delegate(int k, float w)
             {
-                float t = strength * w * (mMaskShown ? mMask[k] / 255.0f : 1.0f);
+                float t = strength * w * (masked ? mMask[k] / 255.0f : 1.0f);
                 byte[] layer = mLayers[layerId].mOpacity;
                 if (individual)
                 {
