@@ -206,6 +206,22 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
+        public void HeightMapImportIsAnUndoStepOfItsOwn()
+        {
+            mApp.NewWorld(mApp.HeightImage("importstep", 128));
+            float peak = mApp.World.GetTerrainHeight(64, 64);
+            mApp.Click("mChangeSeaLevelButton");
+            mApp.ClickRenderPanel(mApp.Ground(40, 90));
+            float level = mApp.World.GetSea().GetSeaLevel();
+
+            MainFormFixture.Answer<OpenFileDialog>(mApp.GreyImage("importflat", 128, (x, z) => 100));
+            mApp.Click("mImportHeightMapButton");
+            mApp.Click("mUndoButton");
+            Assert.Equal(peak, mApp.World.GetTerrainHeight(64, 64));
+            Assert.Equal(level, mApp.World.GetSea().GetSeaLevel());
+        }
+
+        [Fact]
         public void VertexCountFormAppliesTheLodVertexCount()
         {
             mApp.NewWorld(mApp.HeightImage("lod", 128));
@@ -357,6 +373,20 @@ namespace WorldBuilderCS.Tests
             mApp.DragOnRenderPanel(mApp.Ground(90, 90), mApp.Ground(90, 90));
             Assert.Equal(0, LayerOpacity(2, 30, 90));
             Assert.Equal(255, LayerOpacity(2, 90, 90));
+        }
+
+        [Fact]
+        public void PaintingAfterALookAtTheMaskTabPaints()
+        {
+            mApp.NewWorld(mApp.HeightImage("masklook", 128));
+            TabControl modes = MainFormFixture.Get<TabControl>(BrushForm, "mToolModesTabControl");
+            StartTerrainTools(0);
+            modes.SelectedIndex = 2;
+            modes.SelectedIndex = 0;
+            Layers.Nodes[1].Select();
+            SetBrush(10, 100, 0);
+            mApp.DragOnRenderPanel(mApp.Ground(30, 90), mApp.Ground(30, 90));
+            Assert.Equal(255, LayerOpacity(1, 30, 90));
         }
 
         [Fact]
