@@ -91,6 +91,28 @@ namespace WorldBuilderCS.Tests
             Assert.Equal("SelectTool", mApp.Form.GetCurrentTool().GetType().Name);
         }
 
+        [Fact]
+        public void WhenTheRoadsFormHidesTheCameraTakesTheWholeRenderPanel()
+        {
+            System.Drawing.Size whole = mApp.RenderPanel.Size;
+            StartRoadTool("mPlaceRoadModeRadioButton");
+            System.Drawing.Size beside = mApp.RenderPanel.Size;
+            Assert.True(beside.Width < whole.Width);
+            mApp.MainKey(Keys.None, Keys.Escape);
+            // The window system's own reports of the hide come in first.
+            System.Threading.Thread.Sleep(200);
+            Application.DoEvents();
+            // A late ConfigureNotify of the size the panel had beside the form: Mono's X11 driver takes it as the
+            // window's size and the panel's bounds follow.
+            Type hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
+            object window = hwnd.GetMethod("ObjectFromHandle").Invoke(null, new object[] { mApp.RenderPanel.Handle });
+            MainFormFixture.Set(window, "width", beside.Width);
+            MainFormFixture.Call(mApp.RenderPanel, "UpdateBounds");
+            Application.DoEvents();
+            GfxDevice.RectInt viewport = GfxDevice.GetViewport();
+            Assert.Equal(whole, new System.Drawing.Size(viewport.right, viewport.bottom));
+        }
+
 
         // A street from (20, 110) to (40, 110) and an intersection clicked beside its free end.
         private RoadIntersection StreetToIntersection(out RoadSpline street)

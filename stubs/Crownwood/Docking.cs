@@ -69,6 +69,16 @@ namespace Crownwood.DotNetMagic.Docking
                 form.TopLevel = false;
                 form.FormBorderStyle = FormBorderStyle.None;
             }
+            // Mono's X11 driver may size a window as a ConfigureNotify of an earlier layout says, after a later
+            // layout (and then skips a resize to that size): the content takes its place again, once the
+            // arrangement under way is done.
+            control.Resize += delegate
+            {
+                if (control.Parent != null && control.Parent.IsHandleCreated)
+                {
+                    control.Parent.BeginInvoke(new MethodInvoker(control.Parent.PerformLayout));
+                }
+            };
         }
 
         public string Title { get; private set; }

@@ -274,8 +274,8 @@ namespace Sims3.CSHost
         }
     }
 
-    // The engine's own camera control on the render window: the wheel zooms, dragging with the middle
-    // button pans over the ground.
+    // The engine's own handling of the render window: it paints the window plain (nothing is drawn), the wheel
+    // zooms, dragging with the middle button pans over the ground.
     internal static class CameraInput
     {
         private static Control sPanel;
@@ -288,6 +288,7 @@ namespace Sims3.CSHost
                 sPanel.MouseWheel -= OnMouseWheel;
                 sPanel.MouseDown -= OnMouseDown;
                 sPanel.MouseMove -= OnMouseMove;
+                sPanel.Paint -= OnPaint;
             }
             sPanel = hwnd != IntPtr.Zero ? Control.FromHandle(hwnd) : null;
             if (sPanel != null)
@@ -295,7 +296,14 @@ namespace Sims3.CSHost
                 sPanel.MouseWheel += OnMouseWheel;
                 sPanel.MouseDown += OnMouseDown;
                 sPanel.MouseMove += OnMouseMove;
+                sPanel.Paint += OnPaint;
             }
+        }
+
+        // The panel no longer erases itself once the renderer has it: what other windows left there goes.
+        private static void OnPaint(object sender, PaintEventArgs e)
+        {
+            e.Graphics.Clear(sPanel.BackColor);
         }
 
         private static void OnMouseWheel(object sender, MouseEventArgs e)
