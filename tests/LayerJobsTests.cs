@@ -117,9 +117,15 @@ namespace WorldBuilderCS.Tests
         {
             Node active = NewWorldWithActiveLayer();
             Node other = mApp.AddLayer();
+            System.Collections.Generic.List<ulong> edited = new System.Collections.Generic.List<ulong>();
+            ObjectMgrEditedHandler onEdited = (sender, e) => edited.Add(((ObjectManager)sender).Id);
+            ObjectManager.ObjMgrEditedEvent += onEdited;
 
             Node lotNode = AddLot(other, 40, 40);
 
+            ObjectManager.ObjMgrEditedEvent -= onEdited;
+            // the layer the lot goes on is edited, and the public event tells its listeners
+            Assert.Contains(Id(other), edited);
             Lot lot = Assert.IsType<Lot>(lotNode.Tag);
             Assert.Equal(0, References(active).Nodes.Count);
             Assert.Equal(Id(other), lot.GetParent().Id);

@@ -20,7 +20,7 @@ namespace Sims3
         {
             TextWriter syncListener = TextWriter.Synchronized(listener);
             syncListener.WriteLine(mLog.ToString());
-            mListeners.Add(listener);
+            mListeners.Add(syncListener);
         }
 
         public void AppendLine(string line)
@@ -35,7 +35,7 @@ namespace Sims3
 
         public void AppendFormat(string format, params object[] args)
         {
-            mLog.AppendFormat(format, args);
+            mLog.AppendFormat(format, args).AppendLine();
             string line = string.Format(format, args);
             foreach (TextWriter listener in mListeners)
             {

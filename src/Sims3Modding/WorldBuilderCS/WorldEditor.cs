@@ -50,7 +50,7 @@ namespace Sims3.CSHost
 
         private static event ObjectMgrEditedHandler sObjMgrEditedEvent;
 
-        public static event ObjectMgrEditedHandler ObjMgrEditedEvent;
+        public static event ObjectMgrEditedHandler ObjMgrEditedEvent { add { sObjMgrEditedEvent += value; } remove { sObjMgrEditedEvent -= value; } }
 
         #endregion
 
@@ -382,6 +382,8 @@ namespace Sims3.CSHost
                             //user worldbuilder
 
                             //listen for world save, which will trigger the rename
+                            mWorld.OnWorldSaved -=
+                                new World.WorldSavedHandler(OnWorldSaved);
                             mWorld.OnWorldSaved += 
                                 new World.WorldSavedHandler(OnWorldSaved);
 
@@ -948,11 +950,11 @@ namespace Sims3.CSHost
                         // delete old file...note that this will fail if the file
                         // was locked
                         File.Delete(mOldFileName);
-                        mOldFileName = string.Empty;
-
-                        mWorld.OnWorldSaved -=
-                            new World.WorldSavedHandler(OnWorldSaved);
                     }
+                    mOldFileName = string.Empty;
+
+                    mWorld.OnWorldSaved -=
+                        new World.WorldSavedHandler(OnWorldSaved);
                 }
             }
             catch (Exception)
@@ -1193,24 +1195,26 @@ namespace WorldBuilderCS
             WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
             World world = mainForm.GetCurrentWorld();
             ObjectManager objMgr = null;
-            using (ObjectManager eOM = world.GetObjectManagerGivenId(Id))
+            ObjectManager eOM = world.GetObjectManagerGivenId(Id);
+            if (eOM != null && (eOM.Id == Id))
             {
-                if (eOM != null && (eOM.Id == Id))
+                objMgr = eOM;
+            }
+            else
+            {
+                if (eOM != null) eOM.Dispose();
+                ObjectManager g = world.GetGlobalObjectManager();
+                if (g == null || g.Id != Id)
                 {
-                    objMgr = eOM;
+                    if (g != null) g.Dispose();
+                    return new WorldGameObjectEntry[0];
                 }
-                else
-                {
-                    using (ObjectManager g = world.GetGlobalObjectManager())
-                    {
-                        if (g == null || g.Id != Id)
-                            return new WorldGameObjectEntry[0];
 
-                        objMgr = g;
-                    }
-                }
+                objMgr = g;
             }
 
+            // the manager is read in the loop below, so it is disposed only after it
+            using (objMgr)
             for (uint i = 0; i < objMgr.ObjectCount; i++)
             {
                 Sims3.CSHost.GameObject gameObject = objMgr.GetObjectAtIndex(i).GameObject;

@@ -466,6 +466,7 @@ namespace Sims3.CSHost
 				CreateComponents();
 				// Since this is a newly loaded world, we mark as routing data is clean.
 				mbRoutingDataNeedsRebuild = false;
+				mSaveGameFiles = null;
                 return true;
 			}
 			return false;
@@ -1746,7 +1747,10 @@ namespace Sims3.CSHost
 				{
 					using (ObjectManager objMgr = GetObjectManagerAtIndex(i))
 					{
-						objMgr.InitRCS();
+						if (objMgr != null)
+						{
+							objMgr.InitRCS();
+						}
 					}
 				}
 
@@ -1838,7 +1842,7 @@ namespace Sims3.CSHost
 				result = base.TryEdit();
 			}
 
-            if (mWorldWrap != null)
+            if (result && mWorldWrap != null)
             {
                 mWorldWrap.SetModified();
                 mbRoutingDataNeedsRebuild = true;

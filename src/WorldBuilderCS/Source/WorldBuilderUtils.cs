@@ -102,7 +102,11 @@ namespace WorldBuilderCS
                 {
                     fixed (byte* dataPtr = &data[128])
                     {
-                        map = new Bitmap((int)confromTexture.GetWidth(), (int)confromTexture.GetHeight(), (int)confromTexture.GetWidth() * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb, new IntPtr(dataPtr));
+                        // the bitmap over the pinned data is copied, so the one returned owns its pixels
+                        using (Bitmap pinnedMap = new Bitmap((int)confromTexture.GetWidth(), (int)confromTexture.GetHeight(), (int)confromTexture.GetWidth() * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb, new IntPtr(dataPtr)))
+                        {
+                            map = new Bitmap(pinnedMap);
+                        }
                         if (map.Height != map.Width)
                         {
                             Bitmap destImage = new Bitmap((int)thumbSize, (int)thumbSize);
@@ -110,6 +114,8 @@ namespace WorldBuilderCS
                             if (gr != null)
                             {
                                 gr.DrawImage(map, 0, 0, thumbSize, thumbSize);
+                                gr.Dispose();
+                                map.Dispose();
                                 map = destImage;
                             }
                         }
@@ -154,6 +160,7 @@ namespace WorldBuilderCS
             if (errorDetails != null) return false;
 
             StageConvertTextures stageConvertTextures;
+            INativeTextureEngine textureEngine = null;
 
             try
             {
@@ -161,7 +168,7 @@ namespace WorldBuilderCS
 
                 stageConvertTextures.Logger = new LogRedirector(Strings.kTerrainBrushForm_Name);
 
-                INativeTextureEngine textureEngine = TextureUtils.CreateNativeTextureEngine();
+                textureEngine = TextureUtils.CreateNativeTextureEngine();
                 textureEngine.Init();
                 stageConvertTextures.TextureEngine = textureEngine;
                 stageConvertTextures.ImagePath = imageFilePath;
@@ -170,9 +177,16 @@ namespace WorldBuilderCS
                 if (imageFilePath != null && imageFilePath.Contains(".dds"))
                 {
                     INativeTextureBuffer textureBuffer = null;
-                    stageConvertTextures.TextureEngine.LoadTexture(imageFilePath, ref textureBuffer);
-                    stageConvertTextures.TextureEngine.SerializeTexture(textureBuffer, ref textureData);
-                    textureBuffer.Shutdown();
+                    try
+                    {
+                        stageConvertTextures.TextureEngine.LoadTexture(imageFilePath, ref textureBuffer);
+                        stageConvertTextures.TextureEngine.SerializeTexture(textureBuffer, ref textureData);
+                    }
+                    finally
+                    {
+                        if (textureBuffer != null)
+                            textureBuffer.Shutdown();
+                    }
                 }
                 else
                 {
@@ -206,6 +220,11 @@ namespace WorldBuilderCS
                 }
 
                 return false;
+            }
+            finally
+            {
+                if (textureEngine != null)
+                    textureEngine.Shutdown();
             }
 
             return true;

@@ -246,7 +246,7 @@ namespace WorldBuilderCS.WorldHost
       }
       set
       {
-        if (!string.IsNullOrEmpty(mScriptClassName))
+        if (!string.IsNullOrEmpty(value))
         {
           mScriptClassName = value;
         }

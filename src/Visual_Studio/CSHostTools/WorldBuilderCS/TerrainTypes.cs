@@ -661,7 +661,7 @@ namespace Sims3.CSHost
 		/// <returns>Whether or not the parameters were successfully retrieved</returns>
 		public bool GetParams(LodTypes lodType, ref TerrainBuilderParams terrainParams)
 		{
-			return ( mTerrainWrap != null && TryEdit() && mTerrainWrap.GetParams(lodType, ref terrainParams) );
+			return ( mTerrainWrap != null && mTerrainWrap.GetParams(lodType, ref terrainParams) );
 		}
 
 		/// <summary>
