@@ -407,6 +407,29 @@ namespace WorldBuilderCS.Tests
         }
 
         [Fact]
+        public void AfterAnIntersectionTheRotateAndMoveToolsTakeAnObjectPickedInWorldLayers()
+        {
+            Vector3 spot = mApp.Ground(40, 100);
+            RCSGameObject placed = Place("Game Objects", spot);
+            RoadSpline street;
+            StreetToIntersection(out street);
+            mApp.Click("mRotateButton");
+            mApp.ClickRenderPanel(mApp.Ground(44, 110));
+            mApp.Tree.SelectedNode = mApp.NodeOf(placed.ObjectId);
+            Vector3 grab = spot + new Vector3(2, 6, 0);
+            mApp.DragInSteps(grab, grab + new Vector3(4, 0, 0));
+            Assert.NotEqual(0.0f, placed.Rotation.y);
+
+            // The same for the move tool.
+            mApp.Click("mMoveButton");
+            mApp.ClickRenderPanel(mApp.Ground(44, 110));
+            mApp.Tree.SelectedNode = null;
+            mApp.Tree.SelectedNode = mApp.NodeOf(placed.ObjectId);
+            mApp.DragInSteps(grab, grab + new Vector3(10, 0, 5));
+            Near(mApp.Ground(50, 105), placed.Position, 1.0f);
+        }
+
+        [Fact]
         public void EditsAnObjectsPlacementInThePropertiesGrid()
         {
             Vector3 spot = mApp.Ground(40, 100);

@@ -476,6 +476,7 @@ namespace WorldBuilderCS
             }
             else
             {
+                RemoveSubTool();
                 Vector3 selectionPos;
                 if (GetCurrentSelectionPos(out selectionPos))
                 {

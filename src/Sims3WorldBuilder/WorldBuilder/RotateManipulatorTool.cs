@@ -186,9 +186,19 @@ namespace WorldBuilderCS
             if (selObjectType == typeof(RoadObject) || selObjectType == typeof(RoadSpline) ||
                 selObjectType == typeof(RoadIntersection))
             {
+                if (mSubTool != null)
+                {
+                    mSubTool.Shutdown();
+                }
                 mSubTool = new RotateRoadTool(WorldBuilderMainForm.Instance);
                 WorldBuilderMainForm.Instance.StatusInfo = mSubTool.GetStatusInfo();
                 return;
+            }
+
+            if (mSubTool != null)
+            {
+                mSubTool.Shutdown();
+                mSubTool = null;
             }
 
             WorldBuilderMainForm home = WorldBuilderMainForm.Instance;
