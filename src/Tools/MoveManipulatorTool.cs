@@ -690,6 +690,12 @@ namespace WorldBuilderCS
                         // Don't normalize, might be backwards.
                         float length2D = startToEnd2D.Length();
 
+                        // An axis pointing at the camera has no length on screen to drag along.
+                        if (MathUtils.IsSimilar(length2D, 0.0f))
+                        {
+                            return moveAmt;
+                        }
+
                         // length = (mouseDir dot startToEnd1) * start3Dto3D / start3Dto3D
                         float lengthProjectedOntoNormalized2DLine = Vector2.DotProduct(mouseDir, startToEnd2D) / length2D;
                         float newLength3D = lengthProjectedOntoNormalized2DLine * startToEnd3D.Length() / length2D;
