@@ -145,7 +145,7 @@ namespace WorldBuilderCS
                 RoadIntersection intersection = squareObj as RoadIntersection;
                 if (null == intersection)
                 {
-                    mApp.SubmitUndoCommand(new CmdRotateRoadSquare(false, squareObj, rotDelta));
+                    mApp.SubmitUndoCommand(new CmdRotateRoadSquare(false, squareObj, newRot - squareObj.Rotation));
                 }
                 else
                 {
