@@ -184,14 +184,21 @@ namespace WorldBuilderCS
                 if (thumbnail != null)
                 {
                     Bitmap clone = new Bitmap(thumbnail);
+                    Image oldImage = textureThumbnail.Image;
 
                     if (!WorldBuilderUtils.ReplaceAlpha(thumbnail, clone, Color.FromArgb(255, 0, 0, 0)))
                     {
+                        clone.Dispose();
                         textureThumbnail.Image = new Bitmap(thumbnail);
                     }
                     else
                     {
                         textureThumbnail.Image = clone;
+                    }
+                    thumbnail.Dispose();
+                    if (oldImage != null)
+                    {
+                        oldImage.Dispose();
                     }
                 }
             }

@@ -267,7 +267,11 @@ namespace WorldBuilderCS
         {
           // Reset previous road set to the default font
           if (mActiveRoadSet != null)
+          {
+            Font boldFont = mActiveRoadSet.NodeFont;
             mActiveRoadSet.NodeFont = DefaultFont;
+            boldFont.Dispose();
+          }
           // Set the active road set and bold it
           curTerrain.SetRoadTextureIdx(roadIdx);
           targetNode.NodeFont = new Font(DefaultFont.FontFamily, DefaultFont.Size, FontStyle.Bold);
@@ -373,6 +377,7 @@ namespace WorldBuilderCS
           }
         }
       }
+      roadTexturesDialog.Dispose();
     }
 
     private void mRoadObjectTexturesTreeControl_MouseUp(object sender, MouseEventArgs e)
@@ -599,6 +604,7 @@ namespace WorldBuilderCS
             curTerrain.GetRoadTextureFilePath(WorldTerrain.RoadTextureTypes.kCrosswalkTexture, itemIdx));
           if (roadTexturesDialog.ShowDialog() != DialogResult.OK)
           {
+            roadTexturesDialog.Dispose();
             break;
           }
 
@@ -654,6 +660,7 @@ namespace WorldBuilderCS
             cornerNormalMapTexture, cornerNormalMapRKey,
             crosswalkTexture, crosswalkRKey))
           {
+            roadTexturesDialog.Dispose();
             break;
           }
 
@@ -713,6 +720,7 @@ namespace WorldBuilderCS
           intersectionTextureNode.Nodes[2].Tooltip = crosswalkTexture;
           intersectionTextureNode.Nodes[2].Tag = crosswalkTexture;
 
+          roadTexturesDialog.Dispose();
           break;
         }
       }
