@@ -1166,6 +1166,7 @@ namespace WorldBuilderCS
 				if (thumbnailBitmap != null)
 				{
 					node.Image = new Bitmap(thumbnailBitmap);
+					thumbnailBitmap.Dispose();
 				}
 			}
 			else
@@ -1183,7 +1184,12 @@ namespace WorldBuilderCS
 			Node node = new Node();
 			if (File.Exists(imageFilePath))
 			{
-				node.Image = new Bitmap(WorldBuilderUtils.CreateThumbnail(imageFilePath, kLayerThumbnailSize));
+				Bitmap thumbnailBitmap = WorldBuilderUtils.CreateThumbnail(imageFilePath, kLayerThumbnailSize);
+				if (thumbnailBitmap != null)
+				{
+					node.Image = new Bitmap(thumbnailBitmap);
+					thumbnailBitmap.Dispose();
+				}
 			}
 			else
 			{
@@ -1218,7 +1224,12 @@ namespace WorldBuilderCS
 				{
 					if (File.Exists(imageFilePath))
 					{
-						node.Image = new Bitmap(WorldBuilderUtils.CreateThumbnail(imageFilePath, kLayerThumbnailSize));
+						Bitmap thumbnailBitmap = WorldBuilderUtils.CreateThumbnail(imageFilePath, kLayerThumbnailSize);
+						if (thumbnailBitmap != null)
+						{
+							node.Image = new Bitmap(thumbnailBitmap);
+							thumbnailBitmap.Dispose();
+						}
 					}
 					else
 					{
@@ -1643,6 +1654,7 @@ namespace WorldBuilderCS
 					WorldBuilderMainForm.Instance.SubmitUndoCommand(new AddPaintingLayerCommand(values, terrainType, layerName));
 				}
 			}
+			dialog.Dispose();
 		}
 
 		private void mManageLayerSetsButton_Click(object sender, System.EventArgs e)
@@ -1704,6 +1716,7 @@ namespace WorldBuilderCS
 							}
 						}
 					}
+					dialog.Dispose();
 					break;
 				}
 				if(curTabId >= 255)
