@@ -91,7 +91,7 @@ namespace WorldBuilderCS
                 if (MessageBox.Show(Strings.kTerrainBrushes_CouldNotSaveFile + " " + brushesFileName + "\n" +
                     Strings.kTerrainBrushes_CheckSaveDirFile, Strings.kTerrainBrushes_Error, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error) == DialogResult.Retry)
                 {
-                    Save();
+                    return Save();
                 }
                 return false;
             }
