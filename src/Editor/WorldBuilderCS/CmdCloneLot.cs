@@ -80,6 +80,9 @@ namespace WorldBuilderCS
       else
       {
         mClonedLotId = 0;
+        if (newLot != null)
+          newLot.Dispose();
+        oldLot.Dispose();
       }
       return result;
     }
