@@ -18,7 +18,8 @@ namespace WorldBuilderCS
 
         protected override bool IsInputKey(Keys keyData)
         {
-            return true;
+            Keys key = keyData & Keys.KeyCode;
+            return key == Keys.Delete || key == Keys.Escape || key == Keys.Space || (key >= Keys.Left && key <= Keys.Down) || base.IsInputKey(keyData);
         }
 
         /// While true (the user drags the main form's border) the panel keeps its size, so the
