@@ -154,6 +154,13 @@ namespace WorldBuilderCS.Tests
 
             recent.DropDownItems[1].PerformClick();
             Assert.Equal(first, mApp.World.GetSaveFilePath());
+
+            // A listed file that no longer loads gives the load error, as File > Open does.
+            File.WriteAllText(second, "not a world");
+            string error = null;
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, text => error = text);
+            recent.DropDownItems[0].PerformClick();
+            Assert.StartsWith(MainFormFixture.Text("kMainForm_UnableToLoadFile") + " '" + second + "'", error);
         }
 
         [Fact]
@@ -172,6 +179,25 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(MainFormFixture.Text("kSaveCurrentWorkQuery"), asked);
             Assert.Null(mApp.World);
             Assert.Equal("Closing", World.GetLocalizedNameKey(file));
+        }
+
+        [Fact]
+        public void SaveAsOverAWorldFileWithoutItsFolderReplacesItOnYes()
+        {
+            string file = Path.Combine(mApp.Dir, "Lone.world");
+            mApp.NewWorld(mApp.HeightImage("hill", 128));
+            mApp.SaveWorldAs(file);
+            Directory.Delete(Path.Combine(mApp.Dir, "Lone"), true);
+            mApp.CloseWorld();
+            mApp.NewWorld(mApp.HeightImage("hill", 128));
+
+            MainFormFixture.Answer<SaveFileDialog>(file);
+            MainFormFixture.AnswerMessageBox(DialogResult.Yes);
+            MainFormFixture.Answer<MessageForm>(form => form.Close());
+            mApp.Click("mSaveAsMenuItem");
+
+            Assert.True(File.Exists(file));
+            Assert.Equal(file, mApp.World.GetSaveFilePath());
         }
 
         [Fact]

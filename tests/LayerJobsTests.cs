@@ -571,6 +571,11 @@ namespace WorldBuilderCS.Tests
             Assert.Equal(DragDropEffects.None, mApp.Drag(NodeOf(fx), global));
             Assert.Equal(DragDropEffects.None, mApp.Drag(child, Objects(layer)));
             mApp.Drag(layer, References(child));
+            // The global layer's references take the drop, then refuse the lot: it stays where it was.
+            string refused = null;
+            MainFormFixture.AnswerMessageBox(DialogResult.OK, text => refused = text);
+            Assert.Equal(DragDropEffects.Move, mApp.Drag(lotNode, References(global)));
+            Assert.Equal(MainFormFixture.Text("kError_AddLotToGlobalLayer"), refused);
 
             Assert.Same(References(layer), lotNode.Parent);
             Assert.Same(Objects(layer), NodeOf(fx).Parent);

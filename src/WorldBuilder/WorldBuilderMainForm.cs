@@ -322,9 +322,13 @@ namespace WorldBuilderCS
             }
             catch (System.ComponentModel.Win32Exception win32Exception)
             {
-                if (win32Exception.ErrorCode == unchecked((int)0x80004005))
+                if (win32Exception.NativeErrorCode == 2) // ERROR_FILE_NOT_FOUND: no program opens the page
                 {
                     MessageBox.Show(this, Strings.kError_HelpUrl + "\n" + Strings.kError_NoBrowser);
+                }
+                else
+                {
+                    MessageBox.Show(this, Strings.kError_HelpUrl + "\n" + win32Exception.Message);
                 }
             }
             catch (Exception exc)

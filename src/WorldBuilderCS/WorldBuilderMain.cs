@@ -805,7 +805,11 @@ namespace WorldBuilderCS
 						// Just open the specified world file.
 						LoadWorldFile(openWorldFile);
 					}
-					catch (Exception) { }
+					catch (Exception exc)
+					{
+						MessageBox.Show(Strings.kMainForm_UnableToLoadFile + " '" + openWorldFile + "': " + exc.Message,
+							Strings.kMainForm_FileLoadError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					}
 				}
 			}
 		}

@@ -76,7 +76,10 @@ namespace WorldBuilderCS
                   string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(saveFilePath);
                   directoryName = Path.Combine(directoryName, fileNameWithoutExtension);
                   File.Delete(saveFilePath);
-                  Directory.Delete(directoryName, true);
+                  if (Directory.Exists(directoryName))
+                  {
+                     Directory.Delete(directoryName, true);
+                  }
                   return true;
                }
                catch (Exception exception)
@@ -993,6 +996,7 @@ namespace WorldBuilderCS
                   updateRect.mRight = image.Width;
                   updateRect.mBottom = image.Height;
                   SculptingBrushCmd cmd = new SculptingBrushCmd(terrain, updateRect, true);
+                  image.Dispose();
 
                   if (this.mWorld.ImportHeightImage(filename))
                   {

@@ -19,7 +19,7 @@ namespace WorldBuilderCS
 		private static TerrainTypes[] kLushTerrainTypes = new TerrainTypes[] { TerrainTypes.Grass01, TerrainTypes.Rock01, TerrainTypes.Sand01, TerrainTypes.Sand02 };
 
 		private static string[] DesertLayers = new string[] { "00_sandDirt", "rock_shale_base", "sand_dark_base", "dirt_light_base" };
-		private static TerrainTypes[] kDesertTerrainTypes = new TerrainTypes[] { TerrainTypes.Sand01, TerrainTypes.Rock01, TerrainTypes.Sand01, TerrainTypes.Dirt01 };
+		private static TerrainTypes[] kDesertTerrainTypes = new TerrainTypes[] { TerrainTypes.Sand01, TerrainTypes.Rock01, TerrainTypes.Sand02, TerrainTypes.Dirt01 };
 
 		#region Containers
 
@@ -226,6 +226,10 @@ namespace WorldBuilderCS
 				newHeight = float.Parse(mHeightScaleComboBox.Text);
 			}
 			catch(FormatException)
+			{
+				newHeight = mHeightScale;
+			}
+			catch(OverflowException)
 			{
 				newHeight = mHeightScale;
 			}

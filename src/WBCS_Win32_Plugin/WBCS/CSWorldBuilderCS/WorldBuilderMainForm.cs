@@ -776,7 +776,17 @@ namespace WorldBuilderCS
             string file = mi.Tag as string;
             PromptSaveWorld();
             PromptSubmitOpenFiles();
-            LoadWorldFile(file);
+            try
+            {
+               LoadWorldFile(file);
+            }
+            catch (System.Exception exc)
+            {
+               string message = IsUserWorldBuilder ? exc.Message : exc.ToString();
+               MessageBox.Show(this, 
+                  Strings.kMainForm_UnableToLoadFile + " '" + file + "': " + message,
+                  Strings.kMainForm_FileLoadError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
          }
       }
 
@@ -872,7 +882,10 @@ namespace WorldBuilderCS
                Cursor oldCursor = this.Cursor;
                Cursor.Current = this.Cursor = Cursors.WaitCursor;
                bSuccess = mWorld.Save(pathToWorldFile, eEndianType.kEndianTypeMustResource);
-               SaveWorldSettings(pathToWorldFile);
+               if (bSuccess)
+               {
+                  SaveWorldSettings(pathToWorldFile);
+               }
                this.Cursor = oldCursor;
                DisplayWorldSaveResults (bQuiet);
                if (bSuccess)
@@ -991,11 +1004,13 @@ namespace WorldBuilderCS
             string filePath = saveWorldDialog.FileName;
             if (String.Compare(filePath, oldPath, true) == 0)
             {
+               saveWorldDialog.Dispose();
                return SaveWorldToCurrentFile (false);
             }
 
             if (!CanSaveWorldFile(filePath, true))
             {
+               saveWorldDialog.Dispose();
                return false;
             }
 

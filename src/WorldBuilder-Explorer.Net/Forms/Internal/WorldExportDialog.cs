@@ -69,6 +69,7 @@ namespace WorldBuilderCS.Forms.Internal
                 mFileName = openDialog.FileName;
                 mWorldTextBox.Text = mFileName;
             }
+            openDialog.Dispose();
         }
 
         private void OnExportClick(object sender, EventArgs e)

@@ -158,6 +158,8 @@ namespace WorldBuilderCS {
 
                 if (dr == DialogResult.OK) {
                     layerNodes = clusterTreesDlg.GetCheckedItems();
+                } else {
+                    return;
                 }
             }
 
@@ -403,15 +405,16 @@ namespace WorldBuilderCS {
                 return true;
             }
 
-            ObjectManager activeObjMgr = world.GetActiveObjectManager();
-            if (activeObjMgr != null && activeObjMgr.Id != 0) {
-                return true;
-            } else {
-                uint numLayers = world.NumberObjectManagers;
-                if (numLayers != 0) {
-                    MessageBox.Show(Strings.kLayers_PleaseSetLayerAsActiveOrUseContextMenu);
+            using (ObjectManager activeObjMgr = world.GetActiveObjectManager()) {
+                if (activeObjMgr != null && activeObjMgr.Id != 0) {
+                    return true;
                 } else {
-                    MessageBox.Show(Strings.kLayers_PleaseAddNewLayerBeforeAddingLot);
+                    uint numLayers = world.NumberObjectManagers;
+                    if (numLayers != 0) {
+                        MessageBox.Show(Strings.kLayers_PleaseSetLayerAsActiveOrUseContextMenu);
+                    } else {
+                        MessageBox.Show(Strings.kLayers_PleaseAddNewLayerBeforeAddingLot);
+                    }
                 }
             }
 
@@ -530,7 +533,7 @@ namespace WorldBuilderCS {
 
             Node gameObjNode = mTreeControl.GetNodeFromKey(lotId);
 
-            return gameObjNode.Text;
+            return gameObjNode != null ? gameObjNode.Text : null;
         }
 
         /// <summary>
@@ -851,6 +854,9 @@ namespace WorldBuilderCS {
 
                 for (uint i = 0; i < objMgr.ObjectCount; i++) {
                     RCSGameObject obj = objMgr.GetObjectAtIndex(i);
+                    if ((obj == null) || !obj.Valid) {
+                        continue;
+                    }
 
                     Node newNode = CreateNode(obj);
 
@@ -1046,11 +1052,6 @@ namespace WorldBuilderCS {
             Node tmpParent = objMgrNode.Parent;
             int objTypeChildCount = 0;
 
-            //remove node from the tree if it's there
-            if (tmpParent != null) {
-                tmpParent.Nodes.Remove(objMgrNode);
-            }
-
             object selectedNodeTag = selectedNode.Tag;
             string selectedNodeKey = selectedNode.Key as string;
             if (selectedNodeTag != null && selectedNodeTag is ObjectManager) {
@@ -1064,6 +1065,10 @@ namespace WorldBuilderCS {
                     }
                     if (tmpLayer.AddReference(objMgr)) {
                         objTypeChildCount = ((Node)selectedNode.Nodes[0]).Nodes.Count;
+                        //remove node from the tree if it's there, now that the reference is added
+                        if (tmpParent != null) {
+                            tmpParent.Nodes.Remove(objMgrNode);
+                        }
                         selectedNode.Nodes[0].Nodes.Add(objMgrNode);
                     } else {
                         return false;
@@ -1084,11 +1089,17 @@ namespace WorldBuilderCS {
                         if (!activeLayer.AddReference(objMgr)) {
                             return false;
                         }
+                        if (tmpParent != null) {
+                            tmpParent.Nodes.Remove(objMgrNode);
+                        }
                         mActiveLayer.Nodes[0].Nodes.Add(objMgrNode);
                     }
                 } else if (objMgr is Layer) {
                     objTypeChildCount = selectedNode.Nodes.Count;
                     world.AddObjectManager(objMgr);
+                    if (tmpParent != null) {
+                        tmpParent.Nodes.Remove(objMgrNode);
+                    }
                     selectedNode.Nodes.Add(objMgrNode);
                 }
             }
@@ -1528,9 +1539,9 @@ namespace WorldBuilderCS {
                         if (String.IsNullOrEmpty(refObjMgrNode.Text)) {
                             string objMgrType = GetObjMgrTypeLocalizedName((eObjectManagerTypes)loadedObjMgr.TypeId);
                             refObjMgrNode.Text = objMgrType + "_" + objIdx;
-                            if (bIsActiveLayer) {
-                                SetActiveLayer(refObjMgrNode);
-                            }
+                        }
+                        if (bIsActiveLayer) {
+                            SetActiveLayer(refObjMgrNode);
                         }
                     }
 
