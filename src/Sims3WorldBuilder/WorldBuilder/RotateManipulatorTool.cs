@@ -183,22 +183,18 @@ namespace WorldBuilderCS
         {
             mCirclesList.Clear();
 
-            if (selObjectType == typeof(RoadObject) || selObjectType == typeof(RoadSpline) ||
-                selObjectType == typeof(RoadIntersection))
-            {
-                if (mSubTool != null)
-                {
-                    mSubTool.Shutdown();
-                }
-                mSubTool = new RotateRoadTool(WorldBuilderMainForm.Instance);
-                WorldBuilderMainForm.Instance.StatusInfo = mSubTool.GetStatusInfo();
-                return;
-            }
-
             if (mSubTool != null)
             {
                 mSubTool.Shutdown();
                 mSubTool = null;
+            }
+
+            if (selObjectType == typeof(RoadObject) || selObjectType == typeof(RoadSpline) ||
+                selObjectType == typeof(RoadIntersection))
+            {
+                mSubTool = new RotateRoadTool(WorldBuilderMainForm.Instance);
+                WorldBuilderMainForm.Instance.StatusInfo = mSubTool.GetStatusInfo();
+                return;
             }
 
             WorldBuilderMainForm home = WorldBuilderMainForm.Instance;
