@@ -325,9 +325,9 @@ namespace Sims3.CSHost
 
             // determine whether we are doing a save as
             bool saveAs = false;
-            var worldPath1 = GetSaveFilePath();
-            var worldPath2 = GetWorldDirectory();
-            if ((!string.IsNullOrEmpty(worldPath1)) && 0 != string.Compare(worldPath1, saveFilePath))
+            var oldSaveFilePath = GetSaveFilePath();
+            var oldWorldDirectory = GetWorldDirectory();
+            if ((!string.IsNullOrEmpty(oldSaveFilePath)) && 0 != string.Compare(oldSaveFilePath, saveFilePath))
             {
                 saveAs = true;
             }
@@ -382,7 +382,7 @@ namespace Sims3.CSHost
                 {
                     try
                     {
-                        var oldIniPath = Path.Combine(worldPath2, kWorldIniFileName);
+                        var oldIniPath = Path.Combine(oldWorldDirectory, kWorldIniFileName);
                         var newIniPath = Path.Combine(GetWorldDirectory(), kWorldIniFileName);
                         File.Copy(oldIniPath, newIniPath, false);
                     }
@@ -394,7 +394,7 @@ namespace Sims3.CSHost
                     // save character import template if it exists
                     try
                     {
-                        var savedPath = Path.Combine(worldPath2, kCharacterImportXmlFileName);
+                        var savedPath = Path.Combine(oldWorldDirectory, kCharacterImportXmlFileName);
                         if (File.Exists(savedPath))
                         {
                             var currPath = Path.Combine(GetWorldDirectory(), kCharacterImportXmlFileName);
@@ -409,7 +409,7 @@ namespace Sims3.CSHost
                     //copy the character import xls file if it exists
                     try
                     {
-                        var savedPath = Path.Combine(worldPath2, kCharacterImportXlsFileName);
+                        var savedPath = Path.Combine(oldWorldDirectory, kCharacterImportXlsFileName);
                         if (File.Exists(savedPath))
                         {
                             var currPath = Path.Combine(GetWorldDirectory(), kCharacterImportXlsFileName);
