@@ -582,15 +582,15 @@ namespace Sims3.CSHost
 			return null;
 		}
 
-		/// <summary>
-		/// Gets just the file name (without extension nor path) of the save file path.
-		/// </summary>
-		/// <returns>An empty string if failed.</returns>
 		public WorldRegistry RegistryDataLayer
 		{
 			get { return WorldWrap.RegistryDataLayer; }
 		}
 
+		/// <summary>
+		/// Gets just the file name (without extension nor path) of the save file path.
+		/// </summary>
+		/// <returns>An empty string if failed.</returns>
 		public string GetWorldFileName()
 		{
 			string saveFilePath = GetSaveFilePath();
