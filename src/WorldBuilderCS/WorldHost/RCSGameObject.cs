@@ -683,8 +683,8 @@ namespace WorldBuilderCS.WorldHost
       if (mScriptClassType != null)
         return true;
 
-      string tmpStr = ScriptClassName;
-      if (string.IsNullOrEmpty(tmpStr))
+      string scriptClassName = ScriptClassName;
+      if (string.IsNullOrEmpty(scriptClassName))
       {
         Log.gWarn(kLogCategory, Localization.Strings.kWarn_ScriptClassEmpty, InstanceName);
         mScriptClassType = null;
@@ -699,7 +699,7 @@ namespace WorldBuilderCS.WorldHost
         {
           string assemblyPath = Path.Combine(App.ExePath, "Gameplay\\" + assemblyName);
           Assembly assembly = Assembly.LoadFrom(assemblyPath);
-          mScriptClassType = assembly.GetType(tmpStr, false, true);
+          mScriptClassType = assembly.GetType(scriptClassName, false, true);
 
           if ((mScriptClassType != null) && TunablePropertiesCollection.HasTunableProperties(mScriptClassType))
           {
