@@ -990,7 +990,6 @@ namespace Sims3.CSHost
 
         private void AddToEditableObjMgrsTable(string[] sourceFiles)
         {
-            ulong id = Id;
             String worldObjPath = GetSaveFilePath();
 
             if (sourceFiles != null && sourceFiles.Length > 0)
