@@ -317,8 +317,8 @@ namespace WorldBuilderCS
 
         internal static string GetMemoryDumpFileName()
         {
-            string ret = ResourceMgr.GetUserDataPath();
-            if (ret == null)
+            string userDataPath = ResourceMgr.GetUserDataPath();
+            if (userDataPath == null)
                 return null;
 
             int i = 0;
@@ -326,7 +326,7 @@ namespace WorldBuilderCS
             do
             {
                 string fileName = string.Format("caw_memory_dump({0}).csv", i++);
-                filePath = Path.Combine(ret, fileName);
+                filePath = Path.Combine(userDataPath, fileName);
             }
             while (File.Exists(filePath));
 
