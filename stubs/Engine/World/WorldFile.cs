@@ -282,7 +282,7 @@ namespace Sims3.CSHost
                     }
                     PutLot(lot.Key, layer);
                 }
-                mActive = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == activeName; }) ?? (ObjectManagerWrap)mGlobal;
+                mActive = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == activeName; }) ?? mGlobal;
                 foreach (LayerWrap layer in mLayers.ToArray())
                 {
                     LayerWrap parent = mLayers.Find(delegate(LayerWrap l) { return SavedName(l) == layer.mParentName; });

@@ -339,7 +339,7 @@ namespace Sims3.CSHost
             }
             else if (lot != null && lot.mParent == null)
             {
-                PutLot(lot, mActive as LayerWrap != mGlobal ? mActive as LayerWrap : null);
+                PutLot(lot, mActive != mGlobal ? mActive as LayerWrap : null);
             }
         }
 
