@@ -140,9 +140,9 @@ namespace WorldBuilderCS
 				}
 			}
 
-			bool tmpBool;
-			Mutex appMutex = new Mutex(true, kApplicationGuid, out tmpBool);
-			if (!tmpBool)
+			bool createdNew;
+			Mutex appMutex = new Mutex(true, kApplicationGuid, out createdNew);
+			if (!createdNew)
 			{
 				MessageBox.Show(Strings.kError_GameAlreadyRunning, Strings.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				// Restore the app in case it is minimized 
