@@ -159,7 +159,7 @@ namespace WorldBuilderCS
 						}
 						else
 						{
-							ShowWindow( procs[i].MainWindowHandle, 9 );
+							ShowWindow( procs[i].MainWindowHandle, (int)WindowStates.SW_RESTORE );
 							SetForegroundWindow( procs[i].MainWindowHandle );
 						}
 						break;
