@@ -252,9 +252,9 @@ namespace WorldBuilderCS
 		{
 			Exception ex = e.Exception;
 
-			string svcNameUp = "perforce";
+			string perforceSource = "perforce";
 			string src = ex.Source.ToLower();
-			if (ex is RCSException || src.CompareTo(svcNameUp) == 0)
+			if (ex is RCSException || src.CompareTo(perforceSource) == 0)
 			{
 				DialogResult result = MessageBox.Show( ex.GetType() + "\n\n" + ex.Message, 
 					Strings.kRCSFailureCaption, 
