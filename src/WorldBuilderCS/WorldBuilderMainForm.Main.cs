@@ -653,7 +653,7 @@ namespace WorldBuilderCS
 			// Save processor churn cycles for other programs.
 			if (ActiveForm == null)
 			{ 
-				Thread.Sleep( kUserUndoStackSizeLimit ); 
+				Thread.Sleep( 10 ); 
 			}
 		}
 
