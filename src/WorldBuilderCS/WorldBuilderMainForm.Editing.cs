@@ -162,7 +162,7 @@ namespace WorldBuilderCS
 
       protected override void WndProc(ref Message msg)
       {
-         int msgId = (int)msg.Msg;
+         int msgId = msg.Msg;
 
          bool bDidWndProc = false;
 

@@ -835,7 +835,7 @@ namespace WorldBuilderCS
 			
 			//Change bounding box selection color depending on whether it's a lot or an object
 			mSelectedObject.BoundingBoxColor = 
-				(RCSGameObject.eColor)(uint)((mSelectedObject.Manager != null) && (mSelectedObject.Manager is Lot) ? 0xFFFF0000 : 0xFFF0F0F0);
+				(RCSGameObject.eColor)((mSelectedObject.Manager != null) && (mSelectedObject.Manager is Lot) ? 0xFFFF0000 : 0xFFF0F0F0);
 
 			mPropertyBrowser.SelectedObject = mSelectedObject;
 			mPropertyBrowser.ExpandAllGridItems();

@@ -229,7 +229,7 @@ namespace WorldBuilderCS
                 int invertVert = ConfigRegistry.GetValueAsInt32("Config", "InvertVerticalRotation", 0); 
                 CameraSettings form = new CameraSettings(mSceneManager.MainCamera.FOV, mSceneManager.MainCamera.NearClip,
                                                         mSceneManager.MainCamera.FarClip,
-                                                        (uint)((terrain != null) ? (int)mWorld.GetTerrain().LODDistanceFactor : 1), 
+                                                        ((terrain != null) ? mWorld.GetTerrain().LODDistanceFactor : 1), 
                                                         (invertHoriz == 1), (invertVert == 1));
                 DialogResult res = form.ShowDialog(this);
                 if (res == DialogResult.OK)
