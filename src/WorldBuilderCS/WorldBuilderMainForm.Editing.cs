@@ -117,17 +117,17 @@ namespace WorldBuilderCS
 
       private void OnLockRoadObject(object sender, EventArgs e)
       {
-         foreach (RoadObject obj2 in this.mSelectedRoadObjects)
+         foreach (RoadObject roadObject in this.mSelectedRoadObjects)
          {
-            mWorld.LockRoadObject(obj2, true);
+            mWorld.LockRoadObject(roadObject, true);
          }
       }
 	
       private void OnUnLockRoadObject(object sender, EventArgs e)
       {
-         foreach (RoadObject obj2 in this.mSelectedRoadObjects)
+         foreach (RoadObject roadObject in this.mSelectedRoadObjects)
          {
-            mWorld.LockRoadObject(obj2, false);
+            mWorld.LockRoadObject(roadObject, false);
          }
       }
 
