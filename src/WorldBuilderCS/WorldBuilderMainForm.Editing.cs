@@ -52,7 +52,7 @@ namespace WorldBuilderCS
          }
          catch (Exception exception)
          {
-            Log.gWarn(kLogCategory, exception.Message, new object[0]);
+            Log.gWarn(kLogCategory, exception.Message);
          }
       }
 
@@ -62,8 +62,7 @@ namespace WorldBuilderCS
          {
             if (this.mRCS.IsRCSAvailable && this.mRCS.IsFileUnderAnyClientSpec(saveFilePath))
             {
-               string strKey = Strings.kError_SaveAsUnderRCS;
-               if (MessageBox.Show(string.Format(strKey, saveFilePath)) == DialogResult.OK)
+               if (MessageBox.Show(string.Format(Strings.kError_SaveAsUnderRCS, saveFilePath)) == DialogResult.OK)
                {
                   return false;
                }
@@ -84,7 +83,7 @@ namespace WorldBuilderCS
                }
                catch (Exception exception)
                {
-                  Log.gDebug(kLogCategory, exception.Message, new object[0]);
+                  Log.gDebug(kLogCategory, exception.Message);
                   return false;
                }
             }
