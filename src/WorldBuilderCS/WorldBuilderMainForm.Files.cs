@@ -37,12 +37,12 @@ namespace WorldBuilderCS
 
       internal List<Lot> GetAllLots()
       {
-         List<Lot> emptyList = new List<Lot>();
+         List<Lot> lots = new List<Lot>();
          if (mWorldLayersControl != null)
          {
-           emptyList = mWorldLayersControl.GetAllLots();
+           lots = mWorldLayersControl.GetAllLots();
          }
-         return emptyList;
+         return lots;
       }
 
       internal List<RCSGameObject> GetAllWorldObjects()
