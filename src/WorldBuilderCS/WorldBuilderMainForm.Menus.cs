@@ -263,13 +263,13 @@ namespace WorldBuilderCS
                             bool bWriteStrings = false;
                             if (sbIsUserWorldBuilder)
                             {
-                                CultureInfo cmgr2 = Thread.CurrentThread.CurrentUICulture;
+                                CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
                                 string cultureCodeToExport = string.Empty;
 
                                 // for User WB, we "standardize" the strings under one lang code
                                 try
                                 {
-                                    cultureCodeToExport = SharedDotNet.LanguageCodes.ToHALCode(cmgr2.Name);
+                                    cultureCodeToExport = SharedDotNet.LanguageCodes.ToHALCode(uiCulture.Name);
                                 }
                                 // Ex. the server does not have the appropriate language installed - or there is some other problem, we just use EN
                                 catch (Exception)
