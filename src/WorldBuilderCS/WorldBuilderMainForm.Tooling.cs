@@ -364,10 +364,10 @@ namespace WorldBuilderCS
             if (mbEnableRCSControl)
             {
                 Settings.Default.Reload();
-                String u = Settings.Default.P4ClientSpec;
-                if (!String.IsNullOrEmpty(u))
+                String savedClientSpec = Settings.Default.P4ClientSpec;
+                if (!String.IsNullOrEmpty(savedClientSpec))
                 {
-                    mUserDefClientSpec = u;
+                    mUserDefClientSpec = savedClientSpec;
                     mRCS.Connect(mRCS.ServerName, mUserDefClientSpec, mRCS.UserName, "");
                 }
                 else
