@@ -790,8 +790,8 @@ namespace WorldBuilderCS
             WorldBuilderMainForm.GetWindowText(hWnd, sb, sb.Capacity);
 
             ComponentResourceManager resources = new ComponentResourceManager(typeof(WorldBuilderMainForm));
-            string substr = resources.GetString("$this.Text");
-            if (string.Compare(sb.ToString(),substr, true) == 0)
+            string windowTitle = resources.GetString("$this.Text");
+            if (string.Compare(sb.ToString(),windowTitle, true) == 0)
             {
                 WorldBuilderMainForm.ShowWindow(hWnd, (int)WindowStates.SW_RESTORE);
                 WorldBuilderMainForm.SetForegroundWindow(hWnd);
