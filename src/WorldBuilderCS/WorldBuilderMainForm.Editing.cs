@@ -52,7 +52,7 @@ namespace WorldBuilderCS
          }
          catch (Exception exception)
          {
-            Log.gWarn(kLogCategory, exception.Message, new object[0]);
+            Log.gWarn(kLogCategory, exception.Message);
          }
       }
 
@@ -62,8 +62,7 @@ namespace WorldBuilderCS
          {
             if (this.mRCS.IsRCSAvailable && this.mRCS.IsFileUnderAnyClientSpec(saveFilePath))
             {
-               string strKey = Strings.kError_SaveAsUnderRCS;
-               if (MessageBox.Show(string.Format(strKey, saveFilePath)) == DialogResult.OK)
+               if (MessageBox.Show(string.Format(Strings.kError_SaveAsUnderRCS, saveFilePath)) == DialogResult.OK)
                {
                   return false;
                }
@@ -84,7 +83,7 @@ namespace WorldBuilderCS
                }
                catch (Exception exception)
                {
-                  Log.gDebug(kLogCategory, exception.Message, new object[0]);
+                  Log.gDebug(kLogCategory, exception.Message);
                   return false;
                }
             }
@@ -117,17 +116,17 @@ namespace WorldBuilderCS
 
       private void OnLockRoadObject(object sender, EventArgs e)
       {
-         foreach (RoadObject obj2 in this.mSelectedRoadObjects)
+         foreach (RoadObject roadObject in this.mSelectedRoadObjects)
          {
-            mWorld.LockRoadObject(obj2, true);
+            mWorld.LockRoadObject(roadObject, true);
          }
       }
 	
       private void OnUnLockRoadObject(object sender, EventArgs e)
       {
-         foreach (RoadObject obj2 in this.mSelectedRoadObjects)
+         foreach (RoadObject roadObject in this.mSelectedRoadObjects)
          {
-            mWorld.LockRoadObject(obj2, false);
+            mWorld.LockRoadObject(roadObject, false);
          }
       }
 
@@ -162,7 +161,7 @@ namespace WorldBuilderCS
 
       protected override void WndProc(ref Message msg)
       {
-         int msgId = (int)msg.Msg;
+         int msgId = msg.Msg;
 
          bool bDidWndProc = false;
 

@@ -140,9 +140,9 @@ namespace WorldBuilderCS
 				}
 			}
 
-			bool tmpBool;
-			Mutex appMutex = new Mutex(true, kApplicationGuid, out tmpBool);
-			if (!tmpBool)
+			bool createdNew;
+			Mutex appMutex = new Mutex(true, kApplicationGuid, out createdNew);
+			if (!createdNew)
 			{
 				MessageBox.Show(Strings.kError_GameAlreadyRunning, Strings.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				// Restore the app in case it is minimized 
@@ -159,7 +159,7 @@ namespace WorldBuilderCS
 						}
 						else
 						{
-							ShowWindow( procs[i].MainWindowHandle, 9 );
+							ShowWindow( procs[i].MainWindowHandle, (int)WindowStates.SW_RESTORE );
 							SetForegroundWindow( procs[i].MainWindowHandle );
 						}
 						break;
@@ -252,9 +252,9 @@ namespace WorldBuilderCS
 		{
 			Exception ex = e.Exception;
 
-			string svcNameUp = "perforce";
+			string perforceSource = "perforce";
 			string src = ex.Source.ToLower();
-			if (ex is RCSException || src.CompareTo(svcNameUp) == 0)
+			if (ex is RCSException || src.CompareTo(perforceSource) == 0)
 			{
 				DialogResult result = MessageBox.Show( ex.GetType() + "\n\n" + ex.Message, 
 					Strings.kRCSFailureCaption, 
@@ -653,7 +653,7 @@ namespace WorldBuilderCS
 			// Save processor churn cycles for other programs.
 			if (ActiveForm == null)
 			{ 
-				Thread.Sleep( kUserUndoStackSizeLimit ); 
+				Thread.Sleep( 10 ); 
 			}
 		}
 
@@ -835,7 +835,7 @@ namespace WorldBuilderCS
 			
 			//Change bounding box selection color depending on whether it's a lot or an object
 			mSelectedObject.BoundingBoxColor = 
-				(RCSGameObject.eColor)(uint)((mSelectedObject.Manager != null) && (mSelectedObject.Manager is Lot) ? 0xFFFF0000 : 0xFFF0F0F0);
+				(RCSGameObject.eColor)((mSelectedObject.Manager != null) && (mSelectedObject.Manager is Lot) ? 0xFFFF0000 : 0xFFF0F0F0);
 
 			mPropertyBrowser.SelectedObject = mSelectedObject;
 			mPropertyBrowser.ExpandAllGridItems();
