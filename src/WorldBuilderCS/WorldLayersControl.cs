@@ -1222,7 +1222,7 @@ namespace WorldBuilderCS {
                 Node worldNode = new Node(worldName);
                 worldNode.Selectable = false;
                 worldNode.Key = kWorldNodeKey;
-                int imageListIndex = 0;
+                int imageListIndex = kNormalIndex;
                 switch (world.Status) {
                     case RCSFileStatusType.CheckedIn: {
                             imageListIndex = kNotOpenedIndex;
@@ -1313,7 +1313,7 @@ namespace WorldBuilderCS {
             }
 
             Node objMgrNode = new Node();
-            int imageListIndex = 0;
+            int imageListIndex = kNormalIndex;
 
             objMgrNode.Text = objMgr.GetName();
             objMgrNode.Tag = objMgr;
@@ -2272,7 +2272,7 @@ namespace WorldBuilderCS {
                 return;
             }
 
-            int imageListIndex = 0;
+            int imageListIndex = kNormalIndex;
 
             if (sender is ObjectManager) {
                 ObjectManager objMgr = sender as ObjectManager;
