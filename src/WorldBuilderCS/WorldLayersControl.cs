@@ -849,7 +849,7 @@ namespace WorldBuilderCS {
             if (objMgr != null) {
                 Cursor = Cursors.WaitCursor;
                 Cursor.Current = Cursors.WaitCursor;
-                Node targetNode = (Node)node.Nodes[1];
+                Node targetNode = node.Nodes[1];
                 targetNode.Nodes.Clear();
 
                 for (uint i = 0; i < objMgr.ObjectCount; i++) {
@@ -1024,7 +1024,7 @@ namespace WorldBuilderCS {
             if (objMgr == null) {
                 return false;
             }
-            Node parentNode = (Node)selectedNode.Nodes[1];
+            Node parentNode = selectedNode.Nodes[1];
             Node newNode = CreateNode(gameObject);
 
             //make sure we don't already have this entry
@@ -1064,7 +1064,7 @@ namespace WorldBuilderCS {
                         }
                     }
                     if (tmpLayer.AddReference(objMgr)) {
-                        objTypeChildCount = ((Node)selectedNode.Nodes[0]).Nodes.Count;
+                        objTypeChildCount = selectedNode.Nodes[0].Nodes.Count;
                         //remove node from the tree if it's there, now that the reference is added
                         if (tmpParent != null) {
                             tmpParent.Nodes.Remove(objMgrNode);
@@ -1085,7 +1085,7 @@ namespace WorldBuilderCS {
                     }
                     ObjectManager activeLayer = mActiveLayer.Tag as ObjectManager;
                     if (activeLayer != null) {
-                        objTypeChildCount = ((Node)mActiveLayer.Nodes[0]).Nodes.Count;
+                        objTypeChildCount = mActiveLayer.Nodes[0].Nodes.Count;
                         if (!activeLayer.AddReference(objMgr)) {
                             return false;
                         }
