@@ -450,7 +450,7 @@ namespace WorldBuilderCS {
                 }
                 Node activeLayerNode = mTreeControl.GetNodeFromKey(activeObjMgr.Id);
 
-                if (AddToNode(activeLayerNode, (ObjectManager)newLot)) {
+                if (AddToNode(activeLayerNode, newLot)) {
                     world.EditableObjMgrs.AddEntry(newLot.Id);
                     activeObjMgr.Dispose();
                     return true;
@@ -460,7 +460,7 @@ namespace WorldBuilderCS {
                 }
             }
 
-            if (AddToNode(selectedNode, (ObjectManager)newLot)) {
+            if (AddToNode(selectedNode, newLot)) {
                 world.EditableObjMgrs.AddEntry(newLot.Id);
                 return true;
             }
@@ -2093,7 +2093,7 @@ namespace WorldBuilderCS {
                 Layer newLayer = world.CreateNewLayer();
 
                 if (newLayer != null) {
-                    AddToNode(mContextMenuNode, (ObjectManager)newLayer);
+                    AddToNode(mContextMenuNode, newLayer);
                     world.EditableObjMgrs.AddEntry(newLayer.Id);
                 }
             }
@@ -2107,7 +2107,7 @@ namespace WorldBuilderCS {
                 Layer newLayer = world.CreateNewLayer();
 
                 if (newLayer != null) {
-                    AddToNode(mContextMenuNode, (ObjectManager)newLayer);
+                    AddToNode(mContextMenuNode, newLayer);
                     world.EditableObjMgrs.AddEntry(newLayer.Id);
                 }
             }
