@@ -2055,7 +2055,7 @@ namespace WorldBuilderCS {
         }
 
         private void OnNodeDragStart(TreeControl tc, StartDragEventArgs e) {
-            Node draggedNode = ((CancelNodeEventArgs)e).Node;
+            Node draggedNode = e.Node;
             string draggedNodeKey = draggedNode.Key as string;
             if (draggedNodeKey != null && (kWorldNodeKey.CompareTo(draggedNodeKey) == 0 ||
                                            kReferencesNodeKey.CompareTo(draggedNodeKey) == 0 ||
@@ -2082,7 +2082,7 @@ namespace WorldBuilderCS {
                     }
                 }
 
-                DoDragDrop(((CancelNodeEventArgs)e).Node, DragDropEffects.Move);
+                DoDragDrop(e.Node, DragDropEffects.Move);
             }
         }
 
