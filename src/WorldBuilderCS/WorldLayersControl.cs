@@ -2068,7 +2068,6 @@ namespace WorldBuilderCS {
                 if (draggedNodeTag != null && draggedNodeTag is RCSGameObject) {
                     Node gameNodesNode = draggedNode.Parent;
                     if (gameNodesNode != null) {
-                        object gameNodesNodeTag = gameNodesNode.Tag;
                         if (kObjectsNodeKey.CompareTo(gameNodesNode.Key) == 0) {
                             Node lotNode = gameNodesNode.Parent;
                             if (lotNode != null) {
