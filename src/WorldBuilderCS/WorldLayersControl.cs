@@ -1552,8 +1552,7 @@ namespace WorldBuilderCS {
         }
 
         private void ReloadWorldNode() {
-            WorldBuilderMainForm theApp = mApp;
-            Init(theApp);
+            Init(mApp);
         }
 
         private void DeleteNewObjMgrs() {
