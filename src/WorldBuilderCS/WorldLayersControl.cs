@@ -918,9 +918,9 @@ namespace WorldBuilderCS {
                 return;
             }
 
-            ObjectManager draggedLot = objMgrNode.Tag as ObjectManager;
+            ObjectManager draggedObjMgr = objMgrNode.Tag as ObjectManager;
 
-            AddToNode(newParent, draggedLot);
+            AddToNode(newParent, draggedObjMgr);
         }
 
 
