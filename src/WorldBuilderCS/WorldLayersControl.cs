@@ -516,11 +516,11 @@ namespace WorldBuilderCS {
                 return null;
             }
 
-            Node gameObjNode = mTreeControl.GetNodeFromKey(lotId);
+            Node lotNode = mTreeControl.GetNodeFromKey(lotId);
             Lot lotFromTag = null;
 
-            if (gameObjNode != null && gameObjNode.Tag != null) {
-                lotFromTag = gameObjNode.Tag as Lot;
+            if (lotNode != null && lotNode.Tag != null) {
+                lotFromTag = lotNode.Tag as Lot;
             }
 
             return lotFromTag;
@@ -531,9 +531,9 @@ namespace WorldBuilderCS {
                 return null;
             }
 
-            Node gameObjNode = mTreeControl.GetNodeFromKey(lotId);
+            Node lotNode = mTreeControl.GetNodeFromKey(lotId);
 
-            return gameObjNode != null ? gameObjNode.Text : null;
+            return lotNode != null ? lotNode.Text : null;
         }
 
         /// <summary>
