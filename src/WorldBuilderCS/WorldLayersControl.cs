@@ -688,11 +688,11 @@ namespace WorldBuilderCS {
                 Node worldNode = mTreeControl.GetNodeFromKey(kWorldNodeKey);
 
                 if (worldNode != null) {
-                    List<Node> lotsNodeList = new List<Node>();
-                    AddChildNodeOfType(lotsNodeList, worldNode, typeof(Layer));
+                    List<Node> layersNodeList = new List<Node>();
+                    AddChildNodeOfType(layersNodeList, worldNode, typeof(Layer));
 
                     Layer tmpLayerNode;
-                    foreach (Node node in lotsNodeList) {
+                    foreach (Node node in layersNodeList) {
                         if (node != null && node.Tag != null) {
                             tmpLayerNode = node.Tag as Layer;
                             layerList.Add(tmpLayerNode);
