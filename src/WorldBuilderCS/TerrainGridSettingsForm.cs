@@ -40,7 +40,7 @@ namespace WorldBuilderCS
 
             mRotationLabel.Enabled = bStatus;
             mRotationUpDown.Enabled = bStatus;
-            mRotationUpDown.Value = (decimal)(-currentWorld.GetGridRotationAngle());
+            mRotationUpDown.Value = -currentWorld.GetGridRotationAngle();
 
             mApp.SnapToGridToolActive = bStatus;
 
