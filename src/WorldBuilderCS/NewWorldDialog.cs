@@ -68,7 +68,7 @@ namespace WorldBuilderCS
             get { return mTerrainTypes; }
         }
 
-        private float mHeightScale = 100.0f;
+        private float mHeightScale = kLowMaxHeight;
 		private float mGridScale = 1.0f;
         private string[] mDefaultLayers = LushLayers;
         private TerrainTypes[] mTerrainTypes = kLushTerrainTypes;
