@@ -450,7 +450,7 @@ namespace WorldBuilderCS {
                 }
                 Node activeLayerNode = mTreeControl.GetNodeFromKey(activeObjMgr.Id);
 
-                if (AddToNode(activeLayerNode, (ObjectManager)newLot)) {
+                if (AddToNode(activeLayerNode, newLot)) {
                     world.EditableObjMgrs.AddEntry(newLot.Id);
                     activeObjMgr.Dispose();
                     return true;
@@ -460,7 +460,7 @@ namespace WorldBuilderCS {
                 }
             }
 
-            if (AddToNode(selectedNode, (ObjectManager)newLot)) {
+            if (AddToNode(selectedNode, newLot)) {
                 world.EditableObjMgrs.AddEntry(newLot.Id);
                 return true;
             }
@@ -516,11 +516,11 @@ namespace WorldBuilderCS {
                 return null;
             }
 
-            Node gameObjNode = mTreeControl.GetNodeFromKey(lotId);
+            Node lotNode = mTreeControl.GetNodeFromKey(lotId);
             Lot lotFromTag = null;
 
-            if (gameObjNode != null && gameObjNode.Tag != null) {
-                lotFromTag = gameObjNode.Tag as Lot;
+            if (lotNode != null && lotNode.Tag != null) {
+                lotFromTag = lotNode.Tag as Lot;
             }
 
             return lotFromTag;
@@ -531,9 +531,9 @@ namespace WorldBuilderCS {
                 return null;
             }
 
-            Node gameObjNode = mTreeControl.GetNodeFromKey(lotId);
+            Node lotNode = mTreeControl.GetNodeFromKey(lotId);
 
-            return gameObjNode != null ? gameObjNode.Text : null;
+            return lotNode != null ? lotNode.Text : null;
         }
 
         /// <summary>
@@ -688,11 +688,11 @@ namespace WorldBuilderCS {
                 Node worldNode = mTreeControl.GetNodeFromKey(kWorldNodeKey);
 
                 if (worldNode != null) {
-                    List<Node> lotsNodeList = new List<Node>();
-                    AddChildNodeOfType(lotsNodeList, worldNode, typeof(Layer));
+                    List<Node> layersNodeList = new List<Node>();
+                    AddChildNodeOfType(layersNodeList, worldNode, typeof(Layer));
 
                     Layer tmpLayerNode;
-                    foreach (Node node in lotsNodeList) {
+                    foreach (Node node in layersNodeList) {
                         if (node != null && node.Tag != null) {
                             tmpLayerNode = node.Tag as Layer;
                             layerList.Add(tmpLayerNode);
@@ -849,7 +849,7 @@ namespace WorldBuilderCS {
             if (objMgr != null) {
                 Cursor = Cursors.WaitCursor;
                 Cursor.Current = Cursors.WaitCursor;
-                Node targetNode = (Node)node.Nodes[1];
+                Node targetNode = node.Nodes[1];
                 targetNode.Nodes.Clear();
 
                 for (uint i = 0; i < objMgr.ObjectCount; i++) {
@@ -918,9 +918,9 @@ namespace WorldBuilderCS {
                 return;
             }
 
-            ObjectManager draggedLot = objMgrNode.Tag as ObjectManager;
+            ObjectManager draggedObjMgr = objMgrNode.Tag as ObjectManager;
 
-            AddToNode(newParent, draggedLot);
+            AddToNode(newParent, draggedObjMgr);
         }
 
 
@@ -1024,7 +1024,7 @@ namespace WorldBuilderCS {
             if (objMgr == null) {
                 return false;
             }
-            Node parentNode = (Node)selectedNode.Nodes[1];
+            Node parentNode = selectedNode.Nodes[1];
             Node newNode = CreateNode(gameObject);
 
             //make sure we don't already have this entry
@@ -1064,7 +1064,7 @@ namespace WorldBuilderCS {
                         }
                     }
                     if (tmpLayer.AddReference(objMgr)) {
-                        objTypeChildCount = ((Node)selectedNode.Nodes[0]).Nodes.Count;
+                        objTypeChildCount = selectedNode.Nodes[0].Nodes.Count;
                         //remove node from the tree if it's there, now that the reference is added
                         if (tmpParent != null) {
                             tmpParent.Nodes.Remove(objMgrNode);
@@ -1085,7 +1085,7 @@ namespace WorldBuilderCS {
                     }
                     ObjectManager activeLayer = mActiveLayer.Tag as ObjectManager;
                     if (activeLayer != null) {
-                        objTypeChildCount = ((Node)mActiveLayer.Nodes[0]).Nodes.Count;
+                        objTypeChildCount = mActiveLayer.Nodes[0].Nodes.Count;
                         if (!activeLayer.AddReference(objMgr)) {
                             return false;
                         }
@@ -1222,7 +1222,7 @@ namespace WorldBuilderCS {
                 Node worldNode = new Node(worldName);
                 worldNode.Selectable = false;
                 worldNode.Key = kWorldNodeKey;
-                int imageListIndex = 0;
+                int imageListIndex = kNormalIndex;
                 switch (world.Status) {
                     case RCSFileStatusType.CheckedIn: {
                             imageListIndex = kNotOpenedIndex;
@@ -1313,7 +1313,7 @@ namespace WorldBuilderCS {
             }
 
             Node objMgrNode = new Node();
-            int imageListIndex = 0;
+            int imageListIndex = kNormalIndex;
 
             objMgrNode.Text = objMgr.GetName();
             objMgrNode.Tag = objMgr;
@@ -1552,8 +1552,7 @@ namespace WorldBuilderCS {
         }
 
         private void ReloadWorldNode() {
-            WorldBuilderMainForm theApp = mApp;
-            Init(theApp);
+            Init(mApp);
         }
 
         private void DeleteNewObjMgrs() {
@@ -2055,7 +2054,7 @@ namespace WorldBuilderCS {
         }
 
         private void OnNodeDragStart(TreeControl tc, StartDragEventArgs e) {
-            Node draggedNode = ((CancelNodeEventArgs)e).Node;
+            Node draggedNode = e.Node;
             string draggedNodeKey = draggedNode.Key as string;
             if (draggedNodeKey != null && (kWorldNodeKey.CompareTo(draggedNodeKey) == 0 ||
                                            kReferencesNodeKey.CompareTo(draggedNodeKey) == 0 ||
@@ -2068,7 +2067,6 @@ namespace WorldBuilderCS {
                 if (draggedNodeTag != null && draggedNodeTag is RCSGameObject) {
                     Node gameNodesNode = draggedNode.Parent;
                     if (gameNodesNode != null) {
-                        object gameNodesNodeTag = gameNodesNode.Tag;
                         if (kObjectsNodeKey.CompareTo(gameNodesNode.Key) == 0) {
                             Node lotNode = gameNodesNode.Parent;
                             if (lotNode != null) {
@@ -2082,7 +2080,7 @@ namespace WorldBuilderCS {
                     }
                 }
 
-                DoDragDrop(((CancelNodeEventArgs)e).Node, DragDropEffects.Move);
+                DoDragDrop(e.Node, DragDropEffects.Move);
             }
         }
 
@@ -2093,7 +2091,7 @@ namespace WorldBuilderCS {
                 Layer newLayer = world.CreateNewLayer();
 
                 if (newLayer != null) {
-                    AddToNode(mContextMenuNode, (ObjectManager)newLayer);
+                    AddToNode(mContextMenuNode, newLayer);
                     world.EditableObjMgrs.AddEntry(newLayer.Id);
                 }
             }
@@ -2107,7 +2105,7 @@ namespace WorldBuilderCS {
                 Layer newLayer = world.CreateNewLayer();
 
                 if (newLayer != null) {
-                    AddToNode(mContextMenuNode, (ObjectManager)newLayer);
+                    AddToNode(mContextMenuNode, newLayer);
                     world.EditableObjMgrs.AddEntry(newLayer.Id);
                 }
             }
@@ -2272,7 +2270,7 @@ namespace WorldBuilderCS {
                 return;
             }
 
-            int imageListIndex = 0;
+            int imageListIndex = kNormalIndex;
 
             if (sender is ObjectManager) {
                 ObjectManager objMgr = sender as ObjectManager;
