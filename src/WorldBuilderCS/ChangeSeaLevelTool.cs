@@ -64,10 +64,10 @@ namespace WorldBuilderCS
 				{
 					mbActive = true;
 
-					float oldWaterLevel = hit.mPoint.y;
-					float newWaterLevel = mSea.GetSeaLevel();
+					float newWaterLevel = hit.mPoint.y;
+					float oldWaterLevel = mSea.GetSeaLevel();
 
-					WorldBuilderMainForm.Instance.SubmitUndoCommand( new SeaLevelCommand(oldWaterLevel, newWaterLevel) );				
+					WorldBuilderMainForm.Instance.SubmitUndoCommand( new SeaLevelCommand(newWaterLevel, oldWaterLevel) );				
 				}
 			}
 
