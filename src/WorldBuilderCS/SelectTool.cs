@@ -152,8 +152,8 @@ namespace WorldBuilderCS
                     }
 
                     lot.EnableDrawPreliminaryLot(false);
-                    CmdDeleteLot cmdDecalSetVertical = new CmdDeleteLot(lot, optionsWin.GetCurrentWorld());
-                    if (optionsWin.SubmitUndoCommand(cmdDecalSetVertical))
+                    CmdDeleteLot cmdDeleteLot = new CmdDeleteLot(lot, optionsWin.GetCurrentWorld());
+                    if (optionsWin.SubmitUndoCommand(cmdDeleteLot))
                     {
                         optionsWin.ClearCurrentLotSelection();
                         return true;
