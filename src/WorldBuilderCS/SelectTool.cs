@@ -226,13 +226,13 @@ namespace WorldBuilderCS
                 WorldTerrain terrain = world.GetTerrain();
                 if (terrain != null)
                 {
-                    bool bIsRoadSpline;
+                    bool bHitGround;
                     RoadObject obj;
                     Sims3.Math.Vector3 pickedWorldPos;
-                    int layerEdittownIdEx;
+                    int hitPart;
 
-                    terrain.PickRoadObject(screenX, screenY, out bIsRoadSpline, out obj, out pickedWorldPos, out layerEdittownIdEx);
-                    if (bIsRoadSpline)
+                    terrain.PickRoadObject(screenX, screenY, out bHitGround, out obj, out pickedWorldPos, out hitPart);
+                    if (bHitGround)
                     {
                         return obj;
                     }
