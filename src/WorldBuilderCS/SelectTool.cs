@@ -38,7 +38,7 @@ namespace WorldBuilderCS
                 return false;
             }
 
-            WorldBuilderMainForm optionsWin = WorldBuilderMainForm.Instance;
+            WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
 
             // Pick object
             //
@@ -47,9 +47,9 @@ namespace WorldBuilderCS
             {
                 // Clear current selection
                 //
-                optionsWin.ClearCurrentSelection();
+                mainForm.ClearCurrentSelection();
 
-                optionsWin.SelectGameObject(obj);
+                mainForm.SelectGameObject(obj);
 
                 // If this is road bridge, select road spline too
                 //
@@ -69,9 +69,9 @@ namespace WorldBuilderCS
             {
                 // Clear current selection
                 //
-                optionsWin.ClearCurrentSelection();
+                mainForm.ClearCurrentSelection();
 
-                optionsWin.SelectRoadObject(roadObj);
+                mainForm.SelectRoadObject(roadObj);
 
                 return true;
             }
@@ -83,19 +83,19 @@ namespace WorldBuilderCS
             {
                 // Clear current selection
                 //
-                optionsWin.ClearCurrentSelection();
+                mainForm.ClearCurrentSelection();
 
-                Lot lotNativeInstance = optionsWin.GetLotNodeGivenId(lot.Id);
+                Lot lotNativeInstance = mainForm.GetLotNodeGivenId(lot.Id);
 
-                optionsWin.SelectLot(lotNativeInstance);
+                mainForm.SelectLot(lotNativeInstance);
 
                 if (Control.ModifierKeys == Keys.Shift)
                 {
                     // Switch to clone tool and forward the mouse down event to it
                     //
-                    optionsWin.SetCurrentTool(eToolID.kToolCloneLot);
+                    mainForm.SetCurrentTool(eToolID.kToolCloneLot);
 
-                    CloneLotTool cloneTool = optionsWin.GetCurrentTool() as CloneLotTool;
+                    CloneLotTool cloneTool = mainForm.GetCurrentTool() as CloneLotTool;
                     if (cloneTool != null)
                     {
                         cloneTool.MouseDown(sender, e);
@@ -128,22 +128,22 @@ namespace WorldBuilderCS
             // Delete: Delete selected objects
             else if (key == Keys.Delete)
             {
-                WorldBuilderMainForm optionsWin = WorldBuilderMainForm.Instance;
+                WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
 
                 // Delete game object
                 //
-                RCSGameObject obj = optionsWin.GetCurrentlySelectedObject();
+                RCSGameObject obj = mainForm.GetCurrentlySelectedObject();
                 if (obj != null)
                 {
                     if (WorldBuilderUtils.DeleteGameObject(obj, false))
                     {
-                        optionsWin.ClearCurrentObjectSelection();
+                        mainForm.ClearCurrentObjectSelection();
                         return true;
                     }
                 }
 
                 // Delete lot
-                Lot lot = optionsWin.GetCurrentlySelectedLot();
+                Lot lot = mainForm.GetCurrentlySelectedLot();
                 if (lot != null)
                 {
                     if (MessageBox.Show(Strings.kLayers_DoYouWantDeleteLot, Strings.kLayers_Delete, MessageBoxButtons.YesNoCancel) != DialogResult.Yes)
@@ -152,17 +152,17 @@ namespace WorldBuilderCS
                     }
 
                     lot.EnableDrawPreliminaryLot(false);
-                    CmdDeleteLot cmdDeleteLot = new CmdDeleteLot(lot, optionsWin.GetCurrentWorld());
-                    if (optionsWin.SubmitUndoCommand(cmdDeleteLot))
+                    CmdDeleteLot cmdDeleteLot = new CmdDeleteLot(lot, mainForm.GetCurrentWorld());
+                    if (mainForm.SubmitUndoCommand(cmdDeleteLot))
                     {
-                        optionsWin.ClearCurrentLotSelection();
+                        mainForm.ClearCurrentLotSelection();
                         return true;
                     }
                 } 
 
                 // Delete road object
                 //
-                optionsWin.DeleteAllSelectedRoadObjects();
+                mainForm.DeleteAllSelectedRoadObjects();
                 return true;
             }
             return false;
@@ -179,8 +179,8 @@ namespace WorldBuilderCS
                 return null;
             }
 
-            WorldBuilderMainForm optionsWin = WorldBuilderMainForm.Instance;
-            RCSGameObject gameObject = optionsWin.GetGameObjectGivenId(info.mObjectId);
+            WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
+            RCSGameObject gameObject = mainForm.GetGameObjectGivenId(info.mObjectId);
             if (gameObject == null)
             {
                 // Try to find game object in the managed object list
@@ -244,9 +244,9 @@ namespace WorldBuilderCS
 
         private void SelectRoadBridgeSpline(ulong roadBrigeObjectId)
         {
-            WorldBuilderMainForm optionsWin = WorldBuilderMainForm.Instance;
+            WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
 
-            World world = optionsWin.GetCurrentWorld();
+            World world = mainForm.GetCurrentWorld();
             if (world != null)
             {
                 WorldTerrain terrain = world.GetTerrain();
@@ -255,7 +255,7 @@ namespace WorldBuilderCS
                     RoadSpline spline = terrain.GetRoadBridgeSpline(roadBrigeObjectId);
                     if (spline != null)
                     {
-                        optionsWin.SelectRoadObject(spline);
+                        mainForm.SelectRoadObject(spline);
                     }
                 }
             }
