@@ -86,13 +86,13 @@ namespace WorldBuilderCS
                     {
                         if (this.mPendingLotRect.mLength > 0U && this.mPendingLotRect.mHeight != 0U)
                         {
-                            Math.Vector3 useraxis = new Math.Vector3(1f, 0.0f, 0.0f);
+                            Math.Vector3 xAxis = new Math.Vector3(1f, 0.0f, 0.0f);
                             Math.Vector3 zAxis = new Math.Vector3(0.0f, 0.0f, 1f);
                             Math.Vector3 side = this.mPendingLotRect.mPoints[1] - this.mPendingLotRect.mPoints[0];
-                            if ((int)(Math.Vector3.DotProduct(side, useraxis) * 1000f) == 0)
+                            if ((int)(Math.Vector3.DotProduct(side, xAxis) * 1000f) == 0)
                                 this.mPendingLotRect.Transpose();
                             side = this.mPendingLotRect.mPoints[1] - this.mPendingLotRect.mPoints[0];
-                            if ((int)(Math.Vector3.DotProduct(side, useraxis) * 1000f) < 0)
+                            if ((int)(Math.Vector3.DotProduct(side, xAxis) * 1000f) < 0)
                                 this.mPendingLotRect.SwapSides(0U, 3U, 1U, 2U);
                             side = this.mPendingLotRect.mPoints[3] - this.mPendingLotRect.mPoints[0];
                             if ((int)(Math.Vector3.DotProduct(side, zAxis) * 1000f) < 0)
@@ -107,7 +107,7 @@ namespace WorldBuilderCS
                             side = this.mPendingLotRect.mPoints[1] - this.mPendingLotRect.mPoints[0];
                             side.y = 0.0f;
                             side.Normalize();
-                            info.mRotation = Math.Vector3.ComputeAngle(side, useraxis);
+                            info.mRotation = Math.Vector3.ComputeAngle(side, xAxis);
                             if ((int)(Math.Vector3.DotProduct(side, zAxis) * 1000f) >= 0)
                                 info.mRotation = -info.mRotation;
                             NewLotInfoDialog newLotInfoDialog = new NewLotInfoDialog();
