@@ -220,7 +220,7 @@ namespace WorldBuilderCS
 
         private sealed class LotRect
         {
-            private uint mColor = 4278190335U;
+            private uint mColor = kBorderColor;
             private const uint kBorderColor = 4278190335U;
             private const uint kRestrictedPlacementColor = 4294901760U;
             public Math.Vector3[] mPoints = new Math.Vector3[4];
@@ -263,7 +263,7 @@ namespace WorldBuilderCS
 
             public void UpdateOuterLimitBorder(CSHost.World curWorld)
             {
-                this.mColor = curWorld.IsValidLotLocation(ref this.mPoints) ? 4278190335U : 4294901760U;
+                this.mColor = curWorld.IsValidLotLocation(ref this.mPoints) ? kBorderColor : kRestrictedPlacementColor;
             }
 
             public void Draw(bool bFullRect)
