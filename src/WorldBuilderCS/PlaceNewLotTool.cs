@@ -172,7 +172,7 @@ namespace WorldBuilderCS
                     offset.Set(this.mMouseHitPoint.x - this.mPendingLotRect.mPoints[0].x, 0.0f, this.mMouseHitPoint.z - this.mPendingLotRect.mPoints[0].z);
                     uint length = System.Math.Min((uint)(offset.Length() + 0.5f), sMaxLotSize);
                     offset.Normalize();
-                    offset *= (float)length;
+                    offset *= length;
                     float x = offset.x + this.mPendingLotRect.mPoints[0].x;
                     float z = offset.z + this.mPendingLotRect.mPoints[0].z;
                     float terrainHeight = this.mWorld.GetTerrainHeight(x, z);
@@ -188,7 +188,7 @@ namespace WorldBuilderCS
                     this.mPendingLotRect.mHeight = (uint)System.Math.Abs(height);
                     if (this.mPendingLotRect.mHeight != 0U)
                     {
-                        Math.Vector3 heightOffset = this.mPendingLotRect.mHeightDir * (float)height;
+                        Math.Vector3 heightOffset = this.mPendingLotRect.mHeightDir * height;
                         Math.Vector3 farCorner = this.mPendingLotRect.mPoints[1] + heightOffset;
                         Math.Vector3 nearCorner = this.mPendingLotRect.mPoints[0] + heightOffset;
                         float farHeight = this.mWorld.GetTerrainHeight(farCorner.x, farCorner.z);
@@ -268,11 +268,11 @@ namespace WorldBuilderCS
 
             public void Draw(bool bFullRect)
             {
-                if ((int)this.mLength == 0)
+                if (this.mLength == 0U)
                     return;
                 Math.Matrix44 identity = Math.Matrix44.gIdentity;
                 CSHost.GraphicsUtil.DrawClampedLine(ref this.mPoints[0], ref this.mPoints[1], ref identity, this.mColor);
-                if (!bFullRect || (int)this.mHeight == 0)
+                if (!bFullRect || this.mHeight == 0U)
                     return;
                 CSHost.GraphicsUtil.DrawClampedLine(ref this.mPoints[1], ref this.mPoints[2], ref identity, this.mColor);
                 CSHost.GraphicsUtil.DrawClampedLine(ref this.mPoints[2], ref this.mPoints[3], ref identity, this.mColor);
