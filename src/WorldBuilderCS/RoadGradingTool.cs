@@ -115,8 +115,8 @@ namespace WorldBuilderCS
             this.mToolMode = RoadGradingTool.ToolModes.kFlattenSlope;
             this.mApplyMode = RoadGradingTool.ApplyModes.kApplyToSegment;
             this.mEdgeSculptingMode = RoadGradingTool.EdgeSculptingModes.kNone;
-            this.mEdgeWidth = 3f;
-            this.mRepeatCount = 3;
+            this.mEdgeWidth = kDefaultEdgeWidth;
+            this.mRepeatCount = kDefaultRepeatCount;
             this.mGradeLimit = 0;
             this.ClearDirtyRect();
             this.mApp.ShowRoadGradingToolForm(this);
