@@ -135,12 +135,12 @@ namespace WorldBuilderCS
             CSHost.RayCastHit pickPoint = new CSHost.RayCastHit();
             if (!CSHost.World.Pick(e.X, e.Y, SimIFace.CollisionLayer.Ground, ref pickPoint))
                 return false;
-            int select_road_spline_index = -1;
-            bool bCatch;
+            int hitPart = -1;
+            bool bHitGround;
             CSHost.RoadObject pObject;
             Math.Vector3 vHitPoint;
-            this.mWorldTerrain.PickRoadObject(e.X, e.Y, out bCatch, out pObject, out vHitPoint, out select_road_spline_index);
-            if (!bCatch)
+            this.mWorldTerrain.PickRoadObject(e.X, e.Y, out bHitGround, out pObject, out vHitPoint, out hitPart);
+            if (!bHitGround)
                 return false;
             if (pObject == null)
             {
