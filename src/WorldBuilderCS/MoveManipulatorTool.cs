@@ -500,8 +500,8 @@ namespace WorldBuilderCS
         {
             foreach (Axis axis in mAxisList)
             {
-                axis.mColor = axis.mMoveMode == BaseManipulatorTool.MoveMode.kXAxis ? 0xFFFF0000 :
-                    axis.mMoveMode == BaseManipulatorTool.MoveMode.kYAxis ? 0xFF00FF00 : 0xFF0000FF;
+                axis.mColor = axis.mMoveMode == BaseManipulatorTool.MoveMode.kXAxis ? kXAxisColor :
+                    axis.mMoveMode == BaseManipulatorTool.MoveMode.kYAxis ? kYAxisColor : kZAxisColor;
             }
         }
 
@@ -609,8 +609,8 @@ namespace WorldBuilderCS
                     if (axis.mColor == kSelectionColor)
                     {
                         //Default the colors back to the appropriate axis color (XAxis, YAxis, ZAxis)
-                        axis.mColor = axis.mMoveMode == BaseManipulatorTool.MoveMode.kXAxis ? 0xFFFF0000 :
-                            axis.mMoveMode == BaseManipulatorTool.MoveMode.kYAxis ? 0xFF00FF00 : 0xFF0000FF;
+                        axis.mColor = axis.mMoveMode == BaseManipulatorTool.MoveMode.kXAxis ? kXAxisColor :
+                            axis.mMoveMode == BaseManipulatorTool.MoveMode.kYAxis ? kYAxisColor : kZAxisColor;
                     }
                 }
             }

@@ -423,7 +423,7 @@ namespace WorldBuilderCS
                 {
                     if (PickLine(curLine.mStartPt, curLine.mEndPt, new Vector2((float)screenX, (float)screenY)))
                     {
-                        mColor = 0xffffff00;
+                        mColor = kSelectionColor;
                         return true;
                     }
                 }
