@@ -12,10 +12,10 @@ namespace WorldBuilderCS
 {
     internal abstract class BaseManipulatorTool : SelectTool
     {
-        protected const uint kXAxisColor = unchecked((uint)0xffff0000);
-        protected const uint kYAxisColor = unchecked((uint)0xff00ff00);
-        protected const uint kZAxisColor = unchecked((uint)0xff0000ff);
-        protected const uint kSelectionColor = unchecked((uint)0xffffff00);
+        protected const uint kXAxisColor = 0xffff0000;
+        protected const uint kYAxisColor = 0xff00ff00;
+        protected const uint kZAxisColor = 0xff0000ff;
+        protected const uint kSelectionColor = 0xffffff00;
 
         const float kPickThreshold = 1.0f;
 

@@ -275,7 +275,7 @@ namespace WorldBuilderCS
         {
             foreach (Circle curCircle in mCirclesList)
             {
-                curCircle.mColor = (uint)((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
+                curCircle.mColor = ((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
                     : ((curCircle.mRotationType == MoveMode.kYAxis) ? kYAxisColor : kZAxisColor));
             }
         }
@@ -338,7 +338,7 @@ namespace WorldBuilderCS
                 {
                     if (curCircle.mColor == kSelectionColor)
                     {
-                        curCircle.mColor = (uint)((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
+                        curCircle.mColor = ((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
                             : ((curCircle.mRotationType == MoveMode.kYAxis) ? kYAxisColor : kZAxisColor));
                     }
                 }
