@@ -197,10 +197,10 @@ namespace WorldBuilderCS
                 return;
             }
 
-            WorldBuilderMainForm home = WorldBuilderMainForm.Instance;
+            WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
             if (selObjectType == typeof(Lot))
             {
-                Lot pCurLot = home.GetCurrentlySelectedLot();
+                Lot pCurLot = mainForm.GetCurrentlySelectedLot();
                 if (pCurLot != null)
                 {
                     Matrix44 transform = Matrix44.gIdentity;
