@@ -441,8 +441,8 @@ namespace WorldBuilderCS
                             // Special case for road bridges.
                             if (thisObject.GameObject.HasCatalogProductTypeFlag(CatalogProductObject.eTypeFlag.RoadBridge))
                             {
-                                CmdCreateRoadBridge fmt = new CmdCreateRoadBridge(mApp.GetCurrentWorld().GetTerrain(), thisObject, true);
-                                mApp.SubmitUndoCommand(fmt);
+                                CmdCreateRoadBridge cmdCreateRoadBridge = new CmdCreateRoadBridge(mApp.GetCurrentWorld().GetTerrain(), thisObject, true);
+                                mApp.SubmitUndoCommand(cmdCreateRoadBridge);
                             }
                             
                             mApp.ClearCurrentObjectSelection();
