@@ -52,16 +52,16 @@ namespace WorldBuilderCS
             const bool kNoConsume = false;
 
             int x = e.X;
-            int z = e.Y;
+            int y = e.Y;
 
             if ((e.Button & MouseButtons.Left) != 0 && !mbActive)
             {
-                Sims3.CSHost.RayCastHit kRay = default(Sims3.CSHost.RayCastHit);
+                Sims3.CSHost.RayCastHit hit = default(Sims3.CSHost.RayCastHit);
 
-                if (Sims3.CSHost.World.Pick(x, z, Sims3.SimIFace.CollisionLayer.CollisionMask_AllTerrain, ref kRay))
+                if (Sims3.CSHost.World.Pick(x, y, Sims3.SimIFace.CollisionLayer.CollisionMask_AllTerrain, ref hit))
                 {
-                    float vertX = (int)kRay.mPoint.x;
-                    float vertZ = (int)kRay.mPoint.z;
+                    float vertX = (int)hit.mPoint.x;
+                    float vertZ = (int)hit.mPoint.z;
 
                     mPond = mWorld.GetPondAtVertex((int)vertX, (int)vertZ);
                     if (mPond == null && !InDeletionMode())
