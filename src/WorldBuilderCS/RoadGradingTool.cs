@@ -152,19 +152,19 @@ namespace WorldBuilderCS
                 case CSHost.RoadObject.Type.kRoadVertex:
                 case CSHost.RoadObject.Type.kRoadLine:
                     this.InitDirtyRect();
-                    SculptingBrushCmd brushCmd1 = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
+                    SculptingBrushCmd splineBrushCmd = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
                     this.ModifyRoadSpline(pObject as CSHost.RoadSpline, pickPoint.mPoint);
                     this.InflateDirtyRect();
-                    this.mApp.SubmitUndoCommand(brushCmd1);
+                    this.mApp.SubmitUndoCommand(splineBrushCmd);
                     this.ClearDirtyRect();
                     break;
                 case CSHost.RoadObject.Type.kIntersectionVertex:
                 case CSHost.RoadObject.Type.kIntersectionSegment:
                     this.InitDirtyRect();
-                    SculptingBrushCmd brushCmd2 = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
+                    SculptingBrushCmd intersectionBrushCmd = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
                     this.ModifyRoadIntersection(pObject as CSHost.RoadIntersection, pickPoint.mPoint);
                     this.InflateDirtyRect();
-                    this.mApp.SubmitUndoCommand(brushCmd2);
+                    this.mApp.SubmitUndoCommand(intersectionBrushCmd);
                     this.ClearDirtyRect();
                     break;
             }
