@@ -86,13 +86,13 @@ namespace WorldBuilderCS
                     {
                         if (this.mPendingLotRect.mLength > 0U && this.mPendingLotRect.mHeight != 0U)
                         {
-                            Math.Vector3 useraxis = new Math.Vector3(1f, 0.0f, 0.0f);
+                            Math.Vector3 xAxis = new Math.Vector3(1f, 0.0f, 0.0f);
                             Math.Vector3 zAxis = new Math.Vector3(0.0f, 0.0f, 1f);
                             Math.Vector3 side = this.mPendingLotRect.mPoints[1] - this.mPendingLotRect.mPoints[0];
-                            if ((int)(Math.Vector3.DotProduct(side, useraxis) * 1000f) == 0)
+                            if ((int)(Math.Vector3.DotProduct(side, xAxis) * 1000f) == 0)
                                 this.mPendingLotRect.Transpose();
                             side = this.mPendingLotRect.mPoints[1] - this.mPendingLotRect.mPoints[0];
-                            if ((int)(Math.Vector3.DotProduct(side, useraxis) * 1000f) < 0)
+                            if ((int)(Math.Vector3.DotProduct(side, xAxis) * 1000f) < 0)
                                 this.mPendingLotRect.SwapSides(0U, 3U, 1U, 2U);
                             side = this.mPendingLotRect.mPoints[3] - this.mPendingLotRect.mPoints[0];
                             if ((int)(Math.Vector3.DotProduct(side, zAxis) * 1000f) < 0)
@@ -107,7 +107,7 @@ namespace WorldBuilderCS
                             side = this.mPendingLotRect.mPoints[1] - this.mPendingLotRect.mPoints[0];
                             side.y = 0.0f;
                             side.Normalize();
-                            info.mRotation = Math.Vector3.ComputeAngle(side, useraxis);
+                            info.mRotation = Math.Vector3.ComputeAngle(side, xAxis);
                             if ((int)(Math.Vector3.DotProduct(side, zAxis) * 1000f) >= 0)
                                 info.mRotation = -info.mRotation;
                             NewLotInfoDialog newLotInfoDialog = new NewLotInfoDialog();
@@ -172,7 +172,7 @@ namespace WorldBuilderCS
                     offset.Set(this.mMouseHitPoint.x - this.mPendingLotRect.mPoints[0].x, 0.0f, this.mMouseHitPoint.z - this.mPendingLotRect.mPoints[0].z);
                     uint length = System.Math.Min((uint)(offset.Length() + 0.5f), sMaxLotSize);
                     offset.Normalize();
-                    offset *= (float)length;
+                    offset *= length;
                     float x = offset.x + this.mPendingLotRect.mPoints[0].x;
                     float z = offset.z + this.mPendingLotRect.mPoints[0].z;
                     float terrainHeight = this.mWorld.GetTerrainHeight(x, z);
@@ -188,7 +188,7 @@ namespace WorldBuilderCS
                     this.mPendingLotRect.mHeight = (uint)System.Math.Abs(height);
                     if (this.mPendingLotRect.mHeight != 0U)
                     {
-                        Math.Vector3 heightOffset = this.mPendingLotRect.mHeightDir * (float)height;
+                        Math.Vector3 heightOffset = this.mPendingLotRect.mHeightDir * height;
                         Math.Vector3 farCorner = this.mPendingLotRect.mPoints[1] + heightOffset;
                         Math.Vector3 nearCorner = this.mPendingLotRect.mPoints[0] + heightOffset;
                         float farHeight = this.mWorld.GetTerrainHeight(farCorner.x, farCorner.z);
@@ -220,7 +220,7 @@ namespace WorldBuilderCS
 
         private sealed class LotRect
         {
-            private uint mColor = 4278190335U;
+            private uint mColor = kBorderColor;
             private const uint kBorderColor = 4278190335U;
             private const uint kRestrictedPlacementColor = 4294901760U;
             public Math.Vector3[] mPoints = new Math.Vector3[4];
@@ -263,16 +263,16 @@ namespace WorldBuilderCS
 
             public void UpdateOuterLimitBorder(CSHost.World curWorld)
             {
-                this.mColor = curWorld.IsValidLotLocation(ref this.mPoints) ? 4278190335U : 4294901760U;
+                this.mColor = curWorld.IsValidLotLocation(ref this.mPoints) ? kBorderColor : kRestrictedPlacementColor;
             }
 
             public void Draw(bool bFullRect)
             {
-                if ((int)this.mLength == 0)
+                if (this.mLength == 0U)
                     return;
                 Math.Matrix44 identity = Math.Matrix44.gIdentity;
                 CSHost.GraphicsUtil.DrawClampedLine(ref this.mPoints[0], ref this.mPoints[1], ref identity, this.mColor);
-                if (!bFullRect || (int)this.mHeight == 0)
+                if (!bFullRect || this.mHeight == 0U)
                     return;
                 CSHost.GraphicsUtil.DrawClampedLine(ref this.mPoints[1], ref this.mPoints[2], ref identity, this.mColor);
                 CSHost.GraphicsUtil.DrawClampedLine(ref this.mPoints[2], ref this.mPoints[3], ref identity, this.mColor);

@@ -115,8 +115,8 @@ namespace WorldBuilderCS
             this.mToolMode = RoadGradingTool.ToolModes.kFlattenSlope;
             this.mApplyMode = RoadGradingTool.ApplyModes.kApplyToSegment;
             this.mEdgeSculptingMode = RoadGradingTool.EdgeSculptingModes.kNone;
-            this.mEdgeWidth = 3f;
-            this.mRepeatCount = 3;
+            this.mEdgeWidth = kDefaultEdgeWidth;
+            this.mRepeatCount = kDefaultRepeatCount;
             this.mGradeLimit = 0;
             this.ClearDirtyRect();
             this.mApp.ShowRoadGradingToolForm(this);
@@ -135,12 +135,12 @@ namespace WorldBuilderCS
             CSHost.RayCastHit pickPoint = new CSHost.RayCastHit();
             if (!CSHost.World.Pick(e.X, e.Y, SimIFace.CollisionLayer.Ground, ref pickPoint))
                 return false;
-            int select_road_spline_index = -1;
-            bool bCatch;
+            int hitPart = -1;
+            bool bHitGround;
             CSHost.RoadObject pObject;
             Math.Vector3 vHitPoint;
-            this.mWorldTerrain.PickRoadObject(e.X, e.Y, out bCatch, out pObject, out vHitPoint, out select_road_spline_index);
-            if (!bCatch)
+            this.mWorldTerrain.PickRoadObject(e.X, e.Y, out bHitGround, out pObject, out vHitPoint, out hitPart);
+            if (!bHitGround)
                 return false;
             if (pObject == null)
             {
@@ -152,19 +152,19 @@ namespace WorldBuilderCS
                 case CSHost.RoadObject.Type.kRoadVertex:
                 case CSHost.RoadObject.Type.kRoadLine:
                     this.InitDirtyRect();
-                    SculptingBrushCmd brushCmd1 = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
+                    SculptingBrushCmd splineBrushCmd = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
                     this.ModifyRoadSpline(pObject as CSHost.RoadSpline, pickPoint.mPoint);
                     this.InflateDirtyRect();
-                    this.mApp.SubmitUndoCommand(brushCmd1);
+                    this.mApp.SubmitUndoCommand(splineBrushCmd);
                     this.ClearDirtyRect();
                     break;
                 case CSHost.RoadObject.Type.kIntersectionVertex:
                 case CSHost.RoadObject.Type.kIntersectionSegment:
                     this.InitDirtyRect();
-                    SculptingBrushCmd brushCmd2 = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
+                    SculptingBrushCmd intersectionBrushCmd = new SculptingBrushCmd(this.mWorldTerrain, this.mDirtyRect, false);
                     this.ModifyRoadIntersection(pObject as CSHost.RoadIntersection, pickPoint.mPoint);
                     this.InflateDirtyRect();
-                    this.mApp.SubmitUndoCommand(brushCmd2);
+                    this.mApp.SubmitUndoCommand(intersectionBrushCmd);
                     this.ClearDirtyRect();
                     break;
             }

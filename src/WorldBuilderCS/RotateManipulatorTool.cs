@@ -197,10 +197,10 @@ namespace WorldBuilderCS
                 return;
             }
 
-            WorldBuilderMainForm home = WorldBuilderMainForm.Instance;
+            WorldBuilderMainForm mainForm = WorldBuilderMainForm.Instance;
             if (selObjectType == typeof(Lot))
             {
-                Lot pCurLot = home.GetCurrentlySelectedLot();
+                Lot pCurLot = mainForm.GetCurrentlySelectedLot();
                 if (pCurLot != null)
                 {
                     Matrix44 transform = Matrix44.gIdentity;
@@ -275,7 +275,7 @@ namespace WorldBuilderCS
         {
             foreach (Circle curCircle in mCirclesList)
             {
-                curCircle.mColor = (uint)((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
+                curCircle.mColor = ((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
                     : ((curCircle.mRotationType == MoveMode.kYAxis) ? kYAxisColor : kZAxisColor));
             }
         }
@@ -338,7 +338,7 @@ namespace WorldBuilderCS
                 {
                     if (curCircle.mColor == kSelectionColor)
                     {
-                        curCircle.mColor = (uint)((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
+                        curCircle.mColor = ((curCircle.mRotationType == MoveMode.kXAxis) ? kXAxisColor
                             : ((curCircle.mRotationType == MoveMode.kYAxis) ? kYAxisColor : kZAxisColor));
                     }
                 }
@@ -423,7 +423,7 @@ namespace WorldBuilderCS
                 {
                     if (PickLine(curLine.mStartPt, curLine.mEndPt, new Vector2((float)screenX, (float)screenY)))
                     {
-                        mColor = 0xffffff00;
+                        mColor = kSelectionColor;
                         return true;
                     }
                 }
