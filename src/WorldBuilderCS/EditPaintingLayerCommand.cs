@@ -38,10 +38,10 @@ namespace WorldBuilderCS
 
         public override bool Execute()
         {
-            bool flag = this.UpdatePaintingLayer(this.mNewTextureFilePath, this.mNewTerrainType, this.mNewLayerName);
-            if (flag)
+            bool updated = this.UpdatePaintingLayer(this.mNewTextureFilePath, this.mNewTerrainType, this.mNewLayerName);
+            if (updated)
                 this.DeleteTextureRecord(this.mPrevTextureFilePath);
-            return flag;
+            return updated;
         }
 
         public override void Undo()
