@@ -1646,12 +1646,12 @@ namespace WorldBuilderCS
 			if (dialog.ShowDialog() == DialogResult.OK)
 			{
 				string layerName = dialog.LayerName;
-				string values = dialog.LayerTextureFilePath;
+				string textureFilePath = dialog.LayerTextureFilePath;
 				TerrainTypes terrainType = dialog.TerrainType;
 
-				if (values.Length > 0)
+				if (textureFilePath.Length > 0)
 				{
-					WorldBuilderMainForm.Instance.SubmitUndoCommand(new AddPaintingLayerCommand(values, terrainType, layerName));
+					WorldBuilderMainForm.Instance.SubmitUndoCommand(new AddPaintingLayerCommand(textureFilePath, terrainType, layerName));
 				}
 			}
 			dialog.Dispose();
