@@ -1080,19 +1080,19 @@ namespace WorldBuilderCS
 
 		public bool GetSelectedPaintingLayer(ref byte layerId)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
 			foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
 				if (node.IsSelected)
 				{
-					layerId = (byte)curTabId;
+					layerId = (byte)curLayerIdx;
 					return true;
 				}
-				if (curTabId >= 255)
+				if (curLayerIdx >= 255)
 				{
 					return false;
 				}
-				curTabId++;
+				curLayerIdx++;
 			}
 			return false;
 		}
@@ -1203,24 +1203,24 @@ namespace WorldBuilderCS
 
 		internal void RemoveLayerNode(int nodeIdx)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
 			foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
-				if (curTabId == nodeIdx)
+				if (curLayerIdx == nodeIdx)
 				{
 					mTerrainLayersTreeControl.Nodes.Remove(node);
 					break;
 				}
-				curTabId++;
+				curLayerIdx++;
 			}
 		}
 
 		internal void UpdateLayerNode(int nodeIdx, string imageFilePath, Sims3.SimIFace.TerrainTypes terrainType, string layerName)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
 			foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
-				if (curTabId == nodeIdx)
+				if (curLayerIdx == nodeIdx)
 				{
 					if (File.Exists(imageFilePath))
 					{
@@ -1236,11 +1236,11 @@ namespace WorldBuilderCS
 						Sims3.Log.gError(Localization.Strings.kTerrainBrushForm_Name, Localization.Strings.kTerrainBrushForm_CanNotEditLayerImage, imageFilePath);
 					}
 					node.Tooltip = imageFilePath;
-					node.Tag = new LayerNodeTag(curTabId, imageFilePath, terrainType, layerName);
+					node.Tag = new LayerNodeTag(curLayerIdx, imageFilePath, terrainType, layerName);
 					node.Text = this.BuildNodeName(layerName, terrainType);
 					break;
 				}
-				curTabId++;
+				curLayerIdx++;
 			}
 		}
 
@@ -1565,7 +1565,7 @@ namespace WorldBuilderCS
 
 		private void importToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
             foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
 				if(node.IsSelected && mImportLayerFileDialog.ShowDialog() == DialogResult.OK)
@@ -1574,7 +1574,7 @@ namespace WorldBuilderCS
 
                     this.Cursor = Cursors.WaitCursor;
                     Cursor.Current = Cursors.WaitCursor;
-                    bool success = mTool.CurWorld.ImportBlendLayerMap((byte)curTabId, importFilePath);
+                    bool success = mTool.CurWorld.ImportBlendLayerMap((byte)curLayerIdx, importFilePath);
                     this.Cursor = Cursors.Default;
 
                     if (!success)
@@ -1583,15 +1583,15 @@ namespace WorldBuilderCS
 					}
 					break;
 				}
-				if(curTabId >= 255)
+				if(curLayerIdx >= 255)
 					break;
-				curTabId++;
+				curLayerIdx++;
 			}
 		}
 
 		private void exportToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
 			foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
 				if(node.IsSelected && mExportLayerFileDialog.ShowDialog() == DialogResult.OK)
@@ -1600,7 +1600,7 @@ namespace WorldBuilderCS
 
                     this.Cursor = Cursors.WaitCursor;
                     Cursor.Current = Cursors.WaitCursor;
-                    bool success = mTool.CurWorld.ExportBlendLayerMap((byte) curTabId, exportFilePath);
+                    bool success = mTool.CurWorld.ExportBlendLayerMap((byte) curLayerIdx, exportFilePath);
                     this.Cursor = Cursors.Default;
 
                     if (!success)
@@ -1609,9 +1609,9 @@ namespace WorldBuilderCS
 					}
 					break;
 				}
-				if(curTabId >= 255)
+				if(curLayerIdx >= 255)
 					break;
-				curTabId++;
+				curLayerIdx++;
 			}
 		}
 
@@ -1691,7 +1691,7 @@ namespace WorldBuilderCS
 
 		private void editToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
 			foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
 				if(node.IsSelected)
@@ -1712,22 +1712,22 @@ namespace WorldBuilderCS
 							string curLayerName = tag.mLayerName;
 							if (curTextureFilePath != newTextureFilePath || curTerrainType != newTerrainType || curLayerName != newLayerName)
 							{
-								WorldBuilderMainForm.Instance.SubmitUndoCommand(new EditPaintingLayerCommand((byte)curTabId, curTextureFilePath, newTextureFilePath, curTerrainType, newTerrainType, curLayerName, newLayerName));
+								WorldBuilderMainForm.Instance.SubmitUndoCommand(new EditPaintingLayerCommand((byte)curLayerIdx, curTextureFilePath, newTextureFilePath, curTerrainType, newTerrainType, curLayerName, newLayerName));
 							}
 						}
 					}
 					dialog.Dispose();
 					break;
 				}
-				if(curTabId >= 255)
+				if(curLayerIdx >= 255)
 					break;
-				curTabId++;
+				curLayerIdx++;
 			}
 		}
 
 		private void deleteToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-            int curTabId = 0;
+            int curLayerIdx = 0;
 			foreach (Node node in mTerrainLayersTreeControl.Nodes)
 			{
 				if(node.IsSelected)
@@ -1739,13 +1739,13 @@ namespace WorldBuilderCS
 					else
 					{
 						LayerNodeTag tag = (LayerNodeTag)node.Tag;
-						WorldBuilderMainForm.Instance.SubmitUndoCommand(new DeletePaintingLayerCommand((byte)curTabId, tag.mTextureFilePath, tag.mTerrainType, tag.mLayerName));
+						WorldBuilderMainForm.Instance.SubmitUndoCommand(new DeletePaintingLayerCommand((byte)curLayerIdx, tag.mTextureFilePath, tag.mTerrainType, tag.mLayerName));
 					}
 					break;
 				}
-				if(curTabId >= 255)
+				if(curLayerIdx >= 255)
 					break;
-				curTabId++;
+				curLayerIdx++;
 			}		
 		}
 
