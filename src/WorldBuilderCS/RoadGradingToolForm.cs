@@ -196,7 +196,7 @@ namespace WorldBuilderCS
             Tool.EdgeWidth = number;
         }
 
-        private void mRetryCountTrackBar_Scroll(object sender, EventArgs e)
+        private void mRepeatCountTrackBar_Scroll(object sender, EventArgs e)
         {
             TrackBar trackBar = (TrackBar)sender;
 
@@ -365,7 +365,7 @@ namespace WorldBuilderCS
             this.mRepeatCountTrackBar.Name = "mRepeatCountTrackBar";
             this.mRepeatCountTrackBar.TickStyle = System.Windows.Forms.TickStyle.TopLeft;
             this.mRepeatCountTrackBar.Value = 1;
-            this.mRepeatCountTrackBar.Scroll += new System.EventHandler(this.mRetryCountTrackBar_Scroll);
+            this.mRepeatCountTrackBar.Scroll += new System.EventHandler(this.mRepeatCountTrackBar_Scroll);
             // 
             // label2
             // 
