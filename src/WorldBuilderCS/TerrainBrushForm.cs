@@ -978,9 +978,9 @@ namespace WorldBuilderCS
 			}
 
 			mRoutingSurfaceListView.Clear();
-			AddListViewItem(mRoutingSurfaceListView, Localization.Strings.kRoutableSurface_Erase, 0);
-			AddListViewItem(mRoutingSurfaceListView, Localization.Strings.kRoutableSurface_Sims, 1);
-			AddListViewItem(mRoutingSurfaceListView, Localization.Strings.kRoutableSurface_Camera, 2);
+			AddListViewItem(mRoutingSurfaceListView, Localization.Strings.kRoutableSurface_Erase, (int)PaintTerrainTool.RoutableSurfaceType.kErase);
+			AddListViewItem(mRoutingSurfaceListView, Localization.Strings.kRoutableSurface_Sims, (int)PaintTerrainTool.RoutableSurfaceType.kSims);
+			AddListViewItem(mRoutingSurfaceListView, Localization.Strings.kRoutableSurface_Camera, (int)PaintTerrainTool.RoutableSurfaceType.kCamera);
 
 			mBrushesListView.Clear();
 			foreach (KeyValuePair<int, TerrainBrushesManager.Brush> entity in mTool.BrushesManager.Brushes)
