@@ -1003,14 +1003,14 @@ namespace WorldBuilderCS
 			mGrayscaleCheckBox.Checked = mTool.IsMaskShowAlpha;
 			mColorTextBox.Text = mTool.Color.ToString();
 			mColorTrackBar.Minimum = 0;
-			mColorTrackBar.Maximum = 255;
+			mColorTrackBar.Maximum = kDefaultColorVal;
 			mColorTrackBar.Value = mTool.Color;
 
 			mCreateFromRoadCheckBox.Checked = mTool.IsMaskUseRoads;
 
 			mPaintColorTextBox.Text = mTool.Color.ToString();
 			mPaintColorTrackBar.Minimum = 0;
-			mPaintColorTrackBar.Maximum = 255;
+			mPaintColorTrackBar.Maximum = kDefaultColorVal;
 			mPaintColorTrackBar.Value = mTool.Color;
 
 			SetBrushUI(mCurBrush);
@@ -1402,12 +1402,12 @@ namespace WorldBuilderCS
             int selectedTab = tabControl.SelectedIndex;
             mTool.CurBrushMode = (PaintTerrainTool.BrushMode)selectedTab;
 
-			mTool.Color = 255;
-			mColorTrackBar.Value = 255;
-			mColorTextBox.Text = "255";
-			mCurBrush.ColorMult = 255;
-			mPaintColorTrackBar.Value = 255;
-			mPaintColorTextBox.Text = "255";
+			mTool.Color = kDefaultColorVal;
+			mColorTrackBar.Value = kDefaultColorVal;
+			mColorTextBox.Text = kDefaultColorVal.ToString();
+			mCurBrush.ColorMult = kDefaultColorVal;
+			mPaintColorTrackBar.Value = kDefaultColorVal;
+			mPaintColorTextBox.Text = kDefaultColorVal.ToString();
 
 			if (oldBrushMode == PaintTerrainTool.BrushMode.kVisualizeLayer)
 			{
