@@ -1,4 +1,4 @@
-// Stand-in for the engine's world terrain (Sims3.CSHost.WorldTerrainWrap), part 2: the painting layers with
+// Stand-in for the engine's world terrain (Sims3.CSHost.WorldTerrainWrap): the painting layers with
 // an opacity 0..255 per terrain vertex (layer 0 is the base, each layer is laid over the ones below), the
 // painting mask (a weight on layer painting while it is shown and painted), the routable surface map, their
 // paint undo, and their import and export as grey images.

@@ -1,4 +1,4 @@
-// Stand-in for the engine's world terrain (Sims3.CSHost.WorldTerrainWrap), part 1: the heightfield, its
+// Stand-in for the engine's world terrain (Sims3.CSHost.WorldTerrainWrap): the heightfield, its
 // sculpt brushes and height undo, ray hits and the terrain LOD parameters. Painting is in Painting.cs,
 // roads in Roads.cs. Vertex (i, j) stands at world (i * grid, height, j * grid).
 using System;
