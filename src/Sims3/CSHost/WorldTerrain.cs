@@ -380,7 +380,7 @@ namespace Sims3.CSHost
 		/// This method adds a new road texture sets.
 		/// </summary>
 		/// <param name="roadName">name of the road</param>
-		/// <param name="streetBaseTexturePath">filepath to the stablball base texture</param>
+		/// <param name="streetBaseTexturePath">filepath to the street base texture</param>
 		/// <param name="streetBaseTextureKey">the key in the cache to get the texture</param>
 		/// <param name="streetDetailTexturePath">filepath to the street detail texture</param>
 		/// <param name="streetDetailTextureKey">the key in the cache to get the texture</param>
@@ -442,7 +442,7 @@ namespace Sims3.CSHost
 		/// Updates a road texture sets.
 		/// </summary>
 		/// <param name="idx">texture index of texture set to modify</param>
-		/// <param name="streetBaseTexturePath">filepath to the stablball base texture</param>
+		/// <param name="streetBaseTexturePath">filepath to the street base texture</param>
 		/// <param name="streetBaseTextureKey">the key in the cache to get the texture</param>
 		/// <param name="streetDetailTexturePath">filepath to the street detail texture</param>
 		/// <param name="streetDetailTextureKey">the key in the cache to get the texture</param>
